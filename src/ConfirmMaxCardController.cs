@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ConfirmMaxCardController : MonoBehaviour {
+
+	public void ButtonOk() {
+		// Only dismisses this confirm.
+		SingletonMonoBehaviour<ConfirmManager>.Instance.Dismiss(gameObject);
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using ES2;
+
+/// <summary>
+/// Marks a card as collected. cardId is the primary key, so there is one row per card.
+/// </summary>
+public class GetCardRecord
+{
+
+    [EasySQLiteManager.PrimaryKey]
+    public int cardId { get; set; }
+
+    public bool shownNew{ get; set; }
+
+}

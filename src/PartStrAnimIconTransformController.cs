@@ -1,0 +1,9 @@
+using UnityEngine;
+using TouchScript.Gestures;
+
+/// <summary>
+/// Holds the inner icon part moved by the strengthen result animation.
+/// </summary>
+public class PartStrAnimIconTransformController : MonoBehaviour {
+	public IxdaLixPart	partIcon;
+}

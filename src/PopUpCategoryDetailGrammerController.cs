@@ -1,0 +1,15 @@
+using UnityEngine;
+using GlobalDefine;
+
+/// <summary>
+/// Pop-up that only closes itself.
+/// </summary>
+public class PopUpCategoryDetailGrammerController : MonoBehaviour
+{
+			
+	public void ButtonOk()
+	{
+		SingletonMonoBehaviour<PopUpManager>.Instance.Dismiss(gameObject);
+	}
+		
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using GlobalDefine;
+
+/// <summary>
+/// Holds no logic; Start and Update are empty.
+/// </summary>
+public class ScreenStageWordGroupController : MonoBehaviour
+{
+
+
+	void Start ()
+	{
+	
+	}
+	
+	void Update ()
+	{
+	
+	}
+
+}
