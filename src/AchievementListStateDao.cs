@@ -49,7 +49,7 @@ public class AchievementListStateDao
     {
         var a = Get(id);
         //nullで更新されていない場合は表示更新をしない。
-        if (a!=null && a.state != (int)EnumAchievementState.UnClear )
+        if (a!=null && a.state != (int)EnumAchievementState.UNCLEAR )
         {
             return;
         }

@@ -1,7 +1,4 @@
 using UnityEngine;
-using TouchScript;
-using TouchScript.Hit;
-using TouchScript.Gestures;
 
 /// <summary>
 /// Loops the shader _NowTime from 0 to 0.8 every 0.6 s to make the arrow shimmer.

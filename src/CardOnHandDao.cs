@@ -167,6 +167,14 @@ public class CardOnHandDao
 		return newOnhandId;
 	}
 
+	/// <summary>
+	/// A new card starts with no experience (ex 0), as the other callers pass it.
+	/// </summary>
+	public int GetNewCard (int cardId, int level)
+	{
+		return GetNewCard (cardId, level, 0);
+	}
+
 	public int GetNewCard22 (int cardId, int level, int ex, int exceedLimit)
 	{
         GetCardRecordDao.GetInst().InserRecord(cardId);

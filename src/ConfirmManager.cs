@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using DelegateList;
+using static DelegateList;
 
 public class ConfirmManager : SingletonMonoBehaviour<ConfirmManager> {
 	[HideInInspector]

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ES2;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ES2;
 
 /// <summary>
 /// A SQLite row keyed by the string id.

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.Data;
 using System.Collections;
-using EasySQLiteManager;
-using System.Data.SQLite;
+using static EasySQLiteManager;
 
 /// <summary>
 /// A friend profile stored in SQLite with fromId as its key. It is also the JSON payload exchanged

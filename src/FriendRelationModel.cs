@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using EasySQLiteManager;
-using System.Data.SQLite;
+using static EasySQLiteManager;
 
 /// <summary>
 /// Relation row per other player. isFriend and applying are 0/1 flags: applying=1 with isFriend=0

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.Data.SQLite;
-using EasySQLiteManager;
+using static EasySQLiteManager;
 
 [System.Serializable]
 public class FriendRelationModelDao {

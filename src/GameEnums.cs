@@ -38,6 +38,7 @@ public enum EnumArea
 	Event = 12,
 	Fukubiki = 13,
 	Color = 14,
+	Ema_World = 15,
 }
 
 /// <summary>
@@ -71,6 +72,9 @@ public enum EnumCategory
 	Pronunciation = 3,
 	Center = 4,
 	ToeicWord = 5,
+	DailyQuestion = 6,
+	Normal = 7,
+	CookieChallenge = 8,
 }
 
 public enum EnumEvent
@@ -122,6 +126,8 @@ public enum EnumProvince
 	Extra = -2,
 	Other = -1,
 	Dami = 0,
+	All = 0,
+	NoProvince = 0,
 	Tokyo = 1,
 	Saitama = 2,
 	Tochigi = 3,
@@ -186,6 +192,16 @@ public enum EnumProvince
 	Nankyokusei = 58,
 	Hokkaido = 59,
 	Hokkyokusei = 60,
+	Wakkanai = 61,
+	AztecIntiChi = 62,
+	Bahamut = 63,
+	Corridor = 64,
+	GalapagosIsland = 65,
+	KANTO_SAITAMA_URA = 66,
+	KANTO_KANAGAWA_URA = 67,
+	TYUBU_FUKUI_URA = 68,
+	TYUBU_GIFU_URA = 69,
+	TYUBU_WAKAYAMA_URA = 70,
 }
 
 /// <summary>
@@ -328,6 +344,8 @@ public enum EnumTag
 	Area = 1,
 	Province = 2,
 	Stage = 3,
+	StorySetting = 4,
+	PRE_KEY_PHASE_STAGE = 5,
 }
 
 /// <summary>

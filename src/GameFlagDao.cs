@@ -1,5 +1,4 @@
 using UnityEngine;
-using ES2;
 using System.Collections.Generic;
 using System;
 

@@ -13,11 +13,14 @@ public interface IBackable
 	void Back();
 }
 
+// IBoard is built once: from UniClipboard.cs (public, the same two members, beside its users).
+#if false
 internal interface IBoard
 {
 	void SetText(string str);
 	string GetText();
 }
+#endif
 
 public interface ICardSelectable
 {

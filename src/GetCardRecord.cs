@@ -1,5 +1,4 @@
 using UnityEngine;
-using ES2;
 
 /// <summary>
 /// Marks a card as collected. cardId is the primary key, so there is one row per card.

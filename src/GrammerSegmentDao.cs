@@ -1,5 +1,4 @@
 using System;
-using ES2;
 using UnityEngine;
 using System.Collections.Generic;
 

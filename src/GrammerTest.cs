@@ -1,4 +1,3 @@
-using ES2;
 using UnityEngine;
 
 /// <summary>

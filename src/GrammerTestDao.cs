@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ES2;
 using UnityEngine;
 
 [Serializable]

@@ -1,5 +1,3 @@
-using Extention;
-using Storage;
 using UnityEngine;
 
 /// <summary>

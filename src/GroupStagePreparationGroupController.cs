@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GlobalDefine;
 
 /// <summary>
 /// Pages through one category's segment ids, one record per row.

@@ -1,10 +1,7 @@
-using UI;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using Battle;
-using Battle.Effect;
 
 /// <summary>
 /// ゲーム開始時に実行されるクラス

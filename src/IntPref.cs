@@ -1,5 +1,4 @@
 using System;
-using ES2;
 
 /// <summary>
 /// A key and int pair stored as a SQLite row keyed by key.

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Reflection;
 using UnityEngine;
-using IxdaLix;
 using ICSharpCode.SharpZipLib.BZip2;
 
 /// <summary>

@@ -601,6 +601,9 @@ public static class MyConst
 	/// <summary>1達成時に獲得できるカードの最大値</summary>
 	public const int maxGetCardAmountInOneStage = 7;					// 1達成時に獲得できるカードの最大値
 
+	/// <summary>Unit written after an AP amount; like the other challenge confirms, the amount is shown alone.</summary>
+	public const string apUnit = "";
+
 	#region review
 	public const int needQuestionAmountToGetReviewReward = 10;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GlobalDefine;
 
 /// <summary>
 /// One row of the category list with its on/off toggle.

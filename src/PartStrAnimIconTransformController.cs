@@ -1,5 +1,4 @@
 using UnityEngine;
-using TouchScript.Gestures;
 
 /// <summary>
 /// Holds the inner icon part moved by the strengthen result animation.

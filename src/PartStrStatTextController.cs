@@ -1,7 +1,3 @@
-using TouchScript;
-using TouchScript.Behaviors;
-using TouchScript.Utils.Attributes;
-using TouchScript.Gestures;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using EasySQLiteManager;
+using static EasySQLiteManager;
 
 /// <summary>
 /// One row of player stats per level, read from the bundled database; the Dao adds purchased

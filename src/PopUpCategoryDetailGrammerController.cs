@@ -1,5 +1,4 @@
 using UnityEngine;
-using GlobalDefine;
 
 /// <summary>
 /// Pop-up that only closes itself.

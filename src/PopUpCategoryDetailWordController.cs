@@ -1,5 +1,4 @@
 using UnityEngine;
-using GlobalDefine;
 
 public class PopUpCategoryDetailWordController : MonoBehaviour
 {

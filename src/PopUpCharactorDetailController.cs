@@ -132,7 +132,7 @@ public class PopUpCharactorDetailController : MonoBehaviour {
             onClose(nowIndex);
         }
 
-        SingletonMonoBehaviour<SpriteFactoryFacade>.Instance.UnLoadUnUseCard();
+        SingletonMonoBehaviour<SpriteFactoryFacade>.Instance.UnLoadUnUseCard(10, 5);
     }
 
     public void ButtonLock()

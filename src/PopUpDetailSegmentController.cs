@@ -170,6 +170,14 @@ public class PopUpDetailSegmentController : MonoBehaviour
     }
 
     /// <summary>
+    /// Single-item mode with the report button shown (hideReview false).
+    /// </summary>
+    public void Show(EnumCategory category, int segmentId, Action onStart)
+    {
+        Show(category, segmentId, onStart, false);
+    }
+
+    /// <summary>
     /// Single-item mode. With onStart, a review-start button is shown. Without it, only a close
     /// button is shown. Paging always ends after this one item.
     /// </summary>

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DelegateList = Constants.DelegateList;
-using EnumSpriteType = Constants.EnumSpriteType;
-using TitleBarType = Constants.TitleBarType;
 
 /// <summary>
 /// Detail popup that walks through a shared id list one entry at a time; the list is the caller's

@@ -376,4 +376,12 @@ public class PopUpManager : SingletonMonoBehaviour<PopUpManager>
         }
         nowShownPopUp.Clear();
     }
+    /// <summary>
+    /// Depths passed to ShowPopUp; BASE_UPDATE is the base depth 1 (the same pop-up is shown at
+    /// depth 1 in the tag battle).
+    /// </summary>
+    public class Type
+    {
+        public const int BASE_UPDATE = 1;
+    }
 }

@@ -9,7 +9,7 @@ public class PopupTagCommentController : MonoBehaviour, ISendText {
 
 	public bool isHide = true;
 
-	public KancolleFreeChat.IxdaLixPart[] comentRecordArray;
+	public IxdaLixPart[] comentRecordArray;
 
 	List<string[]> commentList;
 
@@ -71,7 +71,7 @@ public class PopupTagCommentController : MonoBehaviour, ISendText {
 	void UpdateView(){
 
 		int serihuIndex = 0;
-		foreach (KancolleFreeChat.IxdaLixPart serihuTextPart in comentRecordArray) {
+		foreach (IxdaLixPart serihuTextPart in comentRecordArray) {
 
 			serihuTextPart.part.GetComponent<PartTagCommentRecord>().ShowComment(commentList[nowIndex][serihuIndex]);
 
@@ -133,7 +133,7 @@ public class PopupTagCommentController : MonoBehaviour, ISendText {
 	public void SendText (string message)
 	{
 
-		SingletonMonoBehaviour<MoTag.MoTagClientController>.Instance.SendMessageToS(message,(result) =>{
+		SingletonMonoBehaviour<MoTagClientController>.Instance.SendMessageToS(message,(result) =>{
 			if(result == false){
 				return;
 			}

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using EasySQLiteManager;
+using static EasySQLiteManager;
 
 /// <summary>
 /// One gift given to the player, stored in the save database.

@@ -1,5 +1,5 @@
 using UnityEngine;
-using EasySQLiteManager;
+using static EasySQLiteManager;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using EasySQLiteManager;
+using static EasySQLiteManager;
 
 /// <summary>
 /// One map province. needId names the province that has to be cleared first; 0 means it starts

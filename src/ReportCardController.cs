@@ -253,8 +253,8 @@ public class ReportCardController : MonoBehaviour
 			10000,
 			100000
 		}));
-		int @int4 = IxdaLixPlayerPrefs.GetInt("PRE_KEY_ACHIEVEMENT_TOTAL_BULK_REACH_AMOUNT", 0);
-		FirebaseAnalyticsWrapper101.SetUserProperty("TotalQuestClear", AnalyticsFacade.GetNumber(@int4, new int[]
+		int @int5 = IxdaLixPlayerPrefs.GetInt("PRE_KEY_ACHIEVEMENT_TOTAL_BULK_REACH_AMOUNT", 0);
+		FirebaseAnalyticsWrapper101.SetUserProperty("TotalQuestClear", AnalyticsFacade.GetNumber(@int5, new int[]
 		{
 			10,
 			30,

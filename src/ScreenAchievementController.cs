@@ -1,8 +1,7 @@
 #define CODE_ANALYSIS
 using System;
 using System.Linq;
-using DelegateList;
-using DOTweenFre;
+using static DelegateList;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

@@ -36,7 +36,7 @@ public class ScreenFactoryCharactorSelectController : MonoBehaviour, IBackable, 
 
 	public void ShareButton()
 	{
-		EasyShare.Tweet(" #英語物語 ", useUrl: true, "ScreenFatcoryCharactorSelect");
+		EasyShare.Tweet(" #英語物語 ", true, "ScreenFatcoryCharactorSelect");
 	}
 
 	private void UpdateDeckView()
@@ -114,7 +114,7 @@ public class ScreenFactoryCharactorSelectController : MonoBehaviour, IBackable, 
 			partSelectController.SetDisableIcon(cardOnHand.id, name);
 		}
 		partAlliesController[pos].DisplayDeckCard(cardOnHand);
-		partSelectController.UpdateIconList(isSwipeLeft: true);
+		partSelectController.UpdateIconList(true);
 		if (cardOnHand != null)
 		{
 			// A null card stores 0, clearing the saved slot.

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using MiniJSON;
-using DelegateList = Constants.DelegateList;
-using TitleBarType = Constants.TitleBarType;
 
 public class ScreenFriendAccept : MonoBehaviour {
 	public IxdaLixPart[] record;

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using DelegateList = Constants.DelegateList;
-using TitleBarType = Constants.TitleBarType;
 
 public class ScreenFriendAppling : MonoBehaviour {
 	public IxdaLixPart[] record;

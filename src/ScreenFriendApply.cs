@@ -5,8 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
-using DelegateList = Constants.DelegateList;
-using TitleBarType = Constants.TitleBarType;
 
 public class ScreenFriendApply : MonoBehaviour {
 

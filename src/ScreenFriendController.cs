@@ -5,10 +5,6 @@ using System.Collections.Generic;
 using MiniJSON;
 using System.Globalization;
 
-using DelegateList = Constants.DelegateList;
-using TitleBarType = Constants.TitleBarType;
-using ApiServerInfomation = Constants.ApiServerInfomation;
-using EnumSpriteType = Constants.EnumSpriteType;
 
 public class ScreenFriendController : MonoBehaviour {
 

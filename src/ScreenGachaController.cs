@@ -104,25 +104,25 @@ public class ScreenGachaController : MonoBehaviour
         // If the attribute matches none of these cases, the previous attribute text stays.
         switch (this.picUpCard.attribute)
         {
-            case (int)MyConst.EnumAttribute.Fire:
+            case (int)EnumAttribute.Fire:
                 this.attributeTextShadow.text = this.attributeText.text = "火";
                 break;
-            case (int)MyConst.EnumAttribute.Water:
+            case (int)EnumAttribute.Water:
                 this.attributeTextShadow.text = this.attributeText.text = "水";
                 break;
-            case (int)MyConst.EnumAttribute.Wind:
+            case (int)EnumAttribute.Wind:
                 this.attributeTextShadow.text = this.attributeText.text = "風";
                 break;
-            case (int)MyConst.EnumAttribute.FireWater:
+            case (int)EnumAttribute.FireWater:
                 this.attributeTextShadow.text = this.attributeText.text = "火水";
                 break;
-            case (int)MyConst.EnumAttribute.WaterWind:
+            case (int)EnumAttribute.WaterWind:
                 this.attributeTextShadow.text = this.attributeText.text = "水風";
                 break;
-            case (int)MyConst.EnumAttribute.WindFire:
+            case (int)EnumAttribute.WindFire:
                 this.attributeTextShadow.text = this.attributeText.text = "風火";
                 break;
-            case (int)MyConst.EnumAttribute.FireWaterWind:
+            case (int)EnumAttribute.FireWaterWind:
                 this.attributeTextShadow.text = this.attributeText.text = "全";
                 break;
         }

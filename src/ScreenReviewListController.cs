@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GlobalDefine;
 
 /// <summary>
 /// Lists the answers of the last quiz six rows a page, tallies results, saves each answer and,
@@ -48,7 +47,7 @@ public class ScreenReviewListController : MonoBehaviour, IClosable, ILogQuestion
 		if(!onBattle){			
 			List<QuestionState> copyList = new List<QuestionState>();
 			foreach(QuestionState state in questionStateList){
-				if(state.state == (int)EnumQuizeResult.Miss)copyList.Add(state);
+				if(state.state == (int)EnumQuizeResult.Wrong)copyList.Add(state);
 			}
 			foreach(QuestionState state in questionStateList){
 				if(state.state == (int)EnumQuizeResult.Pass)copyList.Add(state);
@@ -204,7 +203,7 @@ public class ScreenReviewListController : MonoBehaviour, IClosable, ILogQuestion
 			AchievementStateDao.GetInst().CountUp((int)EnumAchievementId.Correct, stateArray[(int)EnumQuizeResult.DoubleCircle] + stateArray[(int)EnumQuizeResult.Correct]);
 			resultDoubleText.text = ""+stateArray[(int)EnumQuizeResult.DoubleCircle];
 			resultCircleText.text = ""+stateArray[(int)EnumQuizeResult.Correct];
-			resultMissText.text = ""+stateArray[(int)EnumQuizeResult.Miss];
+			resultMissText.text = ""+stateArray[(int)EnumQuizeResult.Wrong];
 			resultPassText.text = ""+stateArray[(int)EnumQuizeResult.Pass];
 			resultTimeOverText.text = ""+stateArray[(int)EnumQuizeResult.TimeOver];
 

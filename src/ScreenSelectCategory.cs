@@ -1,5 +1,4 @@
 using UnityEngine;
-using GlobalDefine;
 
 /// <summary>
 /// Lists the categories a page at a time, with the page count fixed at 2.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GlobalDefine;
 
 /// <summary>
 /// Shrine screen showing a greeting and opening the prayer pop-up.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GlobalDefine;
 
 /// <summary>
 /// Shows the word, grammar, then pronunciation groups in turn, skipping any with no segments, and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GlobalDefine;
 
 /// <summary>
 /// Holds no logic; Start and Update are empty.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DelegateList;
+using static DelegateList;
 using UnityEngine;
 
 public class ScreenTGEventTrophyController : MonoBehaviour

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using TouchScript.Gestures;
 
 /// <summary>
 /// Screen for evolving a leader card: the player drops a leader, the required sacrifice cards are

@@ -1,10 +1,6 @@
 using System;
-using SyriVel.Core;
-using SyriVel.Core.OurFunction;
-using SyriVel.Core.Storage;
 using Firebase.Analytics;
 using UnityEngine;
-using UnityEngine.Assertions;
 using System.IO;
 
 public class ScreenTopController : MonoBehaviour {

@@ -513,7 +513,7 @@ public class ScreenTrophyController : MonoBehaviour {
 	public void OnFinishTrophy(){
 		Province province = ProvinceDao.GetInst().Get((EnumProvince)stage.province);
 		if(stage.turn == StageDao.GetInst().GetStageAmount(stage.province) 
-			&& ! ProvinceStateDao.GetInst().IsShowSpecialGacha(((EnumProvince)province.id))){
+			&& ! ProvinceStateDao.GetInst().IsShowSpecialGacha(((int)province.id))){
 			PopUpClearSpecialGachaController popUp = SingletonMonoBehaviour<PopUpManager>.Instance.ShowPopUp("ConfirmClearSpecialGacha", 1, false, true).GetComponent<PopUpClearSpecialGachaController>();
 			popUp.onNext = ShowTestResult;
 			ProvinceStateDao.GetInst().ShowSpecialGacha(province);
@@ -558,13 +558,13 @@ public class ScreenTrophyController : MonoBehaviour {
 		}else if(stage.turn == StageDao.GetInst().GetStageAmount(stage.province)){
 			callbackShow = () => {
 				SingletonMonoBehaviour<ScreenManager>.Instance.ShowScreen("ScreenQuest", (GameObject screen2) => {
-					if(province.id == EnumProvince.Tokyo){
+					if(province.id == (int)EnumProvince.Tokyo){
 						AchievementStateDao.GetInst().CountUp(EnumAchievement.Achievement_npn,1);
 						SingletonMonoBehaviour<PopUpManager>.Instance.ShowPopUp("PopUpStageMonthly", 1, false, true);
-					}else if(province.id == EnumProvince.Kanagawa){
+					}else if(province.id == (int)EnumProvince.Kanagawa){
 						AchievementStateDao.GetInst().CountUp(EnumAchievement.Achievement_ysl,1);
 						SingletonMonoBehaviour<PopUpManager>.Instance.ShowPopUp("PopUpStageWeekly", 1, false, true);
-					}else if(province.id != EnumProvince.Hokkaido){
+					}else if(province.id != (int)EnumProvince.Hokkaido){
 						screen2.GetComponentInChildren<PartQuestionJapanController>().ShowArea((EnumArea)province.area, true);
 					}
 				}, true);
@@ -575,10 +575,10 @@ public class ScreenTrophyController : MonoBehaviour {
 					SingletonMonoBehaviour<ScreenManager>.Instance.ShowScreen("ScreenQuest", (GameObject screen2) => {
 						if(province == null){
 							return;
-						}else if(province.id == EnumProvince.Tokyo){
+						}else if(province.id == (int)EnumProvince.Tokyo){
 							AchievementStateDao.GetInst().CountUp(EnumAchievement.Achievement_npn,1);
 							SingletonMonoBehaviour<PopUpManager>.Instance.ShowPopUp("PopUpStageMonthly", 1, false, true);
-						}else if(province.id == EnumProvince.Kanagawa){
+						}else if(province.id == (int)EnumProvince.Kanagawa){
 							AchievementStateDao.GetInst().CountUp(EnumAchievement.Achievement_ysl,1);
 							SingletonMonoBehaviour<PopUpManager>.Instance.ShowPopUp("PopUpStageWeekly", 1, false, true);
 						}else{

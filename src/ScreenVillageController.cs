@@ -1,6 +1,4 @@
 using UnityEngine;
-using EasyMobile;
-using iPhoneGoogleAnalyticsiOS;
 
 /// <summary>
 /// Village menu: hides the banner ad, sets the shop label and seasonal scenery, and sends its

@@ -10,8 +10,8 @@ public class SnackNoEffectController : MonoBehaviour {
 	public void Show( int no ) {
 		text.text = "+" + no;
 		textBack.text = "+" + no;
-		TweenFacade.MoveXYBy( gameObject, duration: 0.75f, y: 150 );
-		TweenFacade.ValueTo( gameObject, from: 6, to: 12, duration: 0.5f, onUpdate: "UpdateSize" );
+		TweenFacade.MoveXYBy( gameObject, 0.75f, 0, 150 );
+		TweenFacade.ValueTo( gameObject, 6, 12, 0.5f, "UpdateSize" );
 	}
 
 	/// <summary>

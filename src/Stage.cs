@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using EasySQLiteManager;
+using static EasySQLiteManager;
 using MiniJSON;
 using Object = System.Object;
 

@@ -1,4 +1,4 @@
-using EasySQLiteManager;
+using static EasySQLiteManager;
 using UnityEngine;
 
 /// <summary>

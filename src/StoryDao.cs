@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using EasySQLiteManager;
+using static EasySQLiteManager;
 using UnityEngine;
 
 [Serializable]

@@ -1,5 +1,5 @@
 using System;
-using EasySQLiteManager;
+using static EasySQLiteManager;
 using UnityEngine;
 
 /// <summary>

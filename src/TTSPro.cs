@@ -1,4 +1,3 @@
-using Paroxe.PdfRenderer;
 using System;
 using UnityEngine;
 

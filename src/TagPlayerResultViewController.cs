@@ -76,7 +76,7 @@ public class TagPlayerResultViewController : MonoBehaviour {
 				var idic = (IDictionary)MiniJSON.Json.Deserialize(result);
 				var dic = new FriendDetailModel();
 				dic.SetJson(idic);
-				StorageManagerFacade.Instance.Put<FriendDetailModel>(dic);
+				StorageManagerFacade.Instance.Put(dic);
 
 				ConfirmManager.Instance.ShowConfirm("ConfirmApplyDone").GetComponent<ConfirmCommon>().onYes = () => {
 					// The pending request is stored locally and the panel collider disabled only
@@ -86,7 +86,7 @@ public class TagPlayerResultViewController : MonoBehaviour {
 					// only the plain name.
 					model.fromId = long.Parse(this.model.serverId);
 					model.applying = 1;
-					StorageManagerFacade.Instance.Put<FriendRelationModel>(model);
+					StorageManagerFacade.Instance.Put(model);
 					GetComponentInChildren<BoxCollider>().enabled = false;
 				};
 			});

@@ -8,7 +8,7 @@ public struct UniWebViewMessage {
     /// <para>Initializes with the raw message received.</para>
     /// </summary>
     /// <param name="rawMessage">Raw message in string.</param>
-    public UniWebViewMessage(string rawMessage) {
+    public UniWebViewMessage(string rawMessage) : this() {
         this.rawMessage = rawMessage;
         // Splits on every "://"; fewer than two parts means there is no scheme and the message is
         // rejected.

@@ -5,6 +5,44 @@ public class WarLogic {
 	public WarLogic() {
 	}
 
+	#region Constants
+
+	/// <summary>
+	/// Normal skill ids (Card.nsId, Skill.id); TagSkillManager compares the same numbers as literals.
+	/// </summary>
+	public const int NORMALSKILL_ID_POWERUP = 1;
+	public const int NORMALSKILL_ID_MULTIATTACK = 2;
+	public const int NORMALSKILL_ID_ALLATTACK = 3;
+	public const int NORMALSKILL_ID_SHIELD = 4;
+	public const int NORMALSKILL_ID_HEEL = 5;
+	public const int NORMALSKILL_ID_RAISE = 6;
+	public const int NORMALSKILL_ID_CHANGEATTRIBUTE = 7;
+	public const int NORMALSKILL_ID_SKILLCOUNTDOWN = 8;
+	public const int NORMALSKILL_ID_ATTACKCOUNTUP = 9;
+	public const int NORMALSKILL_ID_LURE2 = 10;
+
+	/// <summary>
+	/// Skill ranges (Skill.allyRange, Skill.enemyRange). 0 is no ally range; 1 to 3 pick one
+	/// attribute. For allies 4 is everyone, 5 the casting card, 6 the leader and 7 the three-attribute
+	/// type; for enemies 0 and 4 both reach everyone.
+	/// </summary>
+	public const int SRANGE_NULL = 0;
+	public const int SRANGE_ALLY_FIRE = 1;
+	public const int SRANGE_ALLY_WATER = 2;
+	public const int SRANGE_ALLY_WIND = 3;
+	public const int SKILL_RANGE_ALLY_ALL = 4;
+	public const int SKILL_RANGE_ALLY_MYCARD = 5;
+	public const int SKILL_RANGE_ALLY_LEADER = 6;
+	public const int SRANGE_ALLY_TMPATTRIBUTE = 7;
+	public const int SRANGE_ENEMY_ALL = 0;
+	public const int SKILL_RANGE_ENEMY_ALL = 0;
+	public const int SRANGE_ENEMY_FIRE = 1;
+	public const int SRANGE_ENEMY_WATER = 2;
+	public const int SRANGE_ENEMY_WIND = 3;
+	public const int SRANGE_ENEMY_TMPATTRIBUTE = 4;
+
+	#endregion
+
 	#region Methods
 
 	/// <summary>

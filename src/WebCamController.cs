@@ -1,7 +1,6 @@
 #define CODE_ANALYSIS
-using DelegateList;
+using static DelegateList;
 using DG.Tweening;
-using DOTweenFre;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -14,7 +14,7 @@ public class _MockPartBattle : MonoBehaviour {
 		var controller = go.GetSafeComponent<BattleController> ();
 		// Builds a battle from the configured stage's boss with a fresh ally group, for running
 		// the battle part on its own.
-		controller.Init (EnemyBuilder.buildGroup (StageDao.GetInst ().Get (this.stageId).boss, 1f, 1f), allyGroup, 1, true);
+		controller.Init (EnemyBuilder.buildGroup (StageDao.GetInst ().Get (this.stageId).boss, 1f, 1f), allyGroup, 1, true, StageDao.GetInst ().Get (this.stageId));
 	}
 
 }

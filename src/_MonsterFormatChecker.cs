@@ -9,8 +9,8 @@ public class _MonsterFormatChecker : MonoBehaviour {
 		// The end id is exclusive, so the defaults check stages 1 to 99.
 		for(int i = startStageId; i < endStageId; i++){
 			Stage stage = StageDao.GetInst().Get(i);
-			EnemyBoss[] bosslist = EnemyBuilder.buildGroup(stage.boss, 1f, 1f);
-			EnemyMonster[] list = EnemyBuilder.buildGroupList(stage.enemy, 1f, 1f, false);
+			var bosslist = EnemyBuilder.buildGroup(stage.boss, 1f, 1f);
+			var list = EnemyBuilder.buildGroupList(stage.enemy, 1f, 1f, false);
 		}
 	}
 }

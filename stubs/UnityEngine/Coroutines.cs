@@ -130,12 +130,12 @@ namespace UnityEngine
             Stop(owner, c => true);
         }
 
-        // Resumes, in start order, each coroutine whose wait is over; started this frame ones wait for the next.
+        // Resumes each coroutine whose wait is over, in the order they last yielded (a coroutine started inside
+        // another yields before it and so runs before it the next frame); started this frame ones wait for the next.
         internal static void RunFrame()
         {
-            for (int i = 0; i < running.Count; i++)
+            foreach (Coroutine c in running.ToArray())
             {
-                Coroutine c = running[i];
                 if (c.done)
                 {
                     continue;
@@ -148,6 +148,8 @@ namespace UnityEngine
                 if (Ready(c))
                 {
                     Advance(c);
+                    running.Remove(c);
+                    running.Add(c);
                 }
             }
             running.RemoveAll(c => c.done);

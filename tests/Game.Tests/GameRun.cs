@@ -1,0 +1,68 @@
+// Test helper: starts the game as README's start command does (the host, a fresh data folder, the server
+// stand-in on a free port), feeds it host commands, and reads back what it stored.
+using System.Diagnostics;
+
+public sealed class GameRun : IDisposable
+{
+    static readonly object ServerLock = new object();
+    static GameServer.Server server;
+    static int serverPort;
+
+    public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    public string ServerUrl = Server();
+
+    static string Server()
+    {
+        lock (ServerLock)
+        {
+            if (server == null)
+            {
+                server = new GameServer.Server();
+                serverPort = server.Start(0);
+            }
+            return "http://127.0.0.1:" + serverPort;
+        }
+    }
+
+    /// <summary>Boots the game, runs the commands (one a line) and returns what the host printed.</summary>
+    public string Run(string commands, params string[] hostArgs)
+    {
+        var start = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            WorkingDirectory = AppContext.BaseDirectory,
+        };
+        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "host.dll"));
+        foreach (var arg in hostArgs) { start.ArgumentList.Add(arg); }
+        start.Environment["GAME_DATA_DIR"] = DataDir;
+        start.Environment["GAME_SERVER"] = ServerUrl;
+        using var process = Process.Start(start);
+        var error = process.StandardError.ReadToEndAsync();
+        process.StandardInput.WriteLine(commands);
+        process.StandardInput.WriteLine("quit");
+        process.StandardInput.Close();
+        string output = process.StandardOutput.ReadToEnd();
+        if (!process.WaitForExit(180000)) { process.Kill(true); }
+        return output + error.Result;
+    }
+
+    /// <summary>Rows of a query on one of the game's database files (sqlite3 command), one line a row, columns joined by '|'.</summary>
+    public string Sql(string fileName, string query)
+    {
+        string file = Directory.GetFiles(DataDir, fileName, SearchOption.AllDirectories).Single();
+        var start = new ProcessStartInfo("sqlite3") { RedirectStandardOutput = true };
+        start.ArgumentList.Add(file);
+        start.ArgumentList.Add(query);
+        using var process = Process.Start(start);
+        string output = process.StandardOutput.ReadToEnd().Trim();
+        process.WaitForExit();
+        return output;
+    }
+
+    public void Dispose()
+    {
+        try { Directory.Delete(DataDir, true); } catch (IOException) { }
+    }
+}
