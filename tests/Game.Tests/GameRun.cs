@@ -61,6 +61,17 @@ public sealed class GameRun : IDisposable
         return output;
     }
 
+    /// <summary>
+    /// A save past the first run, the opening and the tutorial (the input of the jobs that start at the map):
+    /// boots once to make the save, then sets the flags the title's start checks.
+    /// </summary>
+    public void PlayedSave()
+    {
+        Run("wait 1");
+        Sql("EnglishRPGPref.bytes", "insert or replace into IntPref(key, value) values ('GameFlagDaoneedTutorial', 0), "
+            + "('GameFlagDaodoneOpening', 1), ('PRE_KEY_DONE_SLIDESHOW', 1), ('PRE_KEY_DONE_LEVELSETTING', 1)");
+    }
+
     public void Dispose()
     {
         try { Directory.Delete(DataDir, true); } catch (IOException) { }
