@@ -1,6 +1,6 @@
 // Stand-in for the UniWebView plug-in: the web view component records the URLs it loads (LoadedUrls) and
-// whether it is shown. The game's own code declares UniWebViewEdgeInsets and UniWebViewTransitionEdge, which
-// this assembly can't name, so insets is an object and the edge is a type parameter.
+// whether it is shown. It is compiled with the game (src/Game.csproj), beside the plug-in's enums and helpers
+// that src/ ships (UniWebViewEdgeInsets, UniWebViewTransitionEdge).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,8 +12,7 @@ public class UniWebView : MonoBehaviour
 
     public bool backButtonEnable = true;
 
-    // The game's UniWebViewEdgeInsets.
-    public object insets;
+    public UniWebViewEdgeInsets insets;
 
     // True between Show and Hide.
     public bool shown { get; private set; }
@@ -27,7 +26,7 @@ public class UniWebView : MonoBehaviour
         Debug.Log("[WebView] load " + url);
     }
 
-    public void Show<TEdge>(bool fade, TEdge direction, float duration, Action finishAction)
+    public void Show(bool fade, UniWebViewTransitionEdge direction, float duration, Action finishAction)
     {
         shown = true;
         Debug.Log("[WebView] shown " + url);
@@ -37,7 +36,7 @@ public class UniWebView : MonoBehaviour
         }
     }
 
-    public void Hide<TEdge>(bool fade, TEdge direction, float duration, Action finishAction)
+    public void Hide(bool fade, UniWebViewTransitionEdge direction, float duration, Action finishAction)
     {
         shown = false;
         if (finishAction != null)
