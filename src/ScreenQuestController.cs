@@ -162,7 +162,7 @@ public class ScreenQuestController : MonoBehaviour , IAreaSelectable, IProvinceS
 					}
 
 					Sprite _buttonSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height),Vector2.zero, 1f);
-					eventButton.GetComponentInChildren<SpriteRenderer>().sprite = _buttonSprite;
+					eventButton.GetComponentInChildren<SpriteRenderer>(true).sprite = _buttonSprite;
 					eventButton.SetActive(true);
 				}
 			},false);

@@ -168,6 +168,11 @@ namespace UnityEngine
             return (T)(object)GetComponentInChildren(typeof(T), false);
         }
 
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+        }
+
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; !ReferenceEquals(t, null); t = t.parentTransform)
