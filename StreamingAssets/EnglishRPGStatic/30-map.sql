@@ -16,6 +16,7 @@ INSERT INTO Province VALUES (52, 11, 4, 0, 'Sound Isle 4', '音の島4', 0, 0, 5
 INSERT INTO Province VALUES (55, 11, 5, 0, 'Sound Isle 5', '音の島5', 0, 0, 52, 0, 0, 0, 0, 0, 0, 0, 5);
 -- Stages of the map's other provinces (ids invented): 2 (Oak Hill), 11 (Reed Bank), 10 (the review isle).
 INSERT INTO Stage VALUES (2201, 2, 1, 'Oak Path', 'かしの道', 1, 5, 0, 0, 0, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[2,5,1,1]]', '[[[1,4,1,1]]]', 150, 15, 0, 0, 10);
+INSERT INTO Stage VALUES (2202, 2, 2, 'Oak Top', 'かしの頂', 1, 5, 0, 0, 0, 2201, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[21,6,1,1]]', '[[[3,4,1,1]]]', 160, 16, 0, 0, 10);
 INSERT INTO Stage VALUES (2301, 11, 1, 'Reed Path', 'あしの道', 1, 5, 0, 0, 0, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[3,5,1,1]]', '[[[2,4,1,1]]]', 150, 15, 0, 0, 10);
 INSERT INTO Stage VALUES (2101, 10, 1, 'Review Cove', 'ふくしゅう入り江', 1, 3, 0, 0, 0, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[1,3,1,1]]', '[[[2,2,1,1]]]', 100, 10, 0, 0, 10);
 -- Monthly stages (PopUpStageMonthly: index = month - 1); ap, gold, exp and enemyAmount are set by the pop-up.
@@ -63,3 +64,12 @@ INSERT INTO Stage VALUES (2521, 52, 1, 'Sound Road 52-1', '音の道52-1', 1, 3,
 INSERT INTO Stage VALUES (262, 52, 2, 'Sound Road 52-2', '音の道52-2', 1, 3, 0, 0, 0, 2521, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[2,3,1,1]]', '[[[3,2,1,1]]]', 120, 12, 0, 0, 10);
 INSERT INTO Stage VALUES (2551, 55, 1, 'Sound Road 55-1', '音の道55-1', 1, 3, 0, 0, 0, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[1,3,1,1]]', '[[[2,2,1,1]]]', 100, 10, 0, 0, 10);
 INSERT INTO Stage VALUES (277, 55, 2, 'Sound Road 55-2', '音の道55-2', 1, 3, 0, 0, 0, 2551, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[2,3,1,1]]', '[[[3,2,1,1]]]', 120, 12, 0, 0, 10);
+-- Unlock notices (Phase; the ids sit on the map's buttons): ShowPhaseByStage on ButtonVillage, HideByStageMonthly/Weekly
+-- on the islands' ButtonMonthly/ButtonWeekly, HideByProvince on Kanto's ButtonIntro.
+INSERT INTO Phase VALUES (2001, 'ふれあい村がひらいた！', '村でみんなとおしゃべりしよう。', 1);
+INSERT INTO Phase VALUES (2003, '月替わりステージがひらいた！', '毎月ちがうステージに挑戦できるよ。', 5);
+INSERT INTO Phase VALUES (2004, '曜日ステージがひらいた！', '曜日ごとのステージに挑戦できるよ。', 5);
+INSERT INTO Phase VALUES (2005, 'かえで町の物語が読めるよ！', 'エリアの物語をもう一度読めるよ。', 5);
+-- Tips (CanvasTips after a clear of a stage with id >= 7 that is not its province's last), lowest turn first.
+INSERT INTO Tips VALUES (2001, 1, '問題のジャンル', 'ジャンルの色は味方の属性だよ。同じ色の味方が攻撃するよ。');
+INSERT INTO Tips VALUES (2002, 2, 'ごはんをあげよう', '敵をタップするとごはんをあげられるよ。仲間になりやすくなるよ。');
