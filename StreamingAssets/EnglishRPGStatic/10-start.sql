@@ -53,10 +53,10 @@ INSERT INTO PlayerLevel VALUES (2, 21, 50, 32, 5);
 INSERT INTO PlayerLevel VALUES (3, 22, 80, 34, 6);
 
 -- The opening stories (ScreenOpening2 plays 736 and 737).
-INSERT INTO Story VALUES (1, 736, 'Narration', '', 'StoryBack1', 'ある日、町に小さな冒険者がやってきた。', 'One day, a small adventurer came to town.', '', '');
-INSERT INTO Story VALUES (2, 736, 'Narration', '', 'StoryBack1', '英語の力で仲間と進もう。', 'Go on with friends by the power of English.', '', '');
-INSERT INTO Story VALUES (3, 737, 'Narration', '', 'StoryBack1', '道の先で何かが待っている。', 'Something waits down the road.', '', '');
-INSERT INTO Story VALUES (4, 737, 'Narration', '', 'StoryBack1', 'さあ、出発だ。', 'Now, let us go.', '', '');
+INSERT INTO Story VALUES (1, 736, 'Narration', NULL, 'StoryBack1', 'ある日、町に小さな冒険者がやってきた。', 'One day, a small adventurer came to town.', '', '');
+INSERT INTO Story VALUES (2, 736, 'Narration', NULL, 'StoryBack1', '英語の力で仲間と進もう。', 'Go on with friends by the power of English.', '', '');
+INSERT INTO Story VALUES (3, 737, 'Narration', NULL, 'StoryBack1', '道の先で何かが待っている。', 'Something waits down the road.', '', '');
+INSERT INTO Story VALUES (4, 737, 'Narration', NULL, 'StoryBack1', 'さあ、出発だ。', 'Now, let us go.', '', '');
 
 -- Tweets for the stages (Stage.tweetId = Tweet.type).
 INSERT INTO Tweet VALUES (1, 'normal', 'いい天気だね。');
