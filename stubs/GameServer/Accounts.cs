@@ -35,6 +35,7 @@ namespace GameServer
 
         readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
         readonly Dictionary<string, string> activeDevices = new Dictionary<string, string>();
+        readonly HashSet<string> replacedDevices = new HashSet<string>();
         readonly Dictionary<string, Transfer> transfers = new Dictionary<string, Transfer>();
         readonly Dictionary<string, Backup> backups = new Dictionary<string, Backup>();
         readonly Random random = new Random();
@@ -82,7 +83,8 @@ namespace GameServer
             return Json(reply);
         }
 
-        // The first device a user checks in with becomes the active one; another device gets "0" (offer takeover).
+        // The first device a user checks in with becomes the active one; another device gets "0" (offer takeover),
+        // a device another one took over from gets "2" (blocked).
         Reply CheckActive(Dictionary<string, string> f)
         {
             string userId = Get(f, "userId");
@@ -93,11 +95,20 @@ namespace GameServer
                 activeDevices[userId] = deviceId;
                 return Text("1");
             }
+            if (replacedDevices.Contains(userId + "/" + deviceId))
+            {
+                return Text("2");
+            }
             return Text(active == deviceId ? "1" : "0");
         }
 
         Reply ChangeActive(Dictionary<string, string> f)
         {
+            string active;
+            if (activeDevices.TryGetValue(Get(f, "userId"), out active) && active != Get(f, "deviceId"))
+            {
+                replacedDevices.Add(Get(f, "userId") + "/" + active);
+            }
             activeDevices[Get(f, "userId")] = Get(f, "deviceId");
             return Text("1");
         }

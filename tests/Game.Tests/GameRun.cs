@@ -10,6 +10,8 @@ public sealed class GameRun : IDisposable
 
     public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
     public string ServerUrl = Server();
+    /// <summary>More settings for the host process (e.g. GPG_USER), applied at each Run.</summary>
+    public readonly Dictionary<string, string> Environment = new Dictionary<string, string>();
 
     static string Server()
     {
@@ -38,6 +40,7 @@ public sealed class GameRun : IDisposable
         foreach (var arg in hostArgs) { start.ArgumentList.Add(arg); }
         start.Environment["GAME_DATA_DIR"] = DataDir;
         start.Environment["GAME_SERVER"] = ServerUrl;
+        foreach (var setting in Environment) { start.Environment[setting.Key] = setting.Value; }
         using var process = Process.Start(start);
         var error = process.StandardError.ReadToEndAsync();
         process.StandardInput.WriteLine(commands);

@@ -1,0 +1,137 @@
+// J72 cloud backup, J73 restore, J74 one active device, J75 transfer code out, J76 transfer in; then the rules
+// they rest on (TransferLogic's codes and zip, BackUpManager's chunks, saved ids and key).
+using Xunit;
+
+public class BackupTests
+{
+    const string Pref = "EnglishRPGPref.bytes";
+    const string Dynamic = "EnglishRPGDynamic.bytes";
+
+    static string IntPref(GameRun game, string key)
+    {
+        return game.Sql(Pref, "select value from IntPref where key='" + key + "'");
+    }
+
+    static string UserId(GameRun game)
+    {
+        return game.Sql(Pref, "select value from StringPref where key='UserInfoDaouserId'");
+    }
+
+    /// <summary>
+    /// A played save that issues a transfer code: the first try has no user id yet (refused, and the id is
+    /// fetched), the second registers. Returns what the host printed.
+    /// </summary>
+    static string TransferOut(GameRun game)
+    {
+        return game.Run("click ScreenTop/ButtonTransfer\nclick ButtonTo\nclick ConfirmTransferTo/ButtonTransfer\nshow\nwait 2\n"
+            + "click OkButton\nclick ScreenTop/ButtonTransfer\nclick ButtonTo\nclick ConfirmTransferTo/ButtonTransfer\nwait 3\nshow");
+    }
+
+    static string TransferIn(GameRun game, string id, string password)
+    {
+        return game.Run("click ScreenTop/ButtonTransfer\nclick ButtonFrom\ntype " + id + "\nclick ButtonOk\ntype " + password
+            + "\nclick ButtonOk\nwait 3\nshow\nclick OkButton");
+    }
+
+    [Fact]
+    public void J74_ASecondDeviceTakesOverAndTheFirstIsBlocked()
+    {
+        using var first = new GameRun();
+        using var second = new GameRun();
+        string start = "click ScreenTopStart\nwait 3\nshow\nclick PopUpCommonYesOff\nwait 2";
+        string id = System.Random.Shared.Next(200000000, 999999999).ToString();
+        foreach (var game in new[] { first, second })
+        {
+            game.PlayedSave();
+            game.Run("click ScreenTopStart\nwait 3");
+            game.Sql(Pref, "insert or replace into StringPref(key, value) values ('UserInfoDaouserId', '" + id + "')");
+        }
+
+        Assert.DoesNotContain("ConfirmCommonYesNo", first.Run(start));
+        Assert.Contains("Title: この端末で英語物語を利用しますか？", second.Run(start));
+        Assert.DoesNotContain("ConfirmCommonYesNo", second.Run(start));
+        string blocked = first.Run(start);
+        Assert.Contains("Title: この端末で利用できません。", blocked);
+        Assert.Contains("OpenURL: mailto:support@app-support.example?subject=ToUseThisAccount&body=userId_" + id
+            + "deviseId" + IntPref(first, "PK_DEVICEID"), blocked);
+        Assert.Contains("[Log] Quit", blocked);
+    }
+
+    [Fact]
+    public void J75_TransferCodeIsIssuedThenCancelledOnTheNextStart()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        string output = TransferOut(game);
+        Assert.Contains("Title: 引継できません。", output);
+        string password = IntPref(game, "PRE_KEY_TRANSFER_FROM_PASSWORD");
+        Assert.Contains("Confirm: ConfirmTransferToSuccess\n  Id: " + UserId(game) + "\n  Password: " + password, output);
+        Assert.Equal("1", IntPref(game, "PRE_KEY_TRANSFER_FLAG"));
+        Assert.Equal("0", game.Sql(Dynamic, "select count(*) from sqlite_master where name in ('QuestionIndex', 'SegmentIndex')"));
+
+        output = game.Run("click ScreenTopStart\nwait 2\nshow\nclick ButtonCancel\nwait 2\nshow");
+        Assert.Contains("Confirm: ConfirmTransferCancel\n  Id: " + UserId(game) + "\n  Password: " + password, output);
+        Assert.Contains("Confirm: ConfirmTransferCancelSuccess", output);
+        Assert.Equal("0", IntPref(game, "PRE_KEY_TRANSFER_FLAG"));
+        Assert.Equal("2", game.Sql(Dynamic, "select count(*) from sqlite_master where name in ('QuestionIndex', 'SegmentIndex')"));
+    }
+
+    [Fact]
+    public void J76_TransferInReplacesTheSaveWithTheFirstOne()
+    {
+        using var from = new GameRun();
+        using var to = new GameRun();
+        from.PlayedSave();
+        to.PlayedSave();
+        from.Sql(Pref, "insert or replace into IntPref(key, value) values ('UserInfoDaogold', 4321)");
+        from.Sql(Dynamic, "insert into CardOnHand(cardId, level, ex, exceedLimit, locked) values (21, 7, 0, 0, 0)");
+        TransferOut(from);
+        string id = UserId(from);
+
+        Assert.Contains("Title: id又はpasswordが未登録です", TransferIn(to, id, "1"));
+        string output = TransferIn(to, id, IntPref(from, "PRE_KEY_TRANSFER_FROM_PASSWORD"));
+        Assert.Contains("Title: 引継に成功しました！", output);
+        Assert.Contains("[Log] Quit", output);
+        Assert.Equal(id, UserId(to));
+        Assert.Equal("4321", IntPref(to, "UserInfoDaogold"));
+        Assert.Equal("9999|1\n49|1\n112|1\n133|1\n146|1\n21|7", to.Sql(Dynamic, "select cardId, level from CardOnHand order by id"));
+        Assert.NotEqual("0", to.Sql(Dynamic, "select count(*) from QuestionIndex"));
+    }
+
+    [Fact]
+    public void TransferCodesAnswerACancelledAndADoneTransfer()
+    {
+        using var from = new GameRun();
+        using var to = new GameRun();
+        from.PlayedSave();
+        to.PlayedSave();
+        TransferOut(from);
+        string id = UserId(from);
+        string password = IntPref(from, "PRE_KEY_TRANSFER_FROM_PASSWORD");
+        from.Run("click ScreenTopStart\nwait 2\nclick ButtonCancel\nwait 2");
+        Assert.Contains("Title: 引継中止処理が行われました", TransferIn(to, id, password));
+
+        TransferOut(from);
+        password = IntPref(from, "PRE_KEY_TRANSFER_FROM_PASSWORD");
+        TransferIn(to, id, password);
+        Assert.Contains("Confirm: ConfirmTransferAlready", from.Run("click ScreenTopStart\nwait 2\nshow"));
+        Assert.Contains("Title: 既に引継が行われてます", TransferIn(to, id, password));
+    }
+
+    [Fact]
+    public void TransferZipKeepsOneEntryNamedDefaultName()
+    {
+        byte[] data = TransferLogic.GetByteFromUTF8String("{\"UserInfoDaogold\":4321}");
+        Assert.Equal(data, TransferLogic.UnZipFromBytes(TransferLogic.ZipFromBytes(data)));
+        Assert.Equal(data, TransferLogic.GetByteFromBase64String(TransferLogic.GetBase64StringFromByte(data)));
+        Assert.Empty(TransferLogic.UnZipFromBytes(TransferLogic.ZipFromBytes(new byte[0])));
+        Assert.Throws<System.ArgumentException>(() => TransferLogic.UnZipFromBytes(TransferLogic.ZipFromBytes(data, "other")));
+    }
+
+    [Fact]
+    public void BackupKeyIsTheHexHmacSha256OfTheUser()
+    {
+        Assert.Equal("f7bc83f430538424b13298e6aa6fb143ef4d59a14946175997479dbc2d1a3cd8",
+            BackUpManager.calcMd5("The quick brown fox jumps over the lazy dog", "key"));
+    }
+}
