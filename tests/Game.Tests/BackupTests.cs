@@ -27,6 +27,33 @@ public class BackupTests
             + "click OkButton\nclick ScreenTop/ButtonTransfer\nclick ButtonTo\nclick ConfirmTransferTo/ButtonTransfer\nwait 3\nshow");
     }
 
+    /// <summary>Signs both data folders in to Play Games as one new user sharing one saved-games folder.</summary>
+    static void SameUser(GameRun first, GameRun second)
+    {
+        string user = System.Guid.NewGuid().ToString("N");
+        foreach (var game in new[] { first, second })
+        {
+            game.Environment["GPG_USER"] = user;
+            game.Environment["GPG_SAVE_DIR"] = Path.Combine(first.DataDir, "gpg");
+        }
+    }
+
+    static string SavedGames(GameRun game)
+    {
+        string folder = Path.Combine(game.Environment["GPG_SAVE_DIR"], game.Environment["GPG_USER"]);
+        return string.Join(" ", Directory.GetFiles(folder).Select(f => Path.GetFileName(f) + ":" + new FileInfo(f).Length).Order());
+    }
+
+    const string BackUpToggle = "click ScreenTopStart\nwait 3\nclick ButtonMenu\nclick ButtonBackUp\nclick Toggle\nwait 1\nshow";
+    const string Restore = "click BackUpButton\nclick PopUpCommonYesOff\nwait 3\nshow\nclick OkButton";
+
+    /// <summary>Turns the cloud backup on, then enters the map again, where the daily backup runs.</summary>
+    static void BackUp(GameRun game)
+    {
+        game.Run(BackUpToggle);
+        game.Run("click ScreenTopStart\nwait 5");
+    }
+
     static string TransferIn(GameRun game, string id, string password)
     {
         return game.Run("click ScreenTop/ButtonTransfer\nclick ButtonFrom\ntype " + id + "\nclick ButtonOk\ntype " + password
@@ -43,6 +70,7 @@ public class BackupTests
         foreach (var game in new[] { first, second })
         {
             game.PlayedSave();
+            game.Run("click ScreenTopStart\nwait 3");
             game.Run("click ScreenTopStart\nwait 3");
             game.Sql(Pref, "insert or replace into StringPref(key, value) values ('UserInfoDaouserId', '" + id + "')");
         }
