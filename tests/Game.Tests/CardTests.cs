@@ -235,8 +235,10 @@ public class CardTests
     {
         using var game = Save(leader, sacrifice);
         string output = game.Run(ToTeam + "click Button2Strengthen\nwait 1\ndrag Icon6/PartIconOnHand Leader/PartLeaderImage\nwait 1\n"
-            + "drag Icon7/PartIconOnHand Sacrifice1/PartDeleteIcon\nwait 1\nshow");
+            + "drag Icon7/PartIconOnHand Sacrifice1/PartDeleteIcon\nwait 1\nshow\nclick PartOkButton\nwait 1\nshow");
         Assert.Contains(shown, output);
+        Assert.Contains("Confirm: ConfirmTeamLackOfMoney", output); // no gold
+        Assert.Equal("7", game.Sql("EnglishRPGDynamic.bytes", "select count(*) from CardOnHand"));
     }
 
     [Theory]
@@ -343,14 +345,15 @@ public class CardTests
     }
 
     [Fact]
-    public void DeckSlotsSwapAndOtherDecksMayBeLeftEmpty()
+    public void DeckSlotsSwapOtherDecksMayBeLeftEmptyAndAnEmptyNameIsNamed()
     {
         using var game = Save();
         string output = game.Run(ToTeam + "click Button1Edit\nwait 1\ndrag Ally1/PartAlliesCard Ally3/PartAlliesCard\nwait 1\n"
             + "click Navi/ButtonNext\nwait 1\ndrag Icon2/PartIconOnHand Ally1/PartAlliesCard\nwait 1\ndrag Ally1/PartAlliesCard ColliderDown\nwait 1\n"
-            + "drag Icon4/PartIconOnHand Ally2/PartAlliesCard\nwait 1\nshow");
+            + "drag Icon4/PartIconOnHand Ally2/PartAlliesCard\nwait 1\nshow\nclick TextDeckName\nwait 1\ntype\nclick ButtonOk\nwait 1");
         Assert.DoesNotContain("ConfirmNeedLeader", output);
         Assert.Contains("TextDeckName: デッキ名2", output);
+        Assert.Equal("名無し", game.Sql("EnglishRPGPref.bytes", "select value from StringPref where key = 'PK_DN1'"));
         Assert.Equal("3|2|1|4|5|0|4|1", game.Sql("EnglishRPGPref.bytes",
             "select group_concat(value, '|') from (select value from IntPref where key like 'DECK_0_%' or key like 'DECK_1_%' or key = 'PREF_KEY_NOW_DECKID' order by key)"));
     }
