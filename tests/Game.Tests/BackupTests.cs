@@ -61,6 +61,50 @@ public class BackupTests
     }
 
     [Fact]
+    public void J72_BackupIsTurnedOnAndTheMapSavesItOnceADay()
+    {
+        using var game = new GameRun();
+        SameUser(game, game);
+        game.PlayedSave();
+        game.Environment["GPG_SIGNIN_FAIL"] = "1";
+        Assert.Contains("Title: アカウントの認証に失敗しました。", game.Run(BackUpToggle));
+        Assert.Equal("", IntPref(game, "PREF_KEY_NEED_GPGS"));
+
+        game.Environment.Remove("GPG_SIGNIN_FAIL");
+        game.Run(BackUpToggle);
+        Assert.Equal("1", IntPref(game, "PREF_KEY_NEED_GPGS"));
+        string output = game.Run("click ScreenTopStart\nwait 5\nclick ButtonMenu\nclick ButtonBackUp\nshow");
+        string today = System.DateTime.Now.ToString("yyyyMMdd");
+        Assert.Contains("PopUp: PopUpMenuBackUp\n  Date: " + today, output);
+        Assert.Equal(today, IntPref(game, "PK_BACKUP_DATE"));
+        Assert.Matches("^dbdata_1_0:[0-9]+ prefdata1:[0-9]+$", SavedGames(game));
+        string folder = Path.Combine(game.Environment["GPG_SAVE_DIR"], game.Environment["GPG_USER"]);
+        Assert.Contains("\"UserInfoDaouserId\":\"" + UserId(game) + "\"",
+            TransferLogic.GetUTF8StringFromByte(TransferLogic.UnZipFromBytes(File.ReadAllBytes(Path.Combine(folder, "prefdata1")))));
+        Assert.StartsWith("SQLite format 3", TransferLogic.GetUTF8StringFromByte(TransferLogic.UnZipFromBytes(File.ReadAllBytes(Path.Combine(folder, "dbdata_1_0")))));
+    }
+
+    [Fact]
+    public void J73_ASecondDeviceRestoresTheBackup()
+    {
+        using var first = new GameRun();
+        using var second = new GameRun();
+        first.PlayedSave();
+        SameUser(first, second);
+        Assert.Contains("Note: バックアップデータ存在しません。", second.Run(Restore));
+
+        first.Sql(Pref, "insert or replace into IntPref(key, value) values ('UserInfoDaogold', 4321)");
+        first.Sql(Dynamic, "insert into CardOnHand(cardId, level, ex, exceedLimit, locked) values (21, 7, 0, 0, 0)");
+        BackUp(first);
+        string output = second.Run(Restore);
+        Assert.Contains("Title: データのロードに成功しました。\n  Note: いったんアプリを終了します。\\n今後とも宜しく願いします！", output);
+        Assert.Contains("[Log] Quit", output);
+        Assert.Equal(UserId(first), UserId(second));
+        Assert.Equal("4321", IntPref(second, "UserInfoDaogold"));
+        Assert.Equal("9999|1\n49|1\n112|1\n133|1\n146|1\n21|7", second.Sql(Dynamic, "select cardId, level from CardOnHand order by id"));
+    }
+
+    [Fact]
     public void J74_ASecondDeviceTakesOverAndTheFirstIsBlocked()
     {
         using var first = new GameRun();
@@ -144,6 +188,27 @@ public class BackupTests
         TransferIn(to, id, password);
         Assert.Contains("Confirm: ConfirmTransferAlready", from.Run("click ScreenTopStart\nwait 2\nshow"));
         Assert.Contains("Title: 既に引継が行われてます", TransferIn(to, id, password));
+    }
+
+    [Fact]
+    public void BackupIsSavedInPaddedChunksAndTheOlderBackupIsDeleted()
+    {
+        using var first = new GameRun();
+        using var second = new GameRun();
+        first.PlayedSave();
+        SameUser(first, second);
+        first.Sql(Dynamic, "create table Filler(b blob); insert into Filler values (randomblob(800000))");
+        string filler = "select length(b), hex(substr(b, 799901, 100)) from Filler";
+        string expected = first.Sql(Dynamic, filler);
+        BackUp(first);
+        Assert.Matches("^dbdata_1_0:524288 dbdata_1_1:524288 prefdata1:[0-9]+$", SavedGames(first));
+
+        first.Sql(Pref, "update IntPref set value = 0 where key = 'PK_BACKUP_DATE'");
+        first.Run("click ScreenTopStart\nwait 5");
+        Assert.Matches("^dbdata_2_0:524288 dbdata_2_1:524288 prefdata2:[0-9]+$", SavedGames(first));
+
+        Assert.Contains("Title: データのロードに成功しました。", second.Run(Restore));
+        Assert.Equal(expected, second.Sql(Dynamic, filler));
     }
 
     [Fact]
