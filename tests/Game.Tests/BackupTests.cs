@@ -191,7 +191,7 @@ public class BackupTests
     }
 
     [Fact]
-    public void BackupIsSavedInPaddedChunksAndTheOlderBackupIsDeleted()
+    public void BackupIsSavedOnceADayInPaddedChunksAndTheOlderBackupIsDeleted()
     {
         using var first = new GameRun();
         using var second = new GameRun();
@@ -201,6 +201,7 @@ public class BackupTests
         string filler = "select length(b), hex(substr(b, 799901, 100)) from Filler";
         string expected = first.Sql(Dynamic, filler);
         BackUp(first);
+        first.Run("click ScreenTopStart\nwait 5");
         Assert.Matches("^dbdata_1_0:524288 dbdata_1_1:524288 prefdata1:[0-9]+$", SavedGames(first));
 
         first.Sql(Pref, "update IntPref set value = 0 where key = 'PK_BACKUP_DATE'");
