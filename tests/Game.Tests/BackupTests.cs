@@ -33,14 +33,14 @@ public class BackupTests
         string user = System.Guid.NewGuid().ToString("N");
         foreach (var game in new[] { first, second })
         {
-            game.Environment["GPG_USER"] = user;
-            game.Environment["GPG_SAVE_DIR"] = Path.Combine(first.DataDir, "gpg");
+            game.Settings["GPG_USER"] = user;
+            game.Settings["GPG_SAVE_DIR"] = Path.Combine(first.DataDir, "gpg");
         }
     }
 
     static string SavedGames(GameRun game)
     {
-        string folder = Path.Combine(game.Environment["GPG_SAVE_DIR"], game.Environment["GPG_USER"]);
+        string folder = Path.Combine(game.Settings["GPG_SAVE_DIR"], game.Settings["GPG_USER"]);
         return string.Join(" ", Directory.GetFiles(folder).Select(f => Path.GetFileName(f) + ":" + new FileInfo(f).Length).Order());
     }
 
