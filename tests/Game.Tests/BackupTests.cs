@@ -66,11 +66,11 @@ public class BackupTests
         using var game = new GameRun();
         SameUser(game, game);
         game.PlayedSave();
-        game.Environment["GPG_SIGNIN_FAIL"] = "1";
+        game.Settings["GPG_SIGNIN_FAIL"] = "1";
         Assert.Contains("Title: アカウントの認証に失敗しました。", game.Run(BackUpToggle));
         Assert.Equal("", IntPref(game, "PREF_KEY_NEED_GPGS"));
 
-        game.Environment.Remove("GPG_SIGNIN_FAIL");
+        game.Settings.Remove("GPG_SIGNIN_FAIL");
         game.Run(BackUpToggle);
         Assert.Equal("1", IntPref(game, "PREF_KEY_NEED_GPGS"));
         string output = game.Run("click ScreenTopStart\nwait 5\nclick ButtonMenu\nclick ButtonBackUp\nshow");
@@ -78,7 +78,7 @@ public class BackupTests
         Assert.Contains("PopUp: PopUpMenuBackUp\n  Date: " + today, output);
         Assert.Equal(today, IntPref(game, "PK_BACKUP_DATE"));
         Assert.Matches("^dbdata_1_0:[0-9]+ prefdata1:[0-9]+$", SavedGames(game));
-        string folder = Path.Combine(game.Environment["GPG_SAVE_DIR"], game.Environment["GPG_USER"]);
+        string folder = Path.Combine(game.Settings["GPG_SAVE_DIR"], game.Settings["GPG_USER"]);
         Assert.Contains("\"UserInfoDaouserId\":\"" + UserId(game) + "\"",
             TransferLogic.GetUTF8StringFromByte(TransferLogic.UnZipFromBytes(File.ReadAllBytes(Path.Combine(folder, "prefdata1")))));
         Assert.StartsWith("SQLite format 3", TransferLogic.GetUTF8StringFromByte(TransferLogic.UnZipFromBytes(File.ReadAllBytes(Path.Combine(folder, "dbdata_1_0")))));
