@@ -109,7 +109,7 @@ public class BackUpManager
 		var param = new Dictionary<string, string>();
 		param.Add("userId", UserInfoDao.GetInst().userId);
 		param.Add("deviceId", deviceId.ToString());
-		SingletonMonoBehaviour<NetWorkManager>.Instance.Post("https://app-server.example/CheckActive", param, (success, result) =>
+		SingletonMonoBehaviour<NetWorkManager>.Instance.Post("https://app-server.example/ChangeActive", param, (success, result) =>
 		{
 			if (success)
 			{
