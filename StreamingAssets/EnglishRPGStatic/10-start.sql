@@ -46,6 +46,11 @@ INSERT INTO CardLevel VALUES (17, 160);
 INSERT INTO CardLevel VALUES (18, 170);
 INSERT INTO CardLevel VALUES (19, 180);
 INSERT INTO CardLevel VALUES (20, 190);
+INSERT INTO CardLevel VALUES (21, 200);
+INSERT INTO CardLevel VALUES (22, 210);
+INSERT INTO CardLevel VALUES (23, 220);
+INSERT INTO CardLevel VALUES (24, 230);
+INSERT INTO CardLevel VALUES (25, 240);
 
 -- PlayerLevel: ap (stamina), ex (to the next level), dc (deck cost), fr (friends).
 INSERT INTO PlayerLevel VALUES (1, 20, 30, 30, 5);

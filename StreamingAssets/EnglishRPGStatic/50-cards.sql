@@ -27,3 +27,8 @@ INSERT INTO CardShop VALUES (7004, 7005, 10, 0, 5);
 INSERT INTO Card VALUES (7006, 'ひみつのゆる', -2, 0, 0, 1, 1, 1, 2, 2, 0, 4, 200, 30, 600, 90, 10, 0, '', 0, 100, 20, 2, 1, 'どこかにいるゆる。', 'Somewhere out there.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO Card VALUES (7007, 'ふくびきのゆる', -4, 0, 0, 1, 1, 2, 2, 2, 0, 4, 200, 30, 600, 90, 10, 0, '', 0, 100, 20, 2, 1, '福引きで会えるゆる。', 'Won in a lottery.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO Card VALUES (7008, 'いろちがいドラゴン', -9, 0, 0, 2, 2, 1, 2, 4, 0, 8, 300, 60, 900, 180, 10, 0, '', 0, 300, 30, 2, 1, '色のちがうドラゴン。', 'A dragon of another colour.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+
+-- The library pages by province (areas with hasLibrary, provinces with a local gacha): a card of province 2
+-- (stage 2201) and one of province 11 (stage 2301); they are also what those provinces' local gacha gives.
+INSERT INTO Card VALUES (7009, 'かしのみ', 2201, 0, 0, 1, 1, 1, 1, 1, 0, 2, 90, 16, 270, 48, 10, 0, '', 0, 50, 10, 2, 1, 'かしの木の実。', 'An acorn.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+INSERT INTO Card VALUES (7010, 'あしぶえ', 2301, 0, 0, 1, 1, 2, 1, 1, 0, 2, 90, 16, 270, 48, 10, 0, '', 0, 50, 10, 2, 1, 'あしの笛。', 'A reed pipe.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
