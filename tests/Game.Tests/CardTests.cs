@@ -158,11 +158,14 @@ public class CardTests
     }
 
     [Fact]
-    public void CardDetailLocksTheCardAndWalksTheList()
+    public void CardDetailLocksTheCardWalksTheListAndReadsItInEnglish()
     {
         using var game = Save("7001");
         string output = game.Run(ToTeam + "click Button1Edit\nwait 1\nclick Icon6/PartIconOnHand\nwait 1\nshow\n"
-            + "click ButtonLock\nclick ButtonNext\nwait 1\nshow\nclick ButtonBack\nclick ButtonBack\nwait 1\nshow");
+            + "click ButtonLock\nclick ButtonNext\nwait 1\nshow\nclick ButtonBack\nclick ButtonBack\nwait 1\nshow\n"
+            + "click ButtonEnglish\nwait 1\nclick AnchorPartCard\nwait 1\nshow");
+        Assert.Contains("[Log] [TTS] Always sleepy.", output);
+        Assert.Contains("Tweet: Always sleepy.\nConfirm: ConfirmCardBig", output);
         Assert.Contains("PopUp: PopUpCharactorDetail\n  Name: ちびドラゴン\n  Cost: 5\n  Level: 1/10\n  Next: 10\n  Form: 1/2", output);
         Assert.Contains("Name: ルーキー", output);
         Assert.Contains("Name: ねむりびと", output.Substring(output.IndexOf("> click ButtonBack")));
