@@ -139,7 +139,10 @@ namespace UnityEngine
                     return null;
                 case "com.ixdalix.plugin.EasyNotificationUtil.cancel":
                 case "com.ixdalix.plugin.EasyNotificationUtil.delete":
-                    Notifications.RemoveAll(n => n.Code == (int)args[1]);
+                    if (Notifications.RemoveAll(n => n.Code == (int)args[1]) > 0)
+                    {
+                        Debug.Log("[Android] " + member + " " + args[1]);
+                    }
                     return null;
                 case "com.ixdalix.plugin.EasyNotificationUtil.deleteAll":
                     Notifications.Clear();
@@ -148,6 +151,12 @@ namespace UnityEngine
                     return -1;
                 case "com.ixdalix.plugin.EasyStudyplusUtil.initialize":
                     Debug.Log("[Android] Studyplus initialize");
+                    // The connect succeeds; the plug-in answers the object EasyStudyplusManager (UnitySendMessage).
+                    GameObject manager = GameObject.Find("EasyStudyplusManager");
+                    if (manager != null)
+                    {
+                        manager.SendMessage("OnNotifyCode", "studyplusDidConnect", SendMessageOptions.DontRequireReceiver);
+                    }
                     return null;
                 case "com.ixdalix.plugin.EasyStudyplusUtil.post":
                     Debug.Log("[Android] Studyplus post: " + args[1] + " (" + args[2] + ", " + args[3] + " s)");
