@@ -115,7 +115,7 @@ public class MenuTests
         Assert.Contains("[TTS] Water Water Water Water This is sample for text to speech function.\n", output);
         Assert.Contains("Confirm: ConfirmSelectTTSEngine\n  Text: Device TTS\n", output);
         Assert.Contains("[TTS] initialize en-AU local.device.tts", output);
-        Assert.Equal("0|2", game.Sql(Pref, "select group_concat(value, '|') from IntPref where key in ('TTS_ENABLE', 'TTS_LANG')"));
+        Assert.Equal("0|2", game.Sql(Pref, "select group_concat(value, '|') from (select value from IntPref where key in ('TTS_ENABLE', 'TTS_LANG') order by key)"));
         Assert.Equal("0.5|1.0", game.Sql(Pref, "select group_concat(value, '|') from (select value from FloatPref where key in ('TTS_VOLUME', 'TTS_SPEED') order by key desc)"));
         Assert.Equal("local.device.tts", Get(game, "StringPref", "PREF_SELECTING_TTS_ENGINE_PKG"));
 
@@ -204,7 +204,12 @@ public class MenuTests
         Assert.Equal("600\n200", game.Sql("EnglishRPGDynamic.bytes", "select presentAmount from Present order by id"));
     }
 
-    static int SecondsToJstMidnight() => (int)(DateTime.UtcNow.AddHours(9).Date.AddSeconds(86399) - DateTime.UtcNow.AddHours(9)).TotalSeconds;
+    /// <summary>Seconds from now to 23:59:59 Japan time, as MyNotificationManager counts them.</summary>
+    static int SecondsToJstMidnight()
+    {
+        DateTime now = DateTime.UtcNow.AddHours(9);
+        return (int)(now.Date.AddSeconds(86399) - now).TotalSeconds;
+    }
 
     static int Delay(string output, int code)
     {
@@ -219,11 +224,12 @@ public class MenuTests
         using var game = PlayedToday();
         Ints(game, ("UserInfoDaonowAp", 10), ("SettingNotification3", 1), ("SettingNotification4", 2));
         Strings(game, ("RecoverAp.timestamp", "99999999999"));
+        int before = SecondsToJstMidnight();
         string output = Run(game, Map + "pause true\npause false");
-        int midnight = SecondsToJstMidnight();
+        int after = SecondsToJstMidnight();
         Assert.Equal(3000, Delay(output, 1));
-        Assert.InRange(Delay(output, 3), midnight - 30, midnight);
-        Assert.InRange(Delay(output, 4), Math.Max(midnight - 7230, 0), Math.Max(midnight - 7200, 0));
+        Assert.InRange(Delay(output, 3), after, before);
+        Assert.InRange(Delay(output, 4), Math.Max(after - 7200, 0), Math.Max(before - 7200, 0));
         Assert.Contains("[Android] notify 5 in 79200 s: 英語物語で成績が上がった人は結構いるよ！\n[Log] [Android] notify 6 in 169200 s: 復習すべき問題が0問あるよ！\n"
             + "[Log] [Android] notify 7 in 255600 s: 成績表が届いてるよ！\n", output);
         Assert.Contains("[Android] notify 10 in 860400 s: 久々に英語にふれてみない？", output);
