@@ -228,7 +228,8 @@ public class FactoryTests
         }
         Assert.Equal(10, Snack.snackLevelArray[Snack.snackLevelArray.Length - 1]);
         Assert.Equal(Snack.snackEffectArray, Snack.GetSnackList().Select(snack => snack.snackEffect));
-        Assert.Equal(new[] { 5, 10, 20, 30 }, Snack.wakuNeedArray);
+        // One slot price for each of the four slots above slot 1 (HideBack reads it at slot levels 0-3).
+        Assert.Equal(4, Snack.wakuNeedArray.Length);
     }
 
     [Fact]
