@@ -5,7 +5,7 @@ INSERT INTO Province VALUES (1, 1, 1, 0, 'Maple Town', 'かえで町', 0, 0, 0, 
 
 -- Stage 9999 is the opening battle; stages 1-5 are province 1, turns 1-5, each needing the one before.
 -- boss: [[cardId, level, hpMul, strMul]]; enemy: a list of groups of such entries.
-INSERT INTO Stage VALUES (9999, 0, 0, 'Opening', 'はじまり', 1, 0, 0, 0, 0, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[21,1,1,1]]', '[[[1,1,1,1]]]', 0, 0, 0, 0, 10);
+INSERT INTO Stage VALUES (9999, 0, 0, 'Opening', 'はじまり', 1, 0, 0, 0, 0, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[1000,1,1,1]]', '[[[1,1,1,1]]]', 100, 10, 0, 0, 10);
 INSERT INTO Stage VALUES (1, 1, 1, 'Maple Road 1', 'かえで道 1', 1, 3, 0, 0, 0, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[1,2,1,1]]', '[[[2,1,1,1]],[[3,1,1,1]]]', 100, 10, 0, 0, 10);
 INSERT INTO Stage VALUES (2, 1, 2, 'Maple Road 2', 'かえで道 2', 1, 3, 0, 0, 0, 1, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 2, '[[2,3,1,1]]', '[[[1,1,1,1]],[[3,1,1,1]]]', 120, 12, 0, 0, 10);
 INSERT INTO Stage VALUES (3, 1, 3, 'Maple Road 3', 'かえで道 3', 1, 4, 0, 0, 0, 2, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 2, '[[3,3,1,1]]', '[[[1,2,1,1],[2,2,1,1]],[[3,2,1,1]]]', 140, 14, 0, 0, 10);

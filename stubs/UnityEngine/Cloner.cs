@@ -157,7 +157,16 @@ namespace UnityEngine
                 {
                     if (IsSerializedField(f))
                     {
-                        f.SetValue(target, CloneValue(f.GetValue(source), map, depth));
+                        object value = CloneValue(f.GetValue(source), map, depth);
+                        // Unity never leaves a serialized field of a [Serializable] class null: the copy gets a new one.
+                        if (value == null && depth < MaxDepth && f.FieldType.IsClass && !f.FieldType.IsArray && !f.FieldType.IsGenericType
+                            && f.FieldType.IsDefined(typeof(SerializableAttribute), false) && f.FieldType.Assembly != typeof(object).Assembly
+                            && f.FieldType.Assembly != typeof(Object).Assembly)
+                        {
+                            value = CreateInstance(f.FieldType);
+                            CopyFields(value, value, map, depth + 1);
+                        }
+                        f.SetValue(target, value);
                     }
                 }
             }
