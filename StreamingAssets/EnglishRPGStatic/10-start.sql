@@ -1,7 +1,7 @@
 
 -- Area 1 and province 1 (open from the start; uraCardId set so ProvinceDao.GetHasUra finds a row).
 INSERT INTO Area VALUES (1, 'Green Plains', 'みどり平原', 0, 0, 0, 0, 0, 1);
-INSERT INTO Province VALUES (1, 1, 1, 0, 'Maple Town', 'かえで町', 0, 0, 0, 0, 0, 153, 0, 0, 0, 0, 1);
+INSERT INTO Province VALUES (1, 1, 1, 0, 'Maple Town', 'かえで町', 0, 0, 0, 0, 0, 153, 1, 0, 0, 0, 1);
 
 -- Stage 9999 is the opening battle; stages 1-5 are province 1, turns 1-5, each needing the one before.
 -- boss: [[cardId, level, hpMul, strMul]]; enemy: a list of groups of such entries.
@@ -53,10 +53,10 @@ INSERT INTO PlayerLevel VALUES (2, 21, 50, 32, 5);
 INSERT INTO PlayerLevel VALUES (3, 22, 80, 34, 6);
 
 -- The opening stories (ScreenOpening2 plays 736 and 737).
-INSERT INTO Story VALUES (1, 736, 'Narration', '', 'StoryBack1', 'ある日、町に小さな冒険者がやってきた。', 'One day, a small adventurer came to town.', '', '');
-INSERT INTO Story VALUES (2, 736, 'Narration', '', 'StoryBack1', '英語の力で仲間と進もう。', 'Go on with friends by the power of English.', '', '');
-INSERT INTO Story VALUES (3, 737, 'Narration', '', 'StoryBack1', '道の先で何かが待っている。', 'Something waits down the road.', '', '');
-INSERT INTO Story VALUES (4, 737, 'Narration', '', 'StoryBack1', 'さあ、出発だ。', 'Now, let us go.', '', '');
+INSERT INTO Story VALUES (1, 736, 'Narration', NULL, 'StoryBack1', 'ある日、町に小さな冒険者がやってきた。', 'One day, a small adventurer came to town.', '', '');
+INSERT INTO Story VALUES (2, 736, 'Narration', NULL, 'StoryBack1', '英語の力で仲間と進もう。', 'Go on with friends by the power of English.', '', '');
+INSERT INTO Story VALUES (3, 737, 'Narration', NULL, 'StoryBack1', '道の先で何かが待っている。', 'Something waits down the road.', '', '');
+INSERT INTO Story VALUES (4, 737, 'Narration', NULL, 'StoryBack1', 'さあ、出発だ。', 'Now, let us go.', '', '');
 
 -- Tweets for the stages (Stage.tweetId = Tweet.type).
 INSERT INTO Tweet VALUES (1, 'normal', 'いい天気だね。');
