@@ -1,8 +1,9 @@
 -- First run and opening (J4, J5). Ids 1000-1999.
 
--- The opening boss of stage 9999: one hit point, so the first right answer wins; it hits every ally every
--- turn (attackInterval 1, attackType 9) for 63-77, so no ally falls to one miss and all fall by the third.
-INSERT INTO Card VALUES (1000, 'はじまりの番人', 0, 0, 0, 1, 1, 7, 1, 1, 0, 1, 3, 140, 3, 140, 10, 0, '', 0, 0, 10, 1, 9, '町の入口の番人。', 'The keeper of the town gate.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+-- The opening boss of stage 9999: three hit points, so the first right answer wins; it hits every ally every
+-- turn (attackInterval 1, attackType 9) for 54-66 (str 120 / 2 * 0.9-1.1), so the starter deck (90-150 hp)
+-- keeps an ally after two misses and falls at the third.
+INSERT INTO Card VALUES (1000, 'はじまりの番人', 0, 0, 0, 1, 1, 7, 1, 1, 0, 1, 3, 120, 3, 120, 10, 0, '', 0, 10, 10, 1, 9, '町の入口の番人。', 'The keeper of the town gate.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 
 -- Words at levels 2-8 (WordLevelSetting 1-7 + 1), forms 1 (je) and 2 (ej): the level chosen at the first
 -- setting and the one below it must have words (the loading screen and the question window read them).

@@ -1,0 +1,228 @@
+// J3 content download, J4 first-run setup, J5 opening battle, J7 repair; the level lowering of the opening.
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class FirstRunTests
+{
+    // From a fresh save to the first question of the opening (story skipped, level 'level').
+    static string ToOpening(int level) => "click ScreenTopStart\nclick ButtonStart\nwait 3\nclick SkipStoryButton\nclick Level" + level + "\nwait 5\n"
+        + "click OkButton\nwait 1\nclick OkButton\nwait 1\nclick Tap\nwait 1\n" + Genre + "click OkButton\nwait 2";
+
+    const string Genre = "click Genre1/PartGenre/PartGenruBack\nwait 2\n";
+
+    [Fact]
+    public void ContentDownloadsAndAFailedDownloadIsRetriedAfterClearingTheCache()
+    {
+        using var game = new GameRun();
+        string output = game.Run("click ScreenTopStart\nclick ButtonStart\nwait 3\nshow");
+        Assert.Contains("Screen: ScreenFirstSlide", output);
+        Assert.Contains("Confirm: ConfirmFirstSetting", output);
+        Assert.Equal(51, SpriteFiles(game).Length);
+        Assert.True(File.Exists(Path.Combine(game.DataDir, "files/sprite/storyback/scenebackend")));
+
+        // A lost marker queues its zip again; with the server down the download fails.
+        File.Delete(Path.Combine(game.DataDir, "files/sprite/card/card41"));
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        game.ServerUrl = "http://127.0.0.1:" + port;
+        using var host = new HostSession(game);
+        output = host.Send("click ScreenTopStart\nclick ButtonStart\nwait 2\nshow\nclick ButtonDelete");
+        Assert.Contains("Confirm: ConfirmFailDownLoadAll", output);
+        Assert.Empty(SpriteFiles(game));
+
+        var server = new GameServer.Server();
+        server.Start(port);
+        try
+        {
+            output = host.Send("click PopUpCommonYesOff\nwait 3\nshow");
+        }
+        finally
+        {
+            server.Stop();
+        }
+        Assert.Contains("Confirm: ConfirmFirstSetting", output);
+        Assert.Equal(51, SpriteFiles(game).Length);
+    }
+
+    [Fact]
+    public void FirstRunSetupShowsTheSlidesAndStoresTheChosenLevel()
+    {
+        using var game = new GameRun();
+        // Next on the last slide before the download ends stays there and shows how far it is; after it, Next ends the slides.
+        string output = game.Run("click ScreenTopStart\nshow\nclick ButtonStart\nclick Next\nclick Next\nclick Next\nclick Back\n"
+            + "click Next\nclick Next\nclick Next\nshow\nwait 2\nshow\nclick Next\nwait 1\nclick ShowStoryButton\nshow\nclick Level7\nwait 5\nshow");
+        Assert.Contains("Confirm: ConfirmNeedRepair", output);
+        Assert.Matches("Screen: ScreenFirstSlide\n  PercentText: 素材をダウンロード中... [1-9][0-9]?\\.[0-9]%\n>", output);
+        Assert.Contains("PercentText: ダウンロードは完了しました。", output);
+        Assert.Contains("On Finish Slide !", output);
+        Assert.Contains("Confirm: ConfirmFirstSetting", output);
+        Assert.Contains("Screen: ScreenFirstWordLevelSetting", output);
+        Assert.Contains("Screen: ScreenOpening2", output);
+        Assert.Equal("CATEGORY_SETTING_ANTO|1\nCATEGORY_SETTING_ENDE|1\nCATEGORY_SETTING_SYNO|1\nGrammerLevelSetting|7\nPRE_KEY_DONE_LEVELSETTING|1\n"
+            + "PRE_KEY_DONE_SLIDESHOW|1\nStoryLanguageSetting|1\nStorySetting|0\nWordLevelSetting|7",
+            game.Sql("EnglishRPGPref.bytes", "select key, value from IntPref where key in ('CATEGORY_SETTING_ANTO', 'CATEGORY_SETTING_ENDE', "
+                + "'CATEGORY_SETTING_SYNO', 'GrammerLevelSetting', 'PRE_KEY_DONE_LEVELSETTING', 'PRE_KEY_DONE_SLIDESHOW', 'StoryLanguageSetting', "
+                + "'StorySetting', 'WordLevelSetting') order by key"));
+    }
+
+    [Fact]
+    public void OpeningWonGrantsTheStageRewardsAndOpensTheMap()
+    {
+        using var game = new GameRun();
+        using var host = new HostSession(game);
+        host.Send(ToOpening(2));
+        string output = host.Answer(true) + host.Send("wait 8\nclick OkButton\nwait 3\nshow\nwait 2\nclick ButtonOk\nwait 2\nshow\n"
+            + "click ReviewStartButton\nwait 1\nshow\nclick ButtonOk\nwait 3\nshow");
+        Assert.Contains("Screen: ScreenTrophy\n  Percent: 100\n  NeedAp: 0\n  StageTitle: はじまり\n  GetEx: 12\n  GetGold: 100", output);
+        Assert.Contains("Screen: ScreenReviewList", output);
+        Assert.Contains("Confirm: ConfirmBonusAllCorrect", output);
+        Assert.Contains("Screen: ScreenQuest", output);
+        Assert.Equal("1|1", game.Sql("EnglishRPGDynamic.bytes", "select isClear, count(*) from StageState where stageId = 9999"));
+        // exp 10 * (1 + average English level 2 * 0.1)
+        Assert.Equal("1|100|12|2", game.Sql("EnglishRPGPref.bytes", "select (select value from IntPref where key = 'GameFlagDaodoneOpening'), "
+            + "(select value from IntPref where key = 'UserInfoDaogold'), (select value from IntPref where key = 'UserInfoDaonowEx'), "
+            + "(select value from IntPref where key = 'WordLevelSetting')"));
+    }
+
+    [Fact]
+    public void OpeningMissesLowerTheLevelsDownToZeroAndALossGoesBackToTheTitle()
+    {
+        using var game = new GameRun();
+        using var host = new HostSession(game);
+        host.Send(ToOpening(1));
+        host.Answer(false);
+        host.Send("wait 8");
+        Assert.Equal("0|0", Levels(game));
+        host.Send(Genre);
+        host.Answer(false);
+        host.Send("wait 8\n" + Genre);
+        host.Answer(false);
+        string output = host.Send("wait 10\nshow\nclick PopUpCommonNoOff\nwait 3\nshow");
+        Assert.Equal("0|0", Levels(game));
+        Assert.Contains("Confirm: ConfirmContinue", output);
+        Assert.EndsWith("Screen: ScreenTop\n  Version: Ver.100\n", output);
+        Assert.Equal("0", game.Sql("EnglishRPGPref.bytes", "select count(*) from IntPref where key = 'GameFlagDaodoneOpening' and value = 1"));
+    }
+
+    [Fact]
+    public void RepairOffersStartTransferAndBackupRestore()
+    {
+        using var game = new GameRun();
+        string output = game.Run("click ScreenTopStart\nshow\nclick ButtonTransfer\nshow\nclick ButtonClose\nclick ScreenTopStart\n"
+            + "click ButtonBackUp\nshow\nclick PopUpCommonYesOff\nwait 1\nclick ScreenTopStart\nclick ButtonStart\nwait 1\nshow");
+        Assert.Contains("Confirm: ConfirmNeedRepair", output);
+        Assert.Contains("Confirm: ConfirmTransferEnterId", output);
+        Assert.Contains("Confirm: ConfirmCommonYesNo\n  Title: バックアップから復元します。", output);
+        Assert.Contains("[GPG] sign-in", output);
+        Assert.Contains("Screen: ScreenFirstSlide", output);
+    }
+
+    // The levels after a miss, a pass or a time-over: each level above 0 goes down by one, a right answer keeps them.
+    [Theory]
+    [InlineData("pass", 0, 2, "0|1")]
+    [InlineData("timeover", 3, 0, "2|0")]
+    [InlineData("right", 3, 2, "3|2")]
+    public void OpeningLowersEachLevelAboveZeroOnAMissPassOrTimeOver(string answer, int word, int grammer, string levels)
+    {
+        using var game = new GameRun();
+        game.Run("wait 1");
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref(key, value) values ('PRE_KEY_DONE_SLIDESHOW', 1), "
+            + "('PRE_KEY_DONE_LEVELSETTING', 1), ('StorySetting', 2), ('WordLevelSetting', " + word + "), ('GrammerLevelSetting', " + grammer + ")");
+        using var host = new HostSession(game);
+        host.Send("click ScreenTopStart\nclick ButtonStart\nwait 5\nclick OkButton\nwait 1\nclick OkButton\nwait 1\nclick Tap\nwait 1\n"
+            + Genre + "click OkButton\nwait 2");
+        if (answer == "pass")
+        {
+            host.Send("click ButtonPass");
+        }
+        else if (answer == "timeover")
+        {
+            host.Send("wait 35");
+        }
+        else
+        {
+            host.Answer(true);
+        }
+        host.Send("wait 3");
+        Assert.Equal(levels, Levels(game));
+    }
+
+    static string Levels(GameRun game) => game.Sql("EnglishRPGPref.bytes",
+        "select (select value from IntPref where key = 'WordLevelSetting'), (select value from IntPref where key = 'GrammerLevelSetting')");
+
+    static string[] SpriteFiles(GameRun game)
+    {
+        string dir = Path.Combine(game.DataDir, "files/sprite");
+        return Directory.Exists(dir) ? Directory.GetFiles(dir, "*", SearchOption.AllDirectories) : new string[0];
+    }
+
+    /// <summary>The host kept running: each Send runs commands and returns what they printed.</summary>
+    sealed class HostSession : IDisposable
+    {
+        readonly GameRun game;
+        readonly Process process;
+        int marks;
+
+        public HostSession(GameRun game)
+        {
+            this.game = game;
+            var start = new ProcessStartInfo("dotnet")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                WorkingDirectory = AppContext.BaseDirectory,
+            };
+            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "host.dll"));
+            start.Environment["GAME_DATA_DIR"] = game.DataDir;
+            start.Environment["GAME_SERVER"] = game.ServerUrl;
+            process = Process.Start(start);
+            process.ErrorDataReceived += (s, e) => { };
+            process.BeginErrorReadLine();
+        }
+
+        public string Send(string commands)
+        {
+            string mark = "mark" + ++marks;
+            process.StandardInput.WriteLine(commands);
+            process.StandardInput.WriteLine(mark);
+            var output = new StringBuilder();
+            string line;
+            while ((line = process.StandardOutput.ReadLine()) != null && line != "unknown command: " + mark)
+            {
+                if (line != "> " + mark)
+                {
+                    output.Append(line).Append('\n');
+                }
+            }
+            return output.ToString();
+        }
+
+        /// <summary>Clicks the right (or a wrong) choice of the shown word or grammar question, found in the master data.</summary>
+        public string Answer(bool right)
+        {
+            string shown = Send("wait 3\nshow");
+            string question = Regex.Match(shown, "  Question: (.*)").Groups[1].Value.Replace("\\n", "").Trim();
+            var answers = game.Sql("EnglishRPGStatic.bytes", "select answer, answerJp from WordTest union all select answer, question from GrammerTest")
+                .Split('\n').Select(row => row.Split('|')).Where(row => row.Contains(question)).Select(row => row[0] == question ? row[1] : row[0]).ToList();
+            Assert.True(answers.Count > 0, shown);
+            var choices = Regex.Matches(shown, "  SelectionText: (.*)").Select(m => m.Groups[1].Value.Trim()).ToList();
+            int index = choices.FindIndex(c => answers.Contains(c) == right);
+            return shown + Send("click Selection" + (index + 1) + "/PartSelection/SelectionButton");
+        }
+
+        public void Dispose()
+        {
+            process.StandardInput.WriteLine("quit");
+            process.StandardInput.Close();
+            if (!process.WaitForExit(30000)) { process.Kill(true); }
+            process.Dispose();
+        }
+    }
+}
