@@ -8,8 +8,9 @@ using Xunit;
 
 public class FirstRunTests
 {
-    // From a fresh save to the first question of the opening (story skipped, level 'level').
-    static string ToOpening(int level) => "click ScreenTopStart\nclick ButtonStart\nwait 3\nclick SkipStoryButton\nclick Level" + level + "\nwait 5\n"
+    // From a fresh save to the first question of the opening at level 'level' (stories skipped, or read: the first is shown, then skipped).
+    static string ToOpening(int level, bool read = false) => "click ScreenTopStart\nclick ButtonStart\nwait 3\nclick "
+        + (read ? "ShowStoryButton" : "SkipStoryButton") + "\nclick Level" + level + "\nwait 5\n" + (read ? "show\nclick ButtonStorySkip\nwait 2\n" : "")
         + "click OkButton\nwait 1\nclick OkButton\nwait 1\nclick Tap\nwait 1\n" + Genre + "click OkButton\nwait 2";
 
     const string Genre = "click Genre1/PartGenre/PartGenruBack\nwait 2\n";
@@ -76,18 +77,21 @@ public class FirstRunTests
     {
         using var game = new GameRun();
         using var host = new HostSession(game);
-        host.Send(ToOpening(2));
-        string output = host.Answer(true) + host.Send("wait 8\nclick OkButton\nwait 3\nshow\nwait 2\nclick ButtonOk\nwait 2\nshow\n"
-            + "click ReviewStartButton\nwait 1\nshow\nclick ButtonOk\nwait 3\nshow");
+        string output = host.Send(ToOpening(2, true));
+        Assert.Contains("PopUp: PopUpStory\n  TextGJ: ある日、町に小さな冒険者がやってきた。", output);
+        output = host.Answer(true) + host.Send("wait 8\nclick OkButton\nwait 2\nshow\nclick ButtonStoryNext\nclick ButtonStoryNext\nclick ButtonStoryNext\n"
+            + "click ButtonStoryNext\nwait 3\nshow\nwait 2\nclick ButtonOk\nwait 2\nshow\nclick ReviewStartButton\nwait 1\nshow\nclick ButtonOk\nwait 3\nshow");
+        Assert.Contains("PopUp: PopUpStory\n  TextGJ: 道の先で何かが待っている。", output);
         Assert.Contains("Screen: ScreenTrophy\n  Percent: 100\n  NeedAp: 0\n  StageTitle: はじまり\n  GetEx: 12\n  GetGold: 100", output);
         Assert.Contains("Screen: ScreenReviewList", output);
         Assert.Contains("Confirm: ConfirmBonusAllCorrect", output);
         Assert.Contains("Screen: ScreenQuest", output);
         Assert.Equal("1|1", game.Sql("EnglishRPGDynamic.bytes", "select isClear, count(*) from StageState where stageId = 9999"));
         // exp 10 * (1 + average English level 2 * 0.1)
-        Assert.Equal("1|100|12|2", game.Sql("EnglishRPGPref.bytes", "select (select value from IntPref where key = 'GameFlagDaodoneOpening'), "
+        Assert.Equal("1|100|12|2|0|1|1", game.Sql("EnglishRPGPref.bytes", "select (select value from IntPref where key = 'GameFlagDaodoneOpening'), "
             + "(select value from IntPref where key = 'UserInfoDaogold'), (select value from IntPref where key = 'UserInfoDaonowEx'), "
-            + "(select value from IntPref where key = 'WordLevelSetting')"));
+            + "(select value from IntPref where key = 'WordLevelSetting'), (select value from IntPref where key = 'StorySetting'), "
+            + "(select value from IntPref where key = 'Story736'), (select value from IntPref where key = 'Story737')"));
     }
 
     [Fact]
