@@ -52,13 +52,14 @@ public class ShopTests
     public void J58_ChocolatePacksUnpaidGrantNothingAndAPaidPackAddsItsChocolate()
     {
         using var game = Save();
-        string unpaid = game.Run(ToShop + "show\nclick " + Pack6 + "\nwait 2\nshow");
+        string unpaid = game.Run(ToShop + "show\nclick " + Pack6 + "\nwait 2\nshow\nclick Close\nclick ButtonMapBack\nwait 1\nclick ButtonMenu\nclick ButtonShop\nwait 1\nshow");
         Assert.Contains("PopUp: PopUpShop\n  Title: チョコ15個+福引券10枚\n  Description: １回限定パック\n  Price: ¥120\n  Title: チョコ85個\n  Price: ¥1800\n"
             + "  Title: チョコ1個\n  Price: ¥100\n  Title: チョコ6個\n  Price: ¥300\n  Title: チョコ12個\n  Price: ¥500\n  Title: チョコ30個\n  Price: ¥1000\n"
             + "  NowPage: 1\n  LastPage: 2\n", Shown(unpaid, 1));
         Assert.Contains("[Billing] purchase cancelled: chocolate6", unpaid);
         Assert.DoesNotContain("Confirm:", Shown(unpaid, 2));
         Assert.Equal(0, Int(game, "UserInfoDaochocolate"));
+        Assert.Contains("PopUp: PopUpShop\n  Title: チョコ15個+福引券10枚\n", Shown(unpaid, 3));
 
         string paid = game.Run(ToShop + "click " + Pack6 + "\nwait 2\nshow", "--billing-paid", "chocolate6");
         Assert.EndsWith("Confirm: ConfirmBoughtChocolate\n  Title: チョコレートを6こ\n  Note: ご購入ありがとうございました！\n", Shown(paid, 1));
