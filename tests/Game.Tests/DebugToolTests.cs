@@ -27,8 +27,10 @@ public class DebugToolTests
         return @"\[Error\] System\." + type + string.Concat(frames.Select(frame => @"((?!\[Error\])[\s\S])*at " + frame.Replace(".", @"\.")));
     }
 
-    static readonly string[] Checkers = { "AreaDataCheck", "CardDataCheck", "CardLevelDataCheck",
-        "PlayerLevelDataCheck", "ProvinceDataCheck", "StoryDataCheck", "TweetDataCheck", "WordTestDataCheck", "GrammerTypeCheck" };
+    static readonly string[] Checkers = { "AreaDataCheck", "CardDataCheck", "CardLevelDataCheck", "CardShopDataCheck",
+        "CenterTestDataCheck", "GrammerSegementDataCheck", "PlayerLevelDataCheck", "ProvinceDataCheck", "StoryDataCheck",
+        "TweetDataCheck", "WordTestDataCheck", "GrammerTestCheck", "GrammerTypeCheck", "PronunciationSegmentCheck",
+        "PronunciationTestCheck", "WordDefinitionCheck" };
 
     [Fact]
     public void DebugMenuGrantsCurrencyChecksTheCardsAndInitWipesTheSave()
@@ -60,7 +62,7 @@ public class DebugToolTests
     }
 
     [Fact]
-    public void CheckersAndTheMonsterCheckerLogNoErrorOnTheShippedMasterData()
+    public void CheckersLogOnlyTheRuleBreaksOfTheShippedMasterData()
     {
         using var game = new GameRun();
         game.PlayedSave();
@@ -68,9 +70,25 @@ public class DebugToolTests
         foreach (var checker in Checkers.Append("StageDataCheck")) { tools.Add("--add"); tools.Add(checker); }
         string output = game.Run("wait 3", DebugScene("SceneBuilderDebug", tools.ToArray()));
         Assert.Contains("[Log] Stage Boss is okay!", output);
-        Assert.Contains("[Log] Card id is unique", output);
-        // The shipped stages open one after another (needId = the stage before), which this rule does not allow.
-        Assert.Equal(new[] { "[Error] Stage needId 1 doesn't exist at Stage id: 2" }, Errors(output));
+        Assert.Contains("[Log] Province Area is okay", output);
+        Assert.Equal(new[]
+        {
+            // A cookie-only shop row (CardShopDao lists a row under each nonzero price); the rule wants a chocolate price.
+            "[Error] Shop chocolate: 0 is not on definition at id: 7001",
+            // The rule wants the pronunciation test's word ids in 1-126; the shipped words are 6001-6008.
+            "[Error] Pronunciation sameId: 6002 should be 1~126 at testId: 6001",
+            "[Error] Pronunciation sameId: 6005 should be 1~126 at testId: 6001",
+            "[Error] Pronunciation sameId: 6006 should be 1~126 at testId: 6001",
+            "[Error] Pronunciation sameId: 6007 should be 1~126 at testId: 6001",
+            "[Error] Pronunciation sameId: 6006 should be 1~126 at testId: 6005",
+            "[Error] Pronunciation sameId: 6001 should be 1~126 at testId: 6005",
+            "[Error] Pronunciation sameId: 6002 should be 1~126 at testId: 6005",
+            "[Error] Pronunciation sameId: 6003 should be 1~126 at testId: 6005",
+            // The stages open one after another (StageStateDao.IsOpen: needId = the stage before), which the rule does
+            // not allow; the monthly, weekly and event stages have no turn (0).
+            "[Error] Stage needId 1 doesn't exist at Stage id: 2",
+            "[Error] Stage Turn: 0 is not on defintion at id: 57",
+        }, Errors(output));
     }
 
     [Fact]
