@@ -38,12 +38,14 @@ public class DebugToolTests
         using var game = new GameRun();
         game.PlayedSave();
         string[] tool = { "--add", "IxdaLixDebugObject", "debugMenu=Prefab/IxdaLixDebugMenu" };
-        string output = game.Run("gui ShowDebug\ngui Choco 999/Cookie 999/Gold 99999\ngui Check NS CardDB", tool);
+        string output = game.Run("gui ShowDebug\ngui Choco 999/Cookie 999/Gold 99999\ngui Check NS CardDB\ngui Check LS CardDB", tool);
         Assert.Equal("999|1405|7000000|999", game.Sql("EnglishRPGPref.bytes", "select group_concat(value, '|') from "
             + "(select value from IntPref where key in ('UserInfoDaochocolate', 'UserInfoDaocookie', 'UserInfoDaogold', 'UserInfoDaolotteryTicket') order by key)"));
-        Assert.Contains("[Log] Check NS CardDB:" + game.Sql("EnglishRPGStatic.bytes", "select count(*) from Card"), output);
-        // A card without a normal skill (nsId 0) must say so: the shipped text is empty.
-        Assert.Contains("[Error] 9999 is not nsId\n", output);
+        string cards = game.Sql("EnglishRPGStatic.bytes", "select count(*) from Card");
+        Assert.Contains("[Log] Check NS CardDB:" + cards + "\n", output);
+        Assert.Contains("[Log] Check LS CardDB:" + cards + "\n", output);
+        // A card without a skill (nsId, lsId 0) must say so (なし): the shipped texts are empty.
+        Assert.Equal(2, output.Split('\n').Count(line => line == "[Error] 9999 is not nsId"));
 
         game.Run("gui ShowDebug\ngui Init", tool);
         Assert.Equal("0", game.Sql("EnglishRPGDynamic.bytes", "select count(*) from CardOnHand"));
@@ -56,9 +58,11 @@ public class DebugToolTests
     {
         using var game = new GameRun();
         game.PlayedSave();
-        game.Run("wait 1", DebugScene("SceneBuilderDebug", "--add", "_StageEditor", "openStageIdUntil=3", "openStageId=5"));
+        game.Run("wait 1", DebugScene("SceneBuilderDebug", "--add", "_StageEditor", "openStageIdUntil=3", "openStageId=5",
+            "openProvinceIdUntil=2", "openAreaIdUntil=2"));
         Assert.Equal("1\n2\n3\n5", game.Sql("EnglishRPGDynamic.bytes", "select stageId from StageState where isClear = 1 order by stageId"));
-        Assert.Equal("Area1|1\nProvince1|1", game.Sql("EnglishRPGPref.bytes", "select key, value from IntPref where key in ('Area1', 'Province1') order by key"));
+        Assert.Equal("Area1|Area2|Province1|Province2", game.Sql("EnglishRPGPref.bytes",
+            "select group_concat(key, '|') from (select key from IntPref where (key like 'Area%' or key like 'Province%') and value = 1 order by key)"));
     }
 
     [Fact]
