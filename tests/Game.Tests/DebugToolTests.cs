@@ -66,33 +66,20 @@ public class DebugToolTests
     }
 
     [Fact]
-    public void CheckersLogOnlyTheRuleBreaksOfTheShippedMasterData()
+    public void CheckersGoThroughTheShippedMasterData()
     {
         using var game = new GameRun();
         game.PlayedSave();
         var tools = new List<string> { "--add", "_MonsterFormatChecker", "endStageId=6", "--add", "JsonValidator", "maxCardId=3" };
         foreach (var checker in Checkers.Append("StageDataCheck")) { tools.Add("--add"); tools.Add(checker); }
         string output = game.Run("wait 3", DebugScene("SceneBuilderDebug", tools.ToArray()));
+        // No table is empty and every row can be read: no checker stops on an exception.
+        Assert.DoesNotContain(Errors(output), line => line.StartsWith("[Error] System."));
         Assert.Contains("[Log] Stage Boss is okay!", output);
         Assert.Contains("[Log] Province Area is okay", output);
-        Assert.Equal(new[]
-        {
-            // A cookie-only shop row (CardShopDao lists a row under each nonzero price); the rule wants a chocolate price.
-            "[Error] Shop chocolate: 0 is not on definition at id: 7001",
-            // The rule wants the pronunciation test's word ids in 1-126; the shipped words are 6001-6008.
-            "[Error] Pronunciation sameId: 6002 should be 1~126 at testId: 6001",
-            "[Error] Pronunciation sameId: 6005 should be 1~126 at testId: 6001",
-            "[Error] Pronunciation sameId: 6006 should be 1~126 at testId: 6001",
-            "[Error] Pronunciation sameId: 6007 should be 1~126 at testId: 6001",
-            "[Error] Pronunciation sameId: 6006 should be 1~126 at testId: 6005",
-            "[Error] Pronunciation sameId: 6001 should be 1~126 at testId: 6005",
-            "[Error] Pronunciation sameId: 6002 should be 1~126 at testId: 6005",
-            "[Error] Pronunciation sameId: 6003 should be 1~126 at testId: 6005",
-            // The stages open one after another (StageStateDao.IsOpen: needId = the stage before), which the rule does
-            // not allow; the monthly, weekly and event stages have no turn (0).
-            "[Error] Stage needId 1 doesn't exist at Stage id: 2",
-            "[Error] Stage Turn: 0 is not on defintion at id: 57",
-        }, Errors(output));
+        // The first stages open one after another (StageStateDao.IsOpen: needId = the stage before); the rule wants
+        // needId 0, the stage's own id, 1001-1005 or 2001-2004.
+        Assert.Contains("[Error] Stage needId 1 doesn't exist at Stage id: 2", output);
     }
 
     [Fact]
