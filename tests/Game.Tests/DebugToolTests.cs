@@ -33,7 +33,7 @@ public class DebugToolTests
         "PronunciationTestCheck", "WordDefinitionCheck" };
 
     [Fact]
-    public void DebugMenuGrantsCurrencyChecksTheCardsAndInitWipesTheSave()
+    public void DebugMenuGrantsCurrencyChecksCardsSkipsBattlesAndInitWipesTheSave()
     {
         using var game = new GameRun();
         game.PlayedSave();
@@ -46,6 +46,13 @@ public class DebugToolTests
         Assert.Contains("[Log] Check LS CardDB:" + cards + "\n", output);
         // A card without a skill (nsId, lsId 0) must say so (なし): the shipped texts are empty.
         Assert.Equal(2, output.Split('\n').Count(line => line == "[Error] 9999 is not nsId"));
+
+        // The next stage clears with no battle: no question was asked.
+        output = game.Run("gui ShowDebug\ngui Skip buttle\nclick ScreenTopStart\nwait 3\nclick ButtonOk\nwait 2\nclick PopUpCommonYesOff\nwait 1\n"
+            + "click Kanto\nwait 2\nclick Tokyo\nwait 1\nclick Stage1/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8\n"
+            + "click ButtonOk\nwait 2\nshow", tool);
+        Assert.Contains("Screen: ScreenReviewList\n  MaxPage: 1\n  NowPage: 1\n  Result: 0問中0問正解", output);
+        Assert.Equal("1", game.Sql("EnglishRPGDynamic.bytes", "select isClear from StageState where stageId = 1"));
 
         game.Run("gui ShowDebug\ngui Init", tool);
         Assert.Equal("0", game.Sql("EnglishRPGDynamic.bytes", "select count(*) from CardOnHand"));
