@@ -1,0 +1,242 @@
+// J9-J19 study and quiz: the study hub, categories, paid packs, level check, preview, history, review, the
+// quiz in a stage, the post-stage review and bonus, word lookup; then the rules they rest on.
+using System.Diagnostics;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class StudyTests
+{
+    const string ToStudy = "click ScreenTopStart\nwait 2\nclick ButtonLog\nwait 1\n";
+
+    static string Pref(GameRun game, string key)
+    {
+        return game.Sql("EnglishRPGPref.bytes", "select value from IntPref where key='" + key + "'");
+    }
+
+    static int Chocolate(GameRun game)
+    {
+        string value = Pref(game, "UserInfoDaochocolate");
+        return value == "" ? 0 : int.Parse(value);
+    }
+
+    static string Dynamic(GameRun game, string query)
+    {
+        return game.Sql("EnglishRPGDynamic.bytes", query);
+    }
+
+    /// <summary>A missed word (apple, form 1) and a missed grammar question, both due for the same-day review.</summary>
+    static void TwoDueReviews(GameRun game)
+    {
+        long past = (DateTime.Now.Ticks - TimeSpan.TicksPerHour) / 1000000;
+        Dynamic(game, "insert into QuestionState values ('1_1_1',1,1,1," + past + ",0,0,0,1," + past + ",0,0,0,0,3,0,0,1,0,0), "
+            + "('2_6001_2',2,6001,2," + past + ",0,0,0,1," + (past - 1) + ",0,0,0,0,3,0,0,1,0,0)");
+    }
+
+    /// <summary>The 1-based place of the choice with that text among the choices (the "Text" lines) of the shown section.</summary>
+    static int Place(string shown, string section, string choice)
+    {
+        string part = shown.Substring(shown.LastIndexOf(section, StringComparison.Ordinal));
+        var texts = Regex.Matches(part, "^  Text: (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToList();
+        return texts.IndexOf(choice) + 1;
+    }
+
+    [Fact]
+    public void J9_StudyHubOpensEachStudyScreen()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        string output = game.Run(ToStudy + "show\nclick SelectCategoryButton\nwait 1\nshow\nclick CloseButton\nclick LevelSettingButton\nwait 1\nshow\n"
+            + "click BackButton\nclick PreparationButton\nwait 1\nshow\nclick CloseButton\nclick ReviewButton\nwait 3\nshow\nclick CloseButton\n"
+            + "click RecordButton\nwait 1\nshow\nclick CloseButton\nclick ButtonTwitter");
+        Assert.Contains("Screen: ScreenStudy\n", output);
+        foreach (var screen in new[] { "ScreenSelectCategory", "ScreenStudyLevelSetting", "ScreenStudyPreparation", "ScreenStudyReview", "ScreenStudyLog" })
+        {
+            Assert.Contains("Screen: " + screen + "\n", output);
+        }
+        Assert.Contains("[Share] 本日の学習状況 #英語物語", output);
+        Assert.DoesNotContain("[Error]", output);
+    }
+
+    [Fact]
+    public void J10_CategoryTogglesAndWordFormsAreSaved()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Run(ToStudy + "click SelectCategoryButton\nwait 1\nclick Record2/PartSelectCategoryRecord/ToggleButton\n"
+            + "click Record1/PartSelectCategoryRecord/DetailButton\nclick ToggleEnjp\nclick ToggleJpen\nclick ButtonOk");
+        Assert.Equal("0", Pref(game, "CategoryEnable2"));
+        Assert.Equal("0|0", Pref(game, "CATEGORY_SETTING_ENJP") + "|" + Pref(game, "CATEGORY_SETTING_JPEN"));
+        Assert.Equal("0", Pref(game, "CategoryEnable1"));
+    }
+
+    [Theory]
+    [InlineData("toiec_word", "", "5", 50)]
+    [InlineData("rk_pronunciation", "click Navi/ButtonNext\n", "3", 15)]
+    public void J11_APackIsBoughtOnlyWhenTheTestPaysAndGrantsChocolateOnce(string product, string toRow, string flag, int chocolate)
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        string open = ToStudy + "click SelectCategoryButton\nwait 1\n" + toRow + "click Record" + (flag == "5" ? "0" : "1")
+            + "/PartSelectCategoryRecord/ToggleButton\nwait 1\nclick PurchaseButton\nwait 2\n";
+        string unpaid = game.Run(open);
+        Assert.Contains("[Billing] purchase cancelled: " + product, unpaid);
+        Assert.Equal("", Pref(game, "CategoryPurChase" + flag));
+        int before = Chocolate(game);
+
+        string paid = game.Run(open + "show\nclick ButtonOk\nclick Record" + (flag == "5" ? "0" : "1") + "/PartSelectCategoryRecord/DetailButton\n"
+            + "click ButtonRestore\nclick PopUpCommonYesOff\nwait 1", "--billing-paid", product);
+        Assert.Contains("Confirm: ConfirmPurchaseFinished", paid);
+        Assert.Equal("1", Pref(game, "CategoryPurChase" + flag));
+        Assert.Equal(before + chocolate, Chocolate(game));
+    }
+
+    [Fact]
+    public void J12_LevelCheckGoesUpOnThreeKnownAndStopsOnAMiss()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        string output = game.Run(ToStudy + "click LevelSettingButton\nwait 1\nclick WordCheckBack\nwait 1\n"
+            + "click KnowButton\nclick KnowButton\nclick KnowButton\nclick KnowButton\nclick KnowButton\nclick UnknowButton\nwait 1\nshow");
+        Assert.Contains("PopUp: PopUpResultCheckWord\n  LevelText: 中学１年生レベル！", output);
+        Assert.Equal("1", Pref(game, "WordLevelSetting"));
+    }
+
+    [Theory]
+    [InlineData("Word", 0, "UU", 0, "小学生レベル！")]
+    [InlineData("Word", 0, "KKKUU", 1, "中学１年生レベル！")]
+    [InlineData("Word", 1, "UUKKK", 0, "小学生レベル！")]
+    [InlineData("Grammer", 1, "UKUKKK", 0, "小学生レベル！")]
+    public void LevelCheckNeverGoesBelowZeroNorTurnsBack(string check, int start, string answers, int level, string text)
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('" + check + "LevelSetting', " + start + ")");
+        string clicks = string.Concat(answers.Select(a => a == 'K' ? "click KnowButton\n" : "click UnknowButton\n"));
+        string output = game.Run(ToStudy + "click LevelSettingButton\nwait 1\nclick " + check + "CheckBack\nwait 1\n" + clicks + "wait 1\nshow");
+        Assert.Contains("PopUp: PopUpResultCheck" + check + "\n  LevelText: " + text, output);
+        Assert.Equal(level.ToString(), Pref(game, check + "LevelSetting"));
+    }
+
+    [Fact]
+    public void J13_PreviewCountsEachViewAndMarksKnownWords()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        string output = game.Run(ToStudy + "click PreparationButton\nwait 1\nclick CategoryGroup/Record1/PartPreparationSelectRecord/Back\nwait 1\n"
+            + "click WordRecordGroup/Record0/PartSegmentRecord/Back\nwait 1\nshow\nclick KnowButton\nclick UnknowButton\nclick ReturnButton");
+        Assert.Contains("PopUp: PopUpDetailSegment\n  CategoryText: 単語\n", output);
+        Assert.Contains("  TimeText: -\n  ShowCountText: 0\n", output);
+        Assert.Equal("3|3|1", Dynamic(game, "select count(*), sum(showCount), sum(masterFlag) from SegmentState"));
+        string known = game.Sql("EnglishRPGStatic.bytes", "select answer from WordTest where segmentId = "
+            + Dynamic(game, "select segmentId from SegmentState where masterFlag = 1"));
+        Assert.Contains("ShowCountText: 0\n  Label: Auto:Off\n  Title: " + known + "\n", output);
+    }
+
+    [Fact]
+    public void J14_HistorySortsAnsweredQuestionsAndSavesTheToggles()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        TwoDueReviews(game);
+        Dynamic(game, "update QuestionState set correctCount = 4 where id = '2_6001_2'");
+        string output = game.Run(ToStudy + "click RecordButton\nwait 1\nclick CategoryGroup/Record0/PartPreparationSelectRecord/Back\nclick Sort2Back\nshow\n"
+            + "click WordRecordGroup/Record0/PartLogSelectRecord/Back\nwait 1\nclick StarToggle\nclick MasterToggle\nclick ReviewToggle\n"
+            + "click QuestionDetailButtonExplanation\nwait 1\nshow");
+        Assert.Matches("Sort2Text: 多いのから\n  Sort3Text: -\n  Title: be動詞の現在形\n  CorrectCount: 4\n  WrongCount: 1\n.*\n.*\n  Title: りんご\n", output);
+        Assert.Contains("Confirm: ConfirmExplanation\n  Explanation: 主語が I のときは am。", output);
+        Assert.Equal("1|1|0", Dynamic(game, "select starFlag, masterFlag, reviewFlag from QuestionState where id = '2_6001_2'"));
+    }
+
+    [Fact]
+    public void J15_ReviewMarksARightAnswerDoneResetsAWrongOneAndPaysGold()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        TwoDueReviews(game);
+        string output;
+        using (var host = new HostSession(game))
+        {
+            string shown = host.Run(ToStudy + "click ReviewButton\nwait 3\nshow\nclick StartButton\nwait 1\nshow");
+            Assert.Contains("Count: (2)\n", shown);
+            host.Run("click Selection" + Place(shown, "PopUp: PopUpQuestionDetailForReview", "am") + "/SelectionButton\nclick ButtonNext\nwait 1");
+            shown = host.Run("show");
+            int right = Place(shown, "PopUp: PopUpQuestionDetailForReview", "apple");
+            output = host.Run("click Selection" + (right % 4 + 1) + "/SelectionButton\nclick ButtonNext\nwait 1\nshow\nclick OkButton\nwait 1\nshow");
+        }
+        Assert.Contains("PopUp: ConfirmReviewQuestionSuccess\n  Title: 500Gゲット！\n  Note: あと9問で復習ボーナスゲット！", output);
+        Assert.Contains("Screen: ScreenStudyReview\n", output);
+        Assert.Equal("500", Pref(game, "UserInfoDaogold"));
+        Assert.Equal("1|1|0", Dynamic(game, "select review0, correctCount, wrongCount - 1 from QuestionState where id = '2_6001_2'"));
+        Assert.Equal("0|0|2|1", Dynamic(game, "select review0, correctCount, wrongCount, reviewTime > time from QuestionState where id = '1_1_1'"));
+    }
+
+    [Fact]
+    public void J15_TheTenthReviewOfTheDayGivesAChocolate()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        TwoDueReviews(game);
+        game.Run(ToStudy + "click ReviewButton\nwait 3");
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('PREF_KEY_REVIEW_SUCCESS_COUNT', 9)");
+        int before = Chocolate(game);
+        string output;
+        using (var host = new HostSession(game))
+        {
+            string shown = host.Run(ToStudy + "click ReviewButton\nwait 3\nclick StartButton\nwait 1\nshow");
+            output = host.Run("click Selection" + Place(shown, "PopUp: PopUpQuestionDetailForReview", "am") + "/SelectionButton\nclick ButtonNext\n"
+                + "wait 1\nclick Selection1/SelectionButton\nclick ButtonNext\nwait 1\nclick OkButton\nwait 1\nshow");
+        }
+        Assert.Contains("Confirm: ConfirmReviewReward", output);
+        Assert.Contains("UntilText: 今日も復習お疲れさま！", output);
+        Assert.Equal(before + 1, Chocolate(game));
+        Assert.Equal("1|0", Pref(game, "PREF_KEY_GET_REVIEW_REWARD") + "|" + Pref(game, "PREF_KEY_REVIEW_SUCCESS_COUNT"));
+    }
+
+    [Fact]
+    public void J15_ReviewOfflineShowsTheNetworkError()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Run(ToStudy);
+        game.ServerUrl = "http://127.0.0.1:1";
+        string output = game.Run(ToStudy + "click ReviewButton\nwait 3\nshow");
+        Assert.Contains("TimeText: 通信エラー", output);
+    }
+}
+
+/// <summary>
+/// A host process fed one batch of commands at a time, for input that depends on what the game showed
+/// (answer positions are random). Each batch ends at the echo of a closing "wait 0".
+/// </summary>
+sealed class HostSession : IDisposable
+{
+    readonly Process process;
+
+    public HostSession(GameRun game, params string[] hostArgs)
+    {
+        var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory };
+        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "host.dll"));
+        foreach (var arg in hostArgs) { start.ArgumentList.Add(arg); }
+        start.Environment["GAME_DATA_DIR"] = game.DataDir;
+        start.Environment["GAME_SERVER"] = game.ServerUrl;
+        process = Process.Start(start);
+    }
+
+    public string Run(string commands)
+    {
+        process.StandardInput.WriteLine(commands + "\nwait 0");
+        var output = new System.Text.StringBuilder();
+        string line;
+        while ((line = process.StandardOutput.ReadLine()) != null && line != "> wait 0") { output.AppendLine(line); }
+        return output.ToString().Replace("\r", "");
+    }
+
+    public void Dispose()
+    {
+        process.StandardInput.WriteLine("quit");
+        process.StandardInput.Close();
+        process.StandardOutput.ReadToEnd();
+        if (!process.WaitForExit(60000)) { process.Kill(true); }
+        process.Dispose();
+    }
+}
