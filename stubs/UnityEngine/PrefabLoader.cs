@@ -86,7 +86,8 @@ namespace UnityEngine
             {
                 if (p.Name != "type")
                 {
-                    SetMember(target, p.Name, p.Value, root);
+                    // "field:NAME" sets a field whose name is a reserved key (a field called type).
+                    SetMember(target, p.Name.StartsWith("field:", StringComparison.Ordinal) ? p.Name.Substring(6) : p.Name, p.Value, root);
                 }
             }
         }

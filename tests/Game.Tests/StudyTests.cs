@@ -32,11 +32,11 @@ public class StudyTests
             + "('2_6001_2',2,6001,2," + past + ",0,0,0,1," + (past - 1) + ",0,0,0,0,3,0,0,1,0,0)");
     }
 
-    /// <summary>The 1-based place of the choice with that text among the choices (the "Text" lines) of the shown section.</summary>
+    /// <summary>The 1-based place of the choice with that text among the choices (SelectionText lines) of the shown section.</summary>
     static int Place(string shown, string section, string choice)
     {
         string part = shown.Substring(shown.LastIndexOf(section, StringComparison.Ordinal));
-        var texts = Regex.Matches(part, "^  Text: (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToList();
+        var texts = Regex.Matches(part, "^  SelectionText: (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToList();
         return texts.IndexOf(choice) + 1;
     }
 
