@@ -202,6 +202,25 @@ public class StudyTests
         string output = game.Run(ToStudy + "click ReviewButton\nwait 3\nshow");
         Assert.Contains("TimeText: 通信エラー", output);
     }
+
+    [Fact]
+    public void J19_TappingAStoryWordShowsTheDictionaryMeaning()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        // Input: the first province opens with story 736, whose second English line starts with a word the dictionary has.
+        game.Sql("EnglishRPGStatic.bytes", "update Province set beforeStory = 736 where id = 1; update Story set tweetEn = 'School is open today.' where no = 2");
+        string assets = Path.Combine(game.DataDir, "assets");
+        Directory.CreateDirectory(assets);
+        File.Copy(Directory.GetFiles(game.DataDir, "EnglishRPGStatic.bytes", SearchOption.AllDirectories).Single(), Path.Combine(assets, "EnglishRPGStatic.bytes"));
+        game.Settings["GAME_STREAMING_ASSETS"] = assets;
+        string output = game.Run("click ScreenTopStart\nwait 3\nclick ButtonOk\nwait 2\nclick PopUpCommonYesOff\nwait 1\nclick Kanto\nwait 2\nclick Tokyo\nwait 1\n"
+            + "click ButtonTrans\nwait 3\nclick EnglishText\nwait 2\nshow\nclick CloseButton\nclick PopUpStory\nwait 3\nclick EnglishText\nwait 2\nshow");
+        Assert.Contains("EnglishText: <color=red>One</color> day, a small adventurer came to town.", output);
+        Assert.Contains("Confirm: ConfirmStoryWordInfo\n  Word: One\n  Meaning: 登録されていない単語です。", output);
+        Assert.Contains("Confirm: ConfirmStoryWordInfo\n  Word: School\n  Meaning: 学校", output);
+        Assert.Contains("[Log] [TTS] School\n", output);
+    }
 }
 
 /// <summary>
