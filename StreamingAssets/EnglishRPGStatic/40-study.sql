@@ -52,3 +52,6 @@ INSERT INTO PronunciationWordDefinition VALUES (6007, 6002, 'mouth', 'máuθ', '
 INSERT INTO PronunciationWordDefinition VALUES (6008, 6002, 'bath', 'bǽθ', 'バス', '風呂');
 INSERT INTO PronunciationTest VALUES (6001, 6001, 6002, 6005, 6006, 6007);
 INSERT INTO PronunciationTest VALUES (6005, 6005, 6006, 6001, 6002, 6003);
+
+-- A word at the top level (WordLevelSetting 7 + 1): the question window at the top ends there.
+INSERT INTO WordTest VALUES (6007, 8, 1, 'paradigm', 'anecdote', 'premise', 'threshold', '', '', 1, 1, 0, 0, 0, '', 'pǽrədàim', '模範', '逸話', '前提', '境界', '', '', '', 1);
