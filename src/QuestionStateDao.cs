@@ -205,7 +205,7 @@ public class QuestionStateDao
 		case EnumCategory.Center:
 			return enableCenter;
 		case EnumCategory.ToeicWord:
-			return enablePronunciation;
+			return enableToiecWord;
 		default:
 			UnityEngine.Debug.LogError("crazy category:" + category.ToString());
 			return true;
