@@ -7,6 +7,10 @@ using Xunit;
 public class StudyTests
 {
     const string ToStudy = "click ScreenTopStart\nwait 2\nclick ButtonLog\nwait 1\n";
+    // From the title into the first stage's first battle (the login bonus and the server notice come first on the map).
+    const string ToBattle = "click ScreenTopStart\nwait 3\nclick ButtonOk\nwait 2\nclick PopUpCommonYesOff\nwait 1\nclick Kanto\nwait 2\nclick Tokyo\nwait 1\n"
+        + "click Stage1/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8\n";
+    const string Retire = "wait 8\nclick PartExploreNaviRetire\nwait 1\nclick PopUpCommonYesOff\nwait 3\n";
 
     static string Pref(GameRun game, string key)
     {
@@ -30,6 +34,20 @@ public class StudyTests
         long past = (DateTime.Now.Ticks - TimeSpan.TicksPerHour) / 1000000;
         Dynamic(game, "insert into QuestionState values ('1_1_1',1,1,1," + past + ",0,0,0,1," + past + ",0,0,0,0,3,0,0,1,0,0), "
             + "('2_6001_2',2,6001,2," + past + ",0,0,0,1," + (past - 1) + ",0,0,0,0,3,0,0,1,0,0)");
+    }
+
+    /// <summary>Quiz questions from words only, in form 1 (the Japanese meaning asks for the English word).</summary>
+    static void WordsInFormOne(GameRun game)
+    {
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('CategoryEnable2', 0), ('CATEGORY_SETTING_JPEN', 0)");
+    }
+
+    /// <summary>The place of the right choice of the shown form-1 word question.</summary>
+    static int RightPlace(GameRun game, string shown)
+    {
+        string question = Regex.Match(shown, "^  Question: (.*)$", RegexOptions.Multiline).Groups[1].Value.Trim();
+        string answer = game.Sql("EnglishRPGStatic.bytes", "select answer from WordTest where answerJp = '" + question + "' limit 1");
+        return Place(shown, "Screen: ScreenExplore", answer);
     }
 
     /// <summary>The 1-based place of the choice with that text among the choices (SelectionText lines) of the shown section.</summary>
@@ -88,6 +106,19 @@ public class StudyTests
         Assert.Contains("Confirm: ConfirmPurchaseFinished", paid);
         Assert.Equal("1", Pref(game, "CategoryPurChase" + flag));
         Assert.Equal(before + chocolate, Chocolate(game));
+    }
+
+    [Fact]
+    public void J11_TheThirtiethMapVisitRecommendsTheToeicPack()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Run("click ScreenTopStart\nwait 3\nclick ButtonOk\nwait 2\nclick PopUpCommonYesOff\nwait 1");
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('PREF_KEY_COUNT_OPEN_QUEST', 29)");
+        string output = game.Run("click ScreenTopStart\nwait 3\nshow\nclick PopUpCommonYesOff\nwait 1\nshow");
+        Assert.Contains("Confirm: ConfirmReccomendToeic\n", output);
+        Assert.Contains("PopUp: PopUpCategoryDetailToeicWord\n", output);
+        Assert.NotEqual("", game.Sql("EnglishRPGPref.bytes", "select value from StringPref where key = 'PRE_KEY_TOEIC_RC_DATE'"));
     }
 
     [Fact]
@@ -153,11 +184,16 @@ public class StudyTests
         using var game = new GameRun();
         game.PlayedSave();
         TwoDueReviews(game);
+        // Due at the one-week stage (missed two days ago, same-day stage done) and at the one-month stage (eight days ago).
+        long day = TimeSpan.TicksPerDay / 1000000, now = DateTime.Now.Ticks / 1000000;
+        Dynamic(game, "insert into QuestionState values ('1_2_1',1,2,1," + (now - 2 * day) + ",0,0,0,1," + (now - 2 * day) + ",1,0,0,0,3,0,0,1,0,0), "
+            + "('1_3_1',1,3,1," + (now - 8 * day) + ",0,0,0,1," + (now - 8 * day) + ",1,1,0,0,3,0,0,1,0,0)");
         string output;
         using (var host = new HostSession(game))
         {
-            string shown = host.Run(ToStudy + "click ReviewButton\nwait 3\nshow\nclick StartButton\nwait 1\nshow");
-            Assert.Contains("Count: (2)\n", shown);
+            string shown = host.Run(ToStudy + "click ReviewButton\nwait 3\nshow\nclick OneMonthBack\nshow\nclick OneDayBack\nclick StartButton\nwait 1\nshow");
+            Assert.Contains("Count: (2)\n  Count: (1)\n  Count: (1)\n", shown);
+            Assert.Contains("  No: 1\n  Title: run\n", shown);
             host.Run("click Selection" + Place(shown, "PopUp: PopUpQuestionDetailForReview", "am") + "/SelectionButton\nclick ButtonNext\nwait 1");
             shown = host.Run("show");
             int right = Place(shown, "PopUp: PopUpQuestionDetailForReview", "apple");
@@ -220,6 +256,126 @@ public class StudyTests
         Assert.Contains("Confirm: ConfirmStoryWordInfo\n  Word: One\n  Meaning: 登録されていない単語です。", output);
         Assert.Contains("Confirm: ConfirmStoryWordInfo\n  Word: School\n  Meaning: 学校", output);
         Assert.Contains("[Log] [TTS] School\n", output);
+    }
+
+    [Theory]
+    [InlineData(true, true, "ConfirmReviewQuestionSuccess", 750)]
+    [InlineData(false, false, "ConfirmReviewQuestionFail", 0)]
+    public void ReviewGoldIsHalfAgainWithTheShrinePerkAndNoneWithoutARightAnswer(bool perk, bool right, string confirm, int gold)
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        long past = (DateTime.Now.Ticks - TimeSpan.TicksPerHour) / 1000000;
+        Dynamic(game, "insert into QuestionState values ('2_6001_2',2,6001,2," + past + ",0,0,0,1," + past + ",0,0,0,0,3,0,0,1,0,0)");
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('GameFlagDaoboughtShrineMoreEx50', " + (perk ? 1 : 0) + ")");
+        string output;
+        using (var host = new HostSession(game))
+        {
+            int place = Place(host.Run(ToStudy + "click ReviewButton\nwait 3\nclick StartButton\nwait 1\nshow"), "PopUp: PopUpQuestionDetailForReview", "am");
+            output = host.Run("click Selection" + (right ? place : place % 4 + 1) + "/SelectionButton\nclick ButtonNext\nwait 1\nshow");
+        }
+        Assert.Contains("PopUp: " + confirm + "\n", output);
+        Assert.Equal(gold == 0 ? "" : gold.ToString(), Pref(game, "UserInfoDaogold"));
+    }
+
+    [Fact]
+    public void J16_AQuickRightAnswerIsRecordedAsADoubleCircle()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        WordsInFormOne(game);
+        string output;
+        using (var host = new HostSession(game))
+        {
+            string shown = host.Run(ToBattle + "click Genre1/PartGenre/PartGenruBack\nwait 2\nshow");
+            Assert.Contains("  QuestionTitle: 日本語と同様の適切な語句を選びなさい。\n", shown);
+            int right = RightPlace(game, shown);
+            string selection = "click Selection" + right + "/PartSelection/SelectionButton\n";
+            output = host.Run(selection + selection + Retire + "show");
+        }
+        Assert.Contains(" but from is ShowSelection\n", output);
+        Assert.Contains("Screen: ScreenReviewList\n", output);
+        Assert.Contains("  Result: 1問中1問正解\n  ResultDouble: 1\n", output);
+        Assert.Equal("1|1|0|0", Dynamic(game, "select state, speedyCount, selection, reviewFlag from QuestionState"));
+        Assert.Equal("1", Dynamic(game, "select questionNo from ReportModel"));
+    }
+
+    [Theory]
+    [InlineData("wait 6\nclick Selection{right}", 2, 0, 0)]
+    [InlineData("click Selection{other}", 3, -3, 1)]
+    [InlineData("click ButtonPass", 4, -2, 1)]
+    [InlineData("wait 40", 5, -1, 1)]
+    public void SaveResultRecordsTheResultAndTheChoiceAndSendsMissesToReview(string answer, int state, int selection, int review)
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        WordsInFormOne(game);
+        using (var host = new HostSession(game))
+        {
+            int right = RightPlace(game, host.Run(ToBattle + "click Genre1/PartGenre/PartGenruBack\nwait 2\nshow"));
+            int other = right % 4 + 1;
+            host.Run(answer.Replace("{right}", right + "/PartSelection/SelectionButton").Replace("{other}", other + "/PartSelection/SelectionButton") + "\n" + Retire);
+            // A wrong choice below the answer is stored as its place, above it as its place less one.
+            if (selection == -3) { selection = other > right ? other - 1 : other; }
+        }
+        Assert.Equal(state + "|" + selection + "|" + review + "|1", Dynamic(game,
+            "select state, selection, reviewFlag, speedyCount + correctCount + wrongCount + passCount + timeoverCount from QuestionState"));
+    }
+
+    /// <summary>Answers the first question of the first battle right or wrong, retires and goes back to the map from the review list.</summary>
+    static string OneAnswerThenBackToTheMap(GameRun game, bool right)
+    {
+        using var host = new HostSession(game);
+        int place = RightPlace(game, host.Run(ToBattle + "click Genre1/PartGenre/PartGenruBack\nwait 2\nshow"));
+        return host.Run("click Selection" + (right ? place : place % 4 + 1) + "/PartSelection/SelectionButton\n" + Retire
+            + "show\nclick ReviewStartButton\nwait 5\nclick ButtonOk\nwait 1\nshow");
+    }
+
+    [Fact]
+    public void J17_TheFifthStageAboveNinetyPercentRaisesTheWordLevel()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        WordsInFormOne(game);
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('PREF_KEY_WORD_ACCURACY_COUNT', 4)");
+        string output = OneAnswerThenBackToTheMap(game, true);
+        Assert.Contains("Screen: ScreenReviewList\n", output);
+        Assert.Contains("Confirm: ConfirmChangeStudyLevelUp\n  Title: 単語のレベルが「中１」に上がりました！", output);
+        Assert.Equal("1|0", Pref(game, "WordLevelSetting") + "|" + Pref(game, "PREF_KEY_WORD_ACCURACY_COUNT"));
+        Assert.Equal("1", Dynamic(game, "select count(*) from QuestionState"));
+    }
+
+    [Theory]
+    [InlineData(-4, 2, false, 1, 0, "ConfirmChangeStudyLevelDown\n  Title: 単語のレベルを「中１」に下げました。")]
+    [InlineData(4, 7, true, 7, 4, null)]
+    [InlineData(-4, 0, false, 0, -4, null)]
+    [InlineData(0, 0, true, 0, 1, null)]
+    public void AutoLevelMovesOnlyAfterFiveStagesInARowAndStopsAtTheEnds(int count, int level, bool right, int newLevel, int newCount, string confirm)
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        WordsInFormOne(game);
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('PREF_KEY_WORD_ACCURACY_COUNT', " + count + "), ('WordLevelSetting', " + level + ")");
+        string output = OneAnswerThenBackToTheMap(game, right);
+        if (confirm != null) { Assert.Contains("Confirm: " + confirm, output); }
+        else { Assert.DoesNotContain("ConfirmChangeStudyLevel", output); }
+        Assert.Equal(newLevel + "|" + newCount, Pref(game, "WordLevelSetting") + "|" + Pref(game, "PREF_KEY_WORD_ACCURACY_COUNT"));
+    }
+
+    [Theory]
+    [InlineData(5)]
+    [InlineData(4)]
+    [InlineData(3)]
+    public void APassedQuestionOfAnEnabledCategoryGoesToReview(int category)
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('CategoryEnable1', 0), ('CategoryEnable2', 0), ('CategoryEnable" + category + "', 1)");
+        using (var host = new HostSession(game))
+        {
+            host.Run(ToBattle + "click Genre1/PartGenre/PartGenruBack\nwait 2\nclick ButtonPass\n" + Retire);
+        }
+        Assert.Equal(category + "|4|1", Dynamic(game, "select category, state, reviewFlag from QuestionState"));
     }
 }
 
