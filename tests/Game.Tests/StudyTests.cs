@@ -43,11 +43,31 @@ public class StudyTests
     }
 
     /// <summary>The place of the right choice of the shown form-1 word question.</summary>
-    static int RightPlace(GameRun game, string shown)
+    static int RightPlace(GameRun game, string shown, string screen = "ScreenExplore")
     {
         string question = Regex.Match(shown, "^  Question: (.*)$", RegexOptions.Multiline).Groups[1].Value.Trim();
         string answer = game.Sql("EnglishRPGStatic.bytes", "select answer from WordTest where answerJp = '" + question + "' limit 1");
-        return Place(shown, "Screen: ScreenExplore", answer);
+        return Place(shown, "Screen: " + screen, answer);
+    }
+
+    /// <summary>Wins the first stage answering right (the first question wrong when asked) and goes on from the trophy to the review list.</summary>
+    static string WinTheFirstStage(HostSession host, GameRun game, bool firstWrong)
+    {
+        string shown = host.Run(ToBattle);
+        for (int turn = 0; turn < 40 && !shown.Contains("Screen: ScreenTrophy"); turn++)
+        {
+            shown = host.Run("click Genre1/PartGenre/PartGenruBack\nwait 2\nshow");
+            if (!shown.Contains("  Question: ")) { shown = host.Run("wait 5\nshow"); continue; }
+            int place = RightPlace(game, shown);
+            shown = host.Run("click Selection" + (firstWrong ? place % 4 + 1 : place) + "/PartSelection/SelectionButton\nwait 10\nshow");
+            firstWrong = false;
+        }
+        return host.Run("wait 10\nclick ButtonOk\nwait 5\nshow");
+    }
+
+    static int Cookie(GameRun game)
+    {
+        return int.Parse(Pref(game, "UserInfoDaocookie"));
     }
 
     /// <summary>The 1-based place of the choice with that text among the choices (SelectionText lines) of the shown section.</summary>
@@ -376,6 +396,47 @@ public class StudyTests
             host.Run(ToBattle + "click Genre1/PartGenre/PartGenruBack\nwait 2\nclick ButtonPass\n" + Retire);
         }
         Assert.Equal(category + "|4|1", Dynamic(game, "select category, state, reviewFlag from QuestionState"));
+    }
+
+    [Theory]
+    [InlineData(true, "ConfirmBonusReviewCorrect", 2)]
+    [InlineData(false, "ConfirmBonusReviewFail", 0)]
+    public void J18_TheMissedQuestionAgainGivesTwoCookiesWhenRight(bool right, string confirm, int cookies)
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        WordsInFormOne(game);
+        string output;
+        int before;
+        using (var host = new HostSession(game))
+        {
+            Assert.Contains("  Result: ", WinTheFirstStage(host, game, true));
+            string shown = host.Run("click ReviewStartButton\nwait 2\nshow");
+            Assert.Contains("Screen: ScreenReviewBonus\n", shown);
+            before = Cookie(game);
+            int place = RightPlace(game, shown, "ScreenReviewBonus");
+            output = host.Run("click Selection" + (right ? place : place % 4 + 1) + "/PartSelection/SelectionButton\nwait 3\nshow");
+        }
+        Assert.Contains("Confirm: " + confirm + "\n", output);
+        Assert.Equal(before + cookies, Cookie(game));
+    }
+
+    [Fact]
+    public void J18_AllRightGivesFiveCookies()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        WordsInFormOne(game);
+        string output;
+        int before;
+        using (var host = new HostSession(game))
+        {
+            Assert.Contains("問正解\n", WinTheFirstStage(host, game, false));
+            before = Cookie(game);
+            output = host.Run("click ReviewStartButton\nwait 2\nshow");
+        }
+        Assert.Contains("Confirm: ConfirmBonusAllCorrect\n", output);
+        Assert.Equal(before + 5, Cookie(game));
     }
 }
 
