@@ -438,6 +438,34 @@ public class StudyTests
         Assert.Contains("Confirm: ConfirmBonusAllCorrect\n", output);
         Assert.Equal(before + 5, Cookie(game));
     }
+
+    [Theory]
+    [InlineData("1", 7, "名詞|動詞|形容詞|副詞他")]
+    [InlineData("", 0, "名詞|動詞|形容詞|副詞他|文法|センター")]
+    [InlineData("4", 0, "センター")]
+    [InlineData("5", 0, "TOEIC\\\\n単語")]
+    public void QuestionsComeFromTheEnabledCategoriesAndTheWordLevelWindow(string enabled, int wordLevel, string genres)
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        string flags = string.Join(", ", Enumerable.Range(1, 5).Select(n => "('CategoryEnable" + n + "', " + (enabled.Contains(n.ToString()) ? 1 : 0) + ")"));
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values " + flags + ", ('WordLevelSetting', " + wordLevel + "), ('CATEGORY_SETTING_JPEN', 0)");
+        string shown;
+        using (var host = new HostSession(game))
+        {
+            shown = host.Run(ToBattle + "show\nclick Genre1/PartGenre/PartGenruBack\nwait 2\nshow");
+        }
+        var tiles = Regex.Matches(shown, "^  GenreType: (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToList();
+        Assert.Equal(4, tiles.Count);
+        Assert.All(tiles, tile => Assert.Matches("^(" + genres + ")$", tile));
+        if (wordLevel != 0)
+        {
+            // The window is the four levels up to the setting's level (WordLevelSetting + 1).
+            string question = Regex.Match(shown, "^  Question: (.*)$", RegexOptions.Multiline).Groups[1].Value.Trim();
+            int level = int.Parse(game.Sql("EnglishRPGStatic.bytes", "select levelId from WordTest where answerJp = '" + question + "' limit 1"));
+            Assert.InRange(level, wordLevel - 2, wordLevel + 1);
+        }
+    }
 }
 
 /// <summary>
