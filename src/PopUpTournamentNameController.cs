@@ -118,7 +118,7 @@ public class PopUpTournamentNameController : MonoBehaviour
         string ngString = new string(ng);
 
         // Regex.Escape keeps characters such as ^ and \ literal inside the character class.
-        string pattern = string.Format("[{0}]", Regex.Escape(ngString));
+        string pattern = string.Format("[{0}]", Regex.Escape(ngString).Replace("-", "\\-"));
         string res = Regex.Replace(input, pattern, string.Empty);
         return res;
     }
