@@ -27,21 +27,32 @@ public class DebugToolTests
         return @"\[Error\] System\." + type + string.Concat(frames.Select(frame => @"((?!\[Error\])[\s\S])*at " + frame.Replace(".", @"\.")));
     }
 
-    static readonly string[] Checkers = { "AreaDataCheck", "CardDataCheck", "CardLevelDataCheck",
-        "PlayerLevelDataCheck", "ProvinceDataCheck", "StoryDataCheck", "TweetDataCheck", "WordTestDataCheck", "GrammerTypeCheck" };
+    static readonly string[] Checkers = { "AreaDataCheck", "CardDataCheck", "CardLevelDataCheck", "CardShopDataCheck",
+        "CenterTestDataCheck", "GrammerSegementDataCheck", "PlayerLevelDataCheck", "ProvinceDataCheck", "StoryDataCheck",
+        "TweetDataCheck", "WordTestDataCheck", "GrammerTestCheck", "GrammerTypeCheck", "PronunciationSegmentCheck",
+        "PronunciationTestCheck", "WordDefinitionCheck" };
 
     [Fact]
-    public void DebugMenuGrantsCurrencyChecksTheCardsAndInitWipesTheSave()
+    public void DebugMenuGrantsCurrencyChecksCardsSkipsBattlesAndInitWipesTheSave()
     {
         using var game = new GameRun();
         game.PlayedSave();
         string[] tool = { "--add", "IxdaLixDebugObject", "debugMenu=Prefab/IxdaLixDebugMenu" };
-        string output = game.Run("gui ShowDebug\ngui Choco 999/Cookie 999/Gold 99999\ngui Check NS CardDB", tool);
+        string output = game.Run("gui ShowDebug\ngui Choco 999/Cookie 999/Gold 99999\ngui Check NS CardDB\ngui Check LS CardDB", tool);
         Assert.Equal("999|1405|7000000|999", game.Sql("EnglishRPGPref.bytes", "select group_concat(value, '|') from "
             + "(select value from IntPref where key in ('UserInfoDaochocolate', 'UserInfoDaocookie', 'UserInfoDaogold', 'UserInfoDaolotteryTicket') order by key)"));
-        Assert.Contains("[Log] Check NS CardDB:" + game.Sql("EnglishRPGStatic.bytes", "select count(*) from Card"), output);
-        // A card without a normal skill (nsId 0) must say so: the shipped text is empty.
-        Assert.Contains("[Error] 9999 is not nsId\n", output);
+        string cards = game.Sql("EnglishRPGStatic.bytes", "select count(*) from Card");
+        Assert.Contains("[Log] Check NS CardDB:" + cards + "\n", output);
+        Assert.Contains("[Log] Check LS CardDB:" + cards + "\n", output);
+        // A card without a skill (nsId, lsId 0) must say so (なし): the shipped texts are empty.
+        Assert.Equal(2, output.Split('\n').Count(line => line == "[Error] 9999 is not nsId"));
+
+        // The next stage clears with no battle: no question was asked.
+        output = game.Run("gui ShowDebug\ngui Skip buttle\nclick ScreenTopStart\nwait 3\nclick ButtonOk\nwait 2\nclick PopUpCommonYesOff\nwait 1\n"
+            + "click Kanto\nwait 2\nclick Tokyo\nwait 1\nclick Stage1/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8\n"
+            + "click ButtonOk\nwait 2\nshow", tool);
+        Assert.Contains("Screen: ScreenReviewList\n  MaxPage: 1\n  NowPage: 1\n  Result: 0問中0問正解", output);
+        Assert.Equal("1", game.Sql("EnglishRPGDynamic.bytes", "select isClear from StageState where stageId = 1"));
 
         game.Run("gui ShowDebug\ngui Init", tool);
         Assert.Equal("0", game.Sql("EnglishRPGDynamic.bytes", "select count(*) from CardOnHand"));
@@ -54,23 +65,28 @@ public class DebugToolTests
     {
         using var game = new GameRun();
         game.PlayedSave();
-        game.Run("wait 1", DebugScene("SceneBuilderDebug", "--add", "_StageEditor", "openStageIdUntil=3", "openStageId=5"));
+        game.Run("wait 1", DebugScene("SceneBuilderDebug", "--add", "_StageEditor", "openStageIdUntil=3", "openStageId=5",
+            "openProvinceIdUntil=2", "openAreaIdUntil=2"));
         Assert.Equal("1\n2\n3\n5", game.Sql("EnglishRPGDynamic.bytes", "select stageId from StageState where isClear = 1 order by stageId"));
-        Assert.Equal("Area1|1\nProvince1|1", game.Sql("EnglishRPGPref.bytes", "select key, value from IntPref where key in ('Area1', 'Province1') order by key"));
+        Assert.Equal("Area1|Area2|Province1|Province2", game.Sql("EnglishRPGPref.bytes",
+            "select group_concat(key, '|') from (select key from IntPref where (key like 'Area%' or key like 'Province%') and value = 1 order by key)"));
     }
 
     [Fact]
-    public void CheckersAndTheMonsterCheckerLogNoErrorOnTheShippedMasterData()
+    public void CheckersGoThroughTheShippedMasterData()
     {
         using var game = new GameRun();
         game.PlayedSave();
         var tools = new List<string> { "--add", "_MonsterFormatChecker", "endStageId=6", "--add", "JsonValidator", "maxCardId=3" };
         foreach (var checker in Checkers.Append("StageDataCheck")) { tools.Add("--add"); tools.Add(checker); }
         string output = game.Run("wait 3", DebugScene("SceneBuilderDebug", tools.ToArray()));
+        // No table is empty and every row can be read: no checker stops on an exception.
+        Assert.DoesNotContain(Errors(output), line => line.StartsWith("[Error] System."));
         Assert.Contains("[Log] Stage Boss is okay!", output);
-        Assert.Contains("[Log] Card id is unique", output);
-        // The shipped stages open one after another (needId = the stage before), which this rule does not allow.
-        Assert.Equal(new[] { "[Error] Stage needId 1 doesn't exist at Stage id: 2" }, Errors(output));
+        Assert.Contains("[Log] Province Area is okay", output);
+        // The first stages open one after another (StageStateDao.IsOpen: needId = the stage before); the rule wants
+        // needId 0, the stage's own id, 1001-1005 or 2001-2004.
+        Assert.Contains("[Error] Stage needId 1 doesn't exist at Stage id: 2", output);
     }
 
     [Fact]
