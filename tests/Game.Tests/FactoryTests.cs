@@ -247,38 +247,4 @@ public class FactoryTests
         Assert.EndsWith("> show\nScreen: ScreenVillage\n  Label: 限定パック追加!\n", none);
         Assert.Matches("CorrectAmount: 1問正解！\n  TimeAmount: 1分[0-9]秒学習したよ！\n", result);
     }
-
-    /// <summary>A host process fed one batch of commands at a time, for input that depends on what the game showed.</summary>
-    sealed class HostSession : IDisposable
-    {
-        readonly Process process;
-
-        public HostSession(GameRun game)
-        {
-            var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory };
-            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "host.dll"));
-            start.Environment["GAME_DATA_DIR"] = game.DataDir;
-            start.Environment["GAME_SERVER"] = game.ServerUrl;
-            process = Process.Start(start);
-        }
-
-        /// <summary>Runs the commands and returns what the host printed for them (up to the echo of a closing "wait 0").</summary>
-        public string Run(string commands)
-        {
-            process.StandardInput.WriteLine(commands + "\nwait 0");
-            var output = new System.Text.StringBuilder();
-            string line;
-            while ((line = process.StandardOutput.ReadLine()) != null && line != "> wait 0") { output.AppendLine(line); }
-            return output.ToString().Replace("\r", "");
-        }
-
-        public void Dispose()
-        {
-            process.StandardInput.WriteLine("quit");
-            process.StandardInput.Close();
-            process.StandardOutput.ReadToEnd();
-            if (!process.WaitForExit(60000)) { process.Kill(true); }
-            process.Dispose();
-        }
-    }
 }

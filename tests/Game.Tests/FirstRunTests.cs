@@ -33,7 +33,7 @@ public class FirstRunTests
         probe.Stop();
         game.ServerUrl = "http://127.0.0.1:" + port;
         using var host = new HostSession(game);
-        output = host.Send("click ScreenTopStart\nclick ButtonStart\nwait 2\nshow\nclick ButtonDelete");
+        output = host.Run("click ScreenTopStart\nclick ButtonStart\nwait 2\nshow\nclick ButtonDelete");
         Assert.Contains("Confirm: ConfirmFailDownLoadAll", output);
         Assert.Empty(SpriteFiles(game));
 
@@ -41,7 +41,7 @@ public class FirstRunTests
         server.Start(port);
         try
         {
-            output = host.Send("click PopUpCommonYesOff\nwait 3\nshow");
+            output = host.Run("click PopUpCommonYesOff\nwait 3\nshow");
         }
         finally
         {
@@ -77,9 +77,9 @@ public class FirstRunTests
     {
         using var game = new GameRun();
         using var host = new HostSession(game);
-        string output = host.Send(ToOpening(2, true));
+        string output = host.Run(ToOpening(2, true));
         Assert.Contains("PopUp: PopUpStory\n  TextGJ: ある日、町に小さな冒険者がやってきた。", output);
-        output = host.Answer(true) + host.Send("wait 8\nclick OkButton\nwait 2\nshow\nclick ButtonStoryNext\nclick ButtonStoryNext\nclick ButtonStoryNext\n"
+        output = Answer(host, game, true) + host.Run("wait 8\nclick OkButton\nwait 2\nshow\nclick ButtonStoryNext\nclick ButtonStoryNext\nclick ButtonStoryNext\n"
             + "click ButtonStoryNext\nwait 3\nshow\nwait 2\nclick ButtonOk\nwait 2\nshow\nclick ReviewStartButton\nwait 1\nshow\nclick ButtonOk\nwait 3\nshow");
         Assert.Contains("PopUp: PopUpStory\n  TextGJ: 道の先で何かが待っている。", output);
         Assert.Contains("Screen: ScreenTrophy\n  Percent: 100\n  NeedAp: 0\n  StageTitle: はじまり\n  GetEx: 12\n  GetGold: 100", output);
@@ -99,15 +99,15 @@ public class FirstRunTests
     {
         using var game = new GameRun();
         using var host = new HostSession(game);
-        host.Send(ToOpening(1));
-        host.Answer(false);
-        host.Send("wait 8");
+        host.Run(ToOpening(1));
+        Answer(host, game, false);
+        host.Run("wait 8");
         Assert.Equal("0|0", Levels(game));
-        host.Send(Genre);
-        host.Answer(false);
-        host.Send("wait 8\n" + Genre);
-        host.Answer(false);
-        string output = host.Send("wait 10\nshow\nclick PopUpCommonNoOff\nwait 3\nshow");
+        host.Run(Genre);
+        Answer(host, game, false);
+        host.Run("wait 8\n" + Genre);
+        Answer(host, game, false);
+        string output = host.Run("wait 10\nshow\nclick PopUpCommonNoOff\nwait 3\nshow");
         Assert.Equal("0|0", Levels(game));
         Assert.Contains("Confirm: ConfirmContinue", output);
         Assert.EndsWith("Screen: ScreenTop\n  Version: Ver.100\n", output);
@@ -139,21 +139,21 @@ public class FirstRunTests
         game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref(key, value) values ('PRE_KEY_DONE_SLIDESHOW', 1), "
             + "('PRE_KEY_DONE_LEVELSETTING', 1), ('StorySetting', 2), ('WordLevelSetting', " + word + "), ('GrammerLevelSetting', " + grammer + ")");
         using var host = new HostSession(game);
-        host.Send("click ScreenTopStart\nclick ButtonStart\nwait 5\nclick OkButton\nwait 1\nclick OkButton\nwait 1\nclick Tap\nwait 1\n"
+        host.Run("click ScreenTopStart\nclick ButtonStart\nwait 5\nclick OkButton\nwait 1\nclick OkButton\nwait 1\nclick Tap\nwait 1\n"
             + Genre + "click OkButton\nwait 2");
         if (answer == "pass")
         {
-            host.Send("click ButtonPass");
+            host.Run("click ButtonPass");
         }
         else if (answer == "timeover")
         {
-            host.Send("wait 35");
+            host.Run("wait 35");
         }
         else
         {
-            host.Answer(true);
+            Answer(host, game, true);
         }
-        host.Send("wait 3");
+        host.Run("wait 3");
         Assert.Equal(levels, Levels(game));
     }
 
@@ -166,67 +166,16 @@ public class FirstRunTests
         return Directory.Exists(dir) ? Directory.GetFiles(dir, "*", SearchOption.AllDirectories) : new string[0];
     }
 
-    /// <summary>The host kept running: each Send runs commands and returns what they printed.</summary>
-    sealed class HostSession : IDisposable
+    /// <summary>Clicks the right (or a wrong) choice of the shown word or grammar question, found in the master data.</summary>
+    static string Answer(HostSession host, GameRun game, bool right)
     {
-        readonly GameRun game;
-        readonly Process process;
-        int marks;
-
-        public HostSession(GameRun game)
-        {
-            this.game = game;
-            var start = new ProcessStartInfo("dotnet")
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-                WorkingDirectory = AppContext.BaseDirectory,
-            };
-            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "host.dll"));
-            start.Environment["GAME_DATA_DIR"] = game.DataDir;
-            start.Environment["GAME_SERVER"] = game.ServerUrl;
-            process = Process.Start(start);
-            process.ErrorDataReceived += (s, e) => { };
-            process.BeginErrorReadLine();
-        }
-
-        public string Send(string commands)
-        {
-            string mark = "mark" + ++marks;
-            process.StandardInput.WriteLine(commands);
-            process.StandardInput.WriteLine(mark);
-            var output = new StringBuilder();
-            string line;
-            while ((line = process.StandardOutput.ReadLine()) != null && line != "unknown command: " + mark)
-            {
-                if (line != "> " + mark)
-                {
-                    output.Append(line).Append('\n');
-                }
-            }
-            return output.ToString();
-        }
-
-        /// <summary>Clicks the right (or a wrong) choice of the shown word or grammar question, found in the master data.</summary>
-        public string Answer(bool right)
-        {
-            string shown = Send("wait 3\nshow");
-            string question = Regex.Match(shown, "  Question: (.*)").Groups[1].Value.Replace("\\n", "").Trim();
-            var answers = game.Sql("EnglishRPGStatic.bytes", "select answer, answerJp from WordTest union all select answer, question from GrammerTest")
-                .Split('\n').Select(row => row.Split('|')).Where(row => row.Contains(question)).Select(row => row[0] == question ? row[1] : row[0]).ToList();
-            Assert.True(answers.Count > 0, shown);
-            var choices = Regex.Matches(shown, "  SelectionText: (.*)").Select(m => m.Groups[1].Value.Trim()).ToList();
-            int index = choices.FindIndex(c => answers.Contains(c) == right);
-            return shown + Send("click Selection" + (index + 1) + "/PartSelection/SelectionButton");
-        }
-
-        public void Dispose()
-        {
-            process.StandardInput.WriteLine("quit");
-            process.StandardInput.Close();
-            if (!process.WaitForExit(30000)) { process.Kill(true); }
-            process.Dispose();
-        }
+        string shown = host.Run("wait 3\nshow");
+        string question = Regex.Match(shown, "  Question: (.*)").Groups[1].Value.Replace("\\n", "").Trim();
+        var answers = game.Sql("EnglishRPGStatic.bytes", "select answer, answerJp from WordTest union all select answer, question from GrammerTest")
+            .Split('\n').Select(row => row.Split('|')).Where(row => row.Contains(question)).Select(row => row[0] == question ? row[1] : row[0]).ToList();
+        Assert.True(answers.Count > 0, shown);
+        var choices = Regex.Matches(shown, "  SelectionText: (.*)").Select(m => m.Groups[1].Value.Trim()).ToList();
+        int index = choices.FindIndex(c => answers.Contains(c) == right);
+        return shown + host.Run("click Selection" + (index + 1) + "/PartSelection/SelectionButton");
     }
 }

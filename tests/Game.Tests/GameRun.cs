@@ -29,6 +29,19 @@ public sealed class GameRun : IDisposable
     /// <summary>Boots the game, runs the commands (one a line) and returns what the host printed.</summary>
     public string Run(string commands, params string[] hostArgs)
     {
+        using var process = StartHost(hostArgs);
+        var error = process.StandardError.ReadToEndAsync();
+        process.StandardInput.WriteLine(commands);
+        process.StandardInput.WriteLine("quit");
+        process.StandardInput.Close();
+        string output = process.StandardOutput.ReadToEnd();
+        if (!process.WaitForExit(180000)) { process.Kill(true); }
+        return output + error.Result;
+    }
+
+    /// <summary>The host process on this data folder, as README's start command runs it.</summary>
+    public Process StartHost(params string[] hostArgs)
+    {
         var start = new ProcessStartInfo("dotnet")
         {
             RedirectStandardInput = true,
@@ -41,14 +54,7 @@ public sealed class GameRun : IDisposable
         start.Environment["GAME_DATA_DIR"] = DataDir;
         start.Environment["GAME_SERVER"] = ServerUrl;
         foreach (var setting in Settings) { start.Environment[setting.Key] = setting.Value; }
-        using var process = Process.Start(start);
-        var error = process.StandardError.ReadToEndAsync();
-        process.StandardInput.WriteLine(commands);
-        process.StandardInput.WriteLine("quit");
-        process.StandardInput.Close();
-        string output = process.StandardOutput.ReadToEnd();
-        if (!process.WaitForExit(180000)) { process.Kill(true); }
-        return output + error.Result;
+        return Process.Start(start);
     }
 
     /// <summary>Rows of a query on one of the game's database files (sqlite3 command), one line a row, columns joined by '|'.</summary>
@@ -78,5 +84,39 @@ public sealed class GameRun : IDisposable
     public void Dispose()
     {
         try { Directory.Delete(DataDir, true); } catch (IOException) { }
+    }
+}
+
+/// <summary>
+/// A host process fed one batch of commands at a time, for input that depends on what the game showed
+/// (answer positions are random). Each batch ends at the echo of a closing "wait 0".
+/// </summary>
+sealed class HostSession : IDisposable
+{
+    readonly Process process;
+
+    public HostSession(GameRun game, params string[] hostArgs)
+    {
+        process = game.StartHost(hostArgs);
+        process.ErrorDataReceived += (s, e) => { };
+        process.BeginErrorReadLine();
+    }
+
+    public string Run(string commands)
+    {
+        process.StandardInput.WriteLine(commands + "\nwait 0");
+        var output = new System.Text.StringBuilder();
+        string line;
+        while ((line = process.StandardOutput.ReadLine()) != null && line != "> wait 0") { output.AppendLine(line); }
+        return output.ToString().Replace("\r", "");
+    }
+
+    public void Dispose()
+    {
+        process.StandardInput.WriteLine("quit");
+        process.StandardInput.Close();
+        process.StandardOutput.ReadToEnd();
+        if (!process.WaitForExit(60000)) { process.Kill(true); }
+        process.Dispose();
     }
 }
