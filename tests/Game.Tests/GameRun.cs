@@ -1,6 +1,8 @@
 // Test helper: starts the game as README's start command does (the host, a fresh data folder, the server
 // stand-in on a free port), feeds it host commands, and reads back what it stored.
 using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
 
 public sealed class GameRun : IDisposable
 {
@@ -118,5 +120,58 @@ sealed class HostSession : IDisposable
         process.StandardOutput.ReadToEnd();
         if (!process.WaitForExit(60000)) { process.Kill(true); }
         process.Dispose();
+    }
+}
+
+/// <summary>A server in front of the server stand-in: it passes every request on and may change a reply.</summary>
+sealed class ProxyServer : IDisposable
+{
+    readonly HttpListener listener = new HttpListener();
+    readonly HttpClient client = new HttpClient();
+    readonly string forward;
+    readonly Func<string, byte[], byte[]> answer;
+    public readonly string Url;
+
+    /// <summary>answer(path, reply of the stand-in) gives the reply sent back.</summary>
+    public ProxyServer(string forward, Func<string, byte[], byte[]> answer)
+    {
+        this.forward = forward;
+        this.answer = answer;
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        listener.Prefixes.Add(Url + "/");
+        listener.Start();
+        Task.Run(Loop);
+    }
+
+    async Task Loop()
+    {
+        while (listener.IsListening)
+        {
+            HttpListenerContext context;
+            try { context = await listener.GetContextAsync(); } catch (Exception) { return; }
+            var request = new HttpRequestMessage(new HttpMethod(context.Request.HttpMethod), forward + context.Request.Url.PathAndQuery);
+            if (context.Request.HasEntityBody)
+            {
+                using var copy = new MemoryStream();
+                await context.Request.InputStream.CopyToAsync(copy);
+                request.Content = new ByteArrayContent(copy.ToArray());
+                request.Content.Headers.TryAddWithoutValidation("Content-Type", context.Request.ContentType);
+            }
+            var reply = await client.SendAsync(request);
+            byte[] body = answer(context.Request.Url.AbsolutePath, await reply.Content.ReadAsByteArrayAsync());
+            context.Response.StatusCode = (int)reply.StatusCode;
+            context.Response.ContentLength64 = body.Length;
+            await context.Response.OutputStream.WriteAsync(body);
+            context.Response.Close();
+        }
+    }
+
+    public void Dispose()
+    {
+        listener.Close();
+        client.Dispose();
     }
 }

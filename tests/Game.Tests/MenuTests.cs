@@ -1,8 +1,6 @@
 // J77-J91 (main menu and its settings, stories, ads, notifications, server notices, village, share, quit and
 // rating, coupons); then the rules they rest on (MyNotificationManager's delays, AdmobFacade's day gates,
 // StoryProsess's skip rule, ServerNotificationManager's new-id checks).
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using Xunit;
 
@@ -359,72 +357,14 @@ public class MenuTests
         Assert.Matches("> click ButtonIntro\n(.*\n)+PopUp: PopUpStage\n", output);
     }
 
-    /// <summary>
-    /// The server notice from a server of the test's own: this reply to ServerNotification, every other request
-    /// passed on to the server stand-in.
-    /// </summary>
-    sealed class NoticeServer : IDisposable
-    {
-        readonly HttpListener listener = new HttpListener();
-        readonly HttpClient client = new HttpClient();
-        readonly string forward;
-        readonly string notice;
-        public readonly string Url;
-
-        public NoticeServer(string forward, string notice)
-        {
-            this.forward = forward;
-            this.notice = notice;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            listener.Prefixes.Add(Url + "/");
-            listener.Start();
-            Task.Run(Loop);
-        }
-
-        async Task Loop()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try { context = await listener.GetContextAsync(); } catch (Exception) { return; }
-                byte[] body;
-                if (context.Request.Url.AbsolutePath.EndsWith("/ServerNotification"))
-                {
-                    body = Encoding.UTF8.GetBytes(notice);
-                }
-                else
-                {
-                    var request = new HttpRequestMessage(new HttpMethod(context.Request.HttpMethod), forward + context.Request.Url.PathAndQuery);
-                    if (context.Request.HasEntityBody)
-                    {
-                        using var copy = new MemoryStream();
-                        await context.Request.InputStream.CopyToAsync(copy);
-                        request.Content = new ByteArrayContent(copy.ToArray());
-                        request.Content.Headers.TryAddWithoutValidation("Content-Type", context.Request.ContentType);
-                    }
-                    var reply = await client.SendAsync(request);
-                    context.Response.StatusCode = (int)reply.StatusCode;
-                    body = await reply.Content.ReadAsByteArrayAsync();
-                }
-                context.Response.ContentLength64 = body.Length;
-                await context.Response.OutputStream.WriteAsync(body);
-                context.Response.Close();
-            }
-        }
-
-        public void Dispose()
-        {
-            listener.Close();
-            client.Dispose();
-        }
-    }
 
     static string Notice(string bannerId, string popUpId) => "{\"bannerId\": \"" + bannerId + "\", \"bannerUrl\": \"http://server.example/img/Banner" + bannerId
         + ".png\", \"bannerActionId\": \"2\", \"bannerAction\": \"PopUpCommunity\", \"popUpId\": \"" + popUpId
         + "\", \"popUpTitle\": \"新しいお知らせ\", \"popUpNote\": \"村に行こう！\", \"popUpActionId\": \"0\", \"popUpAction\": \"\"}";
+
+    /// <summary>Answers ServerNotification with this reply; the rest comes from the server stand-in.</summary>
+    static Func<string, byte[], byte[]> Notice(string reply) =>
+        (path, body) => path.EndsWith("/ServerNotification") ? Encoding.UTF8.GetBytes(reply) : body;
 
     [Theory]
     [InlineData("5", "0", "", "5")]
@@ -434,7 +374,7 @@ public class MenuTests
     {
         using var game = PlayedToday();
         Strings(game, ("P_K_SERVER_NOTIFICATION_TIMESTAMP", Ticks(1.01)), ("P_K_SERVER_POPUP_ID", "3"));
-        using var server = new NoticeServer(game.ServerUrl, Notice(bannerId, popUpId));
+        using var server = new ProxyServer(game.ServerUrl, Notice(Notice(bannerId, popUpId)));
         game.ServerUrl = server.Url;
         string output = Run(game, Map + "show\nclick TitleLogo\nwait 1\nshow");
         Assert.Equal(shownPopUp != "", output.Contains("Confirm: ConfirmCommonServerNotification\n  Title: 新しいお知らせ\n  Note: 村に行こう！\n"));
@@ -449,7 +389,7 @@ public class MenuTests
         using var game = PlayedToday();
         string dayOld = Ticks(1.01);
         Strings(game, ("P_K_SERVER_NOTIFICATION_TIMESTAMP", dayOld));
-        using var server = new NoticeServer(game.ServerUrl, "<html>busy</html>");
+        using var server = new ProxyServer(game.ServerUrl, Notice("<html>busy</html>"));
         game.ServerUrl = server.Url;
         string output = Run(game, Map + "show\nclick ButtonMenu\nshow");
         Assert.DoesNotContain("[Error]", output);

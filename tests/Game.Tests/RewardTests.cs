@@ -2,8 +2,6 @@
 // (AchievementStateDao.CountUpDel, AchievementUtil.UpdateAchievementState and GetReward, the period resets,
 // ReportCardController.isNewDate and its level index, the ReportModel rows a report writes).
 using System.Globalization;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.Json.Nodes;
 using Xunit;
@@ -144,76 +142,19 @@ public class RewardTests
         Assert.Equal("1|1", Int(game, "PK_CONNO") + "|" + Int(game, "UserInfoDaolotteryTicket"));
     }
 
-    /// <summary>
-    /// A server in front of the stand-in whose Configuration reply carries a news page (id and url); the rest is
-    /// passed through.
-    /// </summary>
-    sealed class NewsServer : IDisposable
-    {
-        readonly HttpListener listener = new HttpListener();
-        readonly HttpClient client = new HttpClient();
-        readonly string forward;
-        readonly int id;
-        readonly string url;
-        public readonly string Url;
-
-        public NewsServer(string forward, int id, string url)
-        {
-            this.forward = forward;
-            this.id = id;
-            this.url = url;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            listener.Prefixes.Add(Url + "/");
-            listener.Start();
-            Task.Run(Loop);
-        }
-
-        async Task Loop()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try { context = await listener.GetContextAsync(); } catch (Exception) { return; }
-                var request = new HttpRequestMessage(new HttpMethod(context.Request.HttpMethod), forward + context.Request.Url.PathAndQuery);
-                if (context.Request.HasEntityBody)
-                {
-                    using var copy = new MemoryStream();
-                    await context.Request.InputStream.CopyToAsync(copy);
-                    request.Content = new ByteArrayContent(copy.ToArray());
-                    request.Content.Headers.TryAddWithoutValidation("Content-Type", context.Request.ContentType);
-                }
-                var reply = await client.SendAsync(request);
-                byte[] body = await reply.Content.ReadAsByteArrayAsync();
-                if (context.Request.Url.AbsolutePath.EndsWith("/Configuration"))
-                {
-                    JsonNode configuration = JsonNode.Parse(body);
-                    configuration["id"] = id;
-                    configuration["url"] = url;
-                    body = Encoding.UTF8.GetBytes(configuration.ToJsonString());
-                }
-                context.Response.StatusCode = (int)reply.StatusCode;
-                context.Response.ContentLength64 = body.Length;
-                await context.Response.OutputStream.WriteAsync(body);
-                context.Response.Close();
-            }
-        }
-
-        public void Dispose()
-        {
-            listener.Close();
-            client.Dispose();
-        }
-    }
-
     [Fact]
     public void J56_NewsOpensInTheWebViewBeforeTheLoginBonusOnceForItsId()
     {
         using var game = new GameRun();
         game.PlayedSave();
-        using var server = new NewsServer(game.ServerUrl, 5, "http://news.example/5");
+        using var server = new ProxyServer(game.ServerUrl, (path, body) =>
+        {
+            if (!path.EndsWith("/Configuration")) { return body; }
+            JsonNode configuration = JsonNode.Parse(body);
+            configuration["id"] = 5;
+            configuration["url"] = "http://news.example/5";
+            return Encoding.UTF8.GetBytes(configuration.ToJsonString());
+        });
         game.ServerUrl = server.Url;
         string output = game.Run("click ScreenTopStart\nwait 3\nshow\ngui CloseOff\nwait 1\nshow");
         Assert.Contains("[WebView] load http://news.example/5", output);
