@@ -1,4 +1,4 @@
-// Replacement for iTween: the easing curves by name (standard definitions), time 0..1 to progress.
+// Replacement for iTween (and DOTween): the easing curves by name (standard definitions), time 0..1 to progress.
 using System;
 
 internal static class iTweenEasing
@@ -37,6 +37,8 @@ internal static class iTweenEasing
                     return t <= 0f ? 0f : 1f;
                 }
                 return t < 0.5f ? Pow(2f, 20f * t - 10f) / 2f : (2f - Pow(2f, 10f - 20f * t)) / 2f;
+            case "easeOutCirc":
+                return (float)Math.Sqrt(Math.Max(0f, 1f - (t - 1f) * (t - 1f)));
             case "easeInCirc":
                 return 1f - (float)Math.Sqrt(Math.Max(0f, 1f - t * t));
             case "easeInOutCirc":
