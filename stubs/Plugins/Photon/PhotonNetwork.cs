@@ -1,6 +1,8 @@
 // Stand-in for Photon PUN: PhotonNetwork, working fully in-process in offline mode (local room, local player is
-// master, callbacks sent to every MonoBehaviour); online operations go to PhotonRelay (the one place for the relay).
+// master); online operations go to PhotonRelay (the one place for the relay), whose answers it applies at a frame.
+// Callbacks go by name to every enabled MonoBehaviour of the active objects.
 using System.Collections.Generic;
+using System.Reflection;
 using ExitGames.Client.Photon;
 using UnityEngine;
 
@@ -8,8 +10,8 @@ public static class PhotonNetwork
 {
     static bool offline;
     static bool onlineConnected;
-    static Room currentRoom;
-    static readonly PhotonPlayer localPlayer = new PhotonPlayer(true, -1);
+    internal static Room currentRoom;
+    internal static readonly PhotonPlayer localPlayer = new PhotonPlayer(true, -1);
     static readonly List<GameObject> instantiated = new List<GameObject>();
     static int lastViewId;
 
@@ -46,7 +48,7 @@ public static class PhotonNetwork
         get { return offline || onlineConnected; }
     }
 
-    public static bool insideLobby { get; private set; }
+    public static bool insideLobby { get; internal set; }
 
     public static bool inRoom
     {
@@ -84,10 +86,10 @@ public static class PhotonNetwork
         get { return offline ? 1 : PhotonRelay.countOfPlayers; }
     }
 
-    // Seconds; 0 while not connected.
+    // Seconds; online the relay's clock (shared by the room), 0 while not connected.
     public static double time
     {
-        get { return connected ? (double)Time.time : 0d; }
+        get { return offline ? (double)Time.time : onlineConnected ? PhotonRelay.time : 0d; }
     }
 
     public static int GetPing()
@@ -120,6 +122,7 @@ public static class PhotonNetwork
         return onlineConnected;
     }
 
+    // Online the callback OnDisconnectedFromPhoton comes at the next frame.
     public static void Disconnect()
     {
         if (offline)
@@ -132,8 +135,20 @@ public static class PhotonNetwork
         }
         else if (onlineConnected)
         {
-            PhotonRelay.Send("Disconnect");
+            PhotonRelay.Close();
+            DropOnline();
+            PhotonRelay.Later("OnDisconnectedFromPhoton");
         }
+    }
+
+    // Forgets the online state (the connection is gone).
+    internal static void DropOnline()
+    {
+        onlineConnected = false;
+        LeaveRoomQuietly();
+        insideLobby = false;
+        localPlayer.ID = -1;
+        PhotonRelay.roomList.Clear();
     }
 
     public static bool JoinLobby()
@@ -158,7 +173,7 @@ public static class PhotonNetwork
             EnterOfflineRoom(roomName, roomOptions, true);
             return true;
         }
-        return PhotonRelay.Send("CreateRoom", roomName, roomOptions);
+        return PhotonRelay.Send("CreateRoom", "room", roomName, "options", roomOptions, "props", localPlayer.customProperties);
     }
 
     public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
@@ -172,7 +187,7 @@ public static class PhotonNetwork
             EnterOfflineRoom(roomName, roomOptions, true);
             return true;
         }
-        return PhotonRelay.Send("JoinOrCreateRoom", roomName, roomOptions);
+        return PhotonRelay.Send("JoinOrCreateRoom", "room", roomName, "options", roomOptions, "props", localPlayer.customProperties);
     }
 
     public static bool JoinRoom(string roomName)
@@ -186,7 +201,7 @@ public static class PhotonNetwork
             EnterOfflineRoom(roomName, null, false);
             return true;
         }
-        return PhotonRelay.Send("JoinRoom", roomName);
+        return PhotonRelay.Send("JoinRoom", "room", roomName, "props", localPlayer.customProperties);
     }
 
     public static bool JoinRandomRoom()
@@ -200,10 +215,10 @@ public static class PhotonNetwork
             EnterOfflineRoom("OfflineRoom", null, false);
             return true;
         }
-        return PhotonRelay.Send("JoinRandomRoom");
+        return PhotonRelay.Send("JoinRandomRoom", "props", localPlayer.customProperties);
     }
 
-    // Offline: OnLeftRoom, then (autoJoinLobby) back into the lobby with OnJoinedLobby.
+    // OnLeftRoom, then (autoJoinLobby) back into the lobby with OnJoinedLobby; online both come from the relay.
     public static bool LeaveRoom()
     {
         if (currentRoom == null)
@@ -230,7 +245,7 @@ public static class PhotonNetwork
         {
             return false;
         }
-        return PhotonRelay.Send("SetMasterClient", masterClientPlayer.ID);
+        return PhotonRelay.Send("SetMasterClient", "actor", masterClientPlayer.ID);
     }
 
     public static bool CloseConnection(PhotonPlayer kickPlayer)
@@ -239,7 +254,7 @@ public static class PhotonNetwork
         {
             return false;
         }
-        return PhotonRelay.Send("CloseConnection", kickPlayer.ID);
+        return PhotonRelay.Send("CloseConnection", "actor", kickPlayer.ID);
     }
 
     // null removes all custom properties of the local player.
@@ -247,14 +262,23 @@ public static class PhotonNetwork
     {
         if (customProperties == null)
         {
+            Hashtable removed = new Hashtable();
+            foreach (object key in localPlayer.customProperties.Keys)
+            {
+                removed[key] = null;
+            }
             localPlayer.customProperties.Clear();
-            ToRelayIfOnline("ClearPlayerProperties", localPlayer.ID);
+            if (inRoom && removed.Count > 0)
+            {
+                ToRelayIfOnline("SetPlayerProperties", "props", removed);
+            }
             return;
         }
         localPlayer.SetCustomProperties(customProperties);
     }
 
-    // Copies the prefab Resources/<prefabName> into the room, with a PhotonView.
+    // Copies the prefab Resources/<prefabName> into the room, with a PhotonView; online a copy appears in every
+    // process of the room.
     public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group)
     {
         if (currentRoom == null)
@@ -262,23 +286,58 @@ public static class PhotonNetwork
             Debug.LogError("PhotonNetwork.Instantiate(" + prefabName + ") needs a room.");
             return null;
         }
+        lastViewId++;
+        GameObject go = InstantiateView(prefabName, localPlayer.ID * 1000 + lastViewId);
+        if (go != null)
+        {
+            ToRelayIfOnline("Instantiate", "prefab", prefabName, "view", go.GetComponent<PhotonView>().viewID);
+        }
+        return go;
+    }
+
+    internal static GameObject InstantiateView(string prefabName, int viewId)
+    {
         GameObject prefab = Resources.Load(prefabName, typeof(GameObject)) as GameObject;
         if (prefab == null)
         {
             Debug.LogError("PhotonNetwork.Instantiate: no prefab " + prefabName + " in Resources.");
             return null;
         }
-        GameObject go = (GameObject)Object.Instantiate(prefab, position, rotation);
+        GameObject go = (GameObject)Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
         PhotonView view = go.GetComponent<PhotonView>();
         if (view == null)
         {
             view = go.AddComponent<PhotonView>();
         }
-        lastViewId++;
-        view.viewID = localPlayer.ID * 1000 + lastViewId;
+        view.viewID = viewId;
         instantiated.Add(go);
-        ToRelayIfOnline("Instantiate", prefabName, view.viewID);
         return go;
+    }
+
+    // The object of a view made by Instantiate here or in another process of the room (null when gone).
+    internal static PhotonView FindView(int viewId)
+    {
+        foreach (GameObject go in instantiated)
+        {
+            if (go != null && go.GetComponent<PhotonView>().viewID == viewId)
+            {
+                return go.GetComponent<PhotonView>();
+            }
+        }
+        return null;
+    }
+
+    // Destroys the objects of the views whose ID matches (a player's objects go when the player leaves).
+    internal static void DestroyViews(System.Predicate<int> match)
+    {
+        foreach (GameObject go in instantiated.ToArray())
+        {
+            if (go != null && match(go.GetComponent<PhotonView>().viewID))
+            {
+                instantiated.Remove(go);
+                Object.Destroy(go);
+            }
+        }
     }
 
     public static void Destroy(GameObject targetGo)
@@ -291,7 +350,7 @@ public static class PhotonNetwork
         PhotonView view = targetGo.GetComponent<PhotonView>();
         if (view != null)
         {
-            ToRelayIfOnline("Destroy", view.viewID);
+            ToRelayIfOnline("Destroy", "view", view.viewID);
         }
         Object.Destroy(targetGo);
     }
@@ -306,7 +365,8 @@ public static class PhotonNetwork
         }
         if (!offline)
         {
-            PhotonRelay.Send("RPC", view.viewID, methodName, target, targetPlayer != null ? targetPlayer.ID : 0, parameters);
+            PhotonRelay.Send("RPC", "view", view.viewID, "method", methodName, "target", target.HasValue ? target.Value.ToString() : null,
+                "actor", targetPlayer != null ? targetPlayer.ID : 0, "params", parameters ?? new object[0]);
             return;
         }
         if (targetPlayer == null || targetPlayer == localPlayer)
@@ -315,61 +375,61 @@ public static class PhotonNetwork
         }
     }
 
-    internal static void ToRelayIfOnline(string operation, params object[] data)
+    internal static void ToRelayIfOnline(string operation, params object[] pairs)
     {
         if (!offline && onlineConnected)
         {
-            PhotonRelay.Send(operation, data);
+            PhotonRelay.Send(operation, pairs);
         }
     }
 
-    // Sends a PUN callback to every active GameObject that has a MonoBehaviour, as PUN does.
-    internal static void SendToAll(string methodName)
+    // Sends a PUN callback to every enabled MonoBehaviour of the active objects that has a method of that name
+    // (private or public, with the argument or none), as PUN does.
+    internal static void SendToAll(string methodName, object argument = null)
     {
-        foreach (GameObject go in Receivers())
-        {
-            if (go != null && go.activeInHierarchy)
-            {
-                go.SendMessage(methodName, SendMessageOptions.DontRequireReceiver);
-            }
-        }
-    }
-
-    internal static void SendToAll(string methodName, object argument)
-    {
-        foreach (GameObject go in Receivers())
-        {
-            if (go != null && go.activeInHierarchy)
-            {
-                go.SendMessage(methodName, argument, SendMessageOptions.DontRequireReceiver);
-            }
-        }
-    }
-
-    static List<GameObject> Receivers()
-    {
-        var receivers = new List<GameObject>();
+        var receivers = new List<MonoBehaviour>();
         foreach (GameObject root in new List<GameObject>(EngineLoop.Roots))
         {
-            Collect(root.transform, receivers);
+            if (root != null && root.activeInHierarchy)
+            {
+                receivers.AddRange(root.GetComponentsInChildren<MonoBehaviour>());
+            }
         }
-        return receivers;
+        foreach (MonoBehaviour receiver in receivers)
+        {
+            if (receiver == null || !receiver.enabled || !receiver.gameObject.activeInHierarchy)
+            {
+                continue;
+            }
+            MethodInfo method = FindCallback(receiver.GetType(), methodName, 1) ?? FindCallback(receiver.GetType(), methodName, 0);
+            if (method == null)
+            {
+                continue;
+            }
+            try
+            {
+                method.Invoke(receiver, method.GetParameters().Length == 0 ? null : new[] { argument });
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogError(e.InnerException.ToString());
+            }
+        }
     }
 
-    static void Collect(Transform transform, List<GameObject> receivers)
+    static MethodInfo FindCallback(System.Type type, string name, int parameterCount)
     {
-        if (!transform.gameObject.activeInHierarchy)
+        for (System.Type t = type; t != null; t = t.BaseType)
         {
-            return;
+            foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (m.Name == name && m.GetParameters().Length == parameterCount)
+                {
+                    return m;
+                }
+            }
         }
-        if (transform.GetComponent<MonoBehaviour>() != null)
-        {
-            receivers.Add(transform.gameObject);
-        }
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            Collect(transform.GetChild(i), receivers);
-        }
+        return null;
     }
 
     static bool CanEnterRoom(string operation)
@@ -395,7 +455,7 @@ public static class PhotonNetwork
     }
 
     // Ends the room without callbacks; objects made by Instantiate go with it.
-    static void LeaveRoomQuietly()
+    internal static void LeaveRoomQuietly()
     {
         foreach (GameObject go in instantiated)
         {

@@ -29,7 +29,7 @@ public class PhotonPlayer
         Room.Merge(properties, propertiesToSet);
         if (PhotonNetwork.inRoom)
         {
-            PhotonNetwork.ToRelayIfOnline("SetPlayerProperties", ID, propertiesToSet);
+            PhotonNetwork.ToRelayIfOnline("SetPlayerProperties", "props", propertiesToSet);
             PhotonNetwork.SendToAll("OnPhotonPlayerPropertiesChanged", new object[] { this, propertiesToSet });
         }
     }

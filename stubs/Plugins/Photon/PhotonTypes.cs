@@ -11,6 +11,7 @@ public enum PhotonTargets
 public enum DisconnectCause
 {
     ExceptionOnConnect,
+    DisconnectByServer,
 }
 
 // Marks a method that PhotonView.RPC may call by name.

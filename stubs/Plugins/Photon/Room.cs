@@ -13,8 +13,8 @@ public class RoomOptions
 
 public class RoomInfo
 {
-    protected bool openField = true;
-    protected bool visibleField = true;
+    protected internal bool openField = true;
+    protected internal bool visibleField = true;
     protected readonly Hashtable properties = new Hashtable();
 
     public RoomInfo(string name)
@@ -78,7 +78,7 @@ public class Room : RoomInfo
         set
         {
             openField = value;
-            PhotonNetwork.ToRelayIfOnline("SetRoomOpen", value);
+            PhotonNetwork.ToRelayIfOnline("SetRoomOpen", "value", value);
         }
     }
 
@@ -88,7 +88,7 @@ public class Room : RoomInfo
         set
         {
             visibleField = value;
-            PhotonNetwork.ToRelayIfOnline("SetRoomVisible", value);
+            PhotonNetwork.ToRelayIfOnline("SetRoomVisible", "value", value);
         }
     }
 
@@ -99,7 +99,7 @@ public class Room : RoomInfo
             return;
         }
         Merge(properties, propertiesToSet);
-        PhotonNetwork.ToRelayIfOnline("SetRoomProperties", propertiesToSet);
+        PhotonNetwork.ToRelayIfOnline("SetRoomProperties", "props", propertiesToSet);
         PhotonNetwork.SendToAll("OnPhotonCustomRoomPropertiesChanged", propertiesToSet);
     }
 
