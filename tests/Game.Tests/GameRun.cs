@@ -1,12 +1,15 @@
-// Test helper: starts the game as README's start command does (the host, a fresh data folder, the server
-// stand-in on a free port), feeds it host commands, and reads back what it stored.
+// Test helper: starts the game as README's start command does (the host, a fresh data folder, the server and
+// Photon relay stand-ins on free ports), feeds it host commands, and reads back what it stored.
 using System.Diagnostics;
+using System.Text;
 
 public sealed class GameRun : IDisposable
 {
     static readonly object ServerLock = new object();
     static GameServer.Server server;
     static int serverPort;
+    static PhotonRelay.Relay relay;
+    static int relayPort;
 
     public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
     public string ServerUrl = Server();
@@ -19,13 +22,14 @@ public sealed class GameRun : IDisposable
             {
                 server = new GameServer.Server();
                 serverPort = server.Start(0);
+                relay = new PhotonRelay.Relay();
+                relayPort = relay.Start(0);
             }
             return "http://127.0.0.1:" + serverPort;
         }
     }
 
-    /// <summary>Boots the game, runs the commands (one a line) and returns what the host printed.</summary>
-    public string Run(string commands, params string[] hostArgs)
+    ProcessStartInfo HostStart(string[] hostArgs)
     {
         var start = new ProcessStartInfo("dotnet")
         {
@@ -38,7 +42,14 @@ public sealed class GameRun : IDisposable
         foreach (var arg in hostArgs) { start.ArgumentList.Add(arg); }
         start.Environment["GAME_DATA_DIR"] = DataDir;
         start.Environment["GAME_SERVER"] = ServerUrl;
-        using var process = Process.Start(start);
+        start.Environment["PHOTON_RELAY"] = "127.0.0.1:" + relayPort;
+        return start;
+    }
+
+    /// <summary>Boots the game, runs the commands (one a line) and returns what the host printed.</summary>
+    public string Run(string commands, params string[] hostArgs)
+    {
+        using var process = Process.Start(HostStart(hostArgs));
         var error = process.StandardError.ReadToEndAsync();
         process.StandardInput.WriteLine(commands);
         process.StandardInput.WriteLine("quit");
@@ -72,8 +83,82 @@ public sealed class GameRun : IDisposable
             + "('GameFlagDaodoneOpening', 1), ('PRE_KEY_DONE_SLIDESHOW', 1), ('PRE_KEY_DONE_LEVELSETTING', 1)");
     }
 
+    /// <summary>Boots the game in a host process that is fed step by step (GameProcess.Send), e.g. two players at once.</summary>
+    public GameProcess Start(params string[] hostArgs)
+    {
+        return new GameProcess(Process.Start(HostStart(hostArgs)));
+    }
+
     public void Dispose()
     {
         try { Directory.Delete(DataDir, true); } catch (IOException) { }
+    }
+}
+
+/// <summary>A running host: Send runs commands and returns what they printed; Quit ends it.</summary>
+public sealed class GameProcess : IDisposable
+{
+    const string Marker = "> wait 0\n";
+    readonly Process process;
+    readonly StringBuilder output = new StringBuilder();
+    int read;
+
+    public GameProcess(Process process)
+    {
+        this.process = process;
+        process.OutputDataReceived += (sender, e) => Add(e.Data);
+        process.ErrorDataReceived += (sender, e) => Add(e.Data);
+        process.BeginOutputReadLine();
+        process.BeginErrorReadLine();
+    }
+
+    void Add(string line)
+    {
+        if (line == null) { return; }
+        lock (output)
+        {
+            output.Append(line).Append('\n');
+            Monitor.PulseAll(output);
+        }
+    }
+
+    /// <summary>Runs the commands (one a line) and waits until the host has run them all (the echo of a closing "wait 0").</summary>
+    public string Send(string commands)
+    {
+        process.StandardInput.WriteLine(commands);
+        process.StandardInput.WriteLine("wait 0");
+        lock (output)
+        {
+            int end;
+            while ((end = output.ToString().IndexOf(Marker, read, StringComparison.Ordinal)) < 0)
+            {
+                if (!Monitor.Wait(output, 300000)) { throw new TimeoutException("host did not finish: " + commands); }
+            }
+            string text = output.ToString(read, end - read);
+            read = end + Marker.Length;
+            return text;
+        }
+    }
+
+    /// <summary>Runs commands in several hosts at the same time (players acting together); returns each one's output.</summary>
+    public static string[] Together(params (GameProcess Host, string Commands)[] steps)
+    {
+        return Task.WhenAll(steps.Select(s => Task.Run(() => s.Host.Send(s.Commands)))).Result;
+    }
+
+    /// <summary>Ends the host and returns what it printed since the last Send.</summary>
+    public string Quit()
+    {
+        process.StandardInput.WriteLine("quit");
+        process.StandardInput.Close();
+        if (!process.WaitForExit(180000)) { process.Kill(true); }
+        process.WaitForExit();
+        lock (output) { return output.ToString(read, output.Length - read); }
+    }
+
+    public void Dispose()
+    {
+        if (!process.HasExited) { process.Kill(true); }
+        process.Dispose();
     }
 }

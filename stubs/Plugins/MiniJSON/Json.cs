@@ -168,7 +168,8 @@ namespace MiniJSON
                         builder.Append("\\t");
                         break;
                     default:
-                        if (c < ' ')
+                        // Only printable ASCII is written as is: the game sends serialized JSON as ASCII bytes (MoRPC params).
+                        if (c < ' ' || c > '~')
                         {
                             builder.Append("\\u").Append(((int)c).ToString("x4"));
                         }
