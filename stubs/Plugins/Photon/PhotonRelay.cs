@@ -1,6 +1,7 @@
 // Stand-in for the Photon cloud connection: the one place where online-mode PUN talks to the relay on 127.0.0.1
 // (env PHOTON_RELAY = host:port; the relay is stubs/PhotonRelay). One JSON object a line each way. What arrives is
-// queued by the socket thread and applied at a frame by a hidden runner object (PhotonRelayRunner), never on the
+// queued by the socket thread and applied by a hidden runner object (PhotonRelayRunner) at the frame after the one
+// in which it arrived (as over a network, an answer never comes in the frame of its request), never on the
 // socket thread. While online the runner also keeps frames at real-time pace, so the processes of one room share
 // one clock (PhotonNetwork.time is the relay's).
 using System;
@@ -23,6 +24,7 @@ internal static class PhotonRelay
         internal TcpClient tcp;
         internal StreamWriter writer;
         internal readonly ConcurrentQueue<JsonObject> inbox = new ConcurrentQueue<JsonObject>();
+        internal List<JsonObject> due = new List<JsonObject>();
         internal volatile bool closed;
     }
 
@@ -135,7 +137,7 @@ internal static class PhotonRelay
         c.closed = true;
     }
 
-    // Once a frame, on the frame thread: pace, then apply what arrived.
+    // Once a frame, on the frame thread: pace, then apply what had arrived by the last frame.
     internal static void Pump()
     {
         if (PhotonNetwork.connected && !PhotonNetwork.offlineMode)
@@ -152,12 +154,26 @@ internal static class PhotonRelay
             PhotonNetwork.SendToAll(later.Dequeue());
         }
         Connection c = connection;
-        JsonObject message;
-        while (c != null && connection == c && c.inbox.TryDequeue(out message))
+        if (c == null)
         {
-            Apply(message);
+            return;
         }
-        if (c != null && connection == c && c.closed && c.inbox.IsEmpty)
+        List<JsonObject> due = c.due;
+        c.due = new List<JsonObject>();
+        JsonObject message;
+        while (c.inbox.TryDequeue(out message))
+        {
+            c.due.Add(message);
+        }
+        foreach (JsonObject m in due)
+        {
+            if (connection != c)
+            {
+                return;
+            }
+            Apply(m);
+        }
+        if (connection == c && c.closed && c.inbox.IsEmpty && c.due.Count == 0)
         {
             Close();
             PhotonNetwork.DropOnline();
