@@ -100,4 +100,35 @@ public class TagPlayTests
         Assert.Contains("Confirm: ConfirmCommon\n  Title: 上限コストを超えています。", output);
         Assert.DoesNotContain("ScreenTagPlayWait", output);
     }
+
+    [Fact]
+    public void J68_ASecondPlayerJoinsTheKeyRoomByTheFirstPlayersId()
+    {
+        using var first = new GameRun();
+        using var second = new GameRun();
+        first.PlayedSave();
+        second.PlayedSave();
+        using var a = first.Start();
+        using var b = second.Start();
+        string created = a.Send(ToTagConfirm + "click ButtonKey\nwait 1\nshow\nclick ButtonCreate\nwait 3\nshow");
+        string key = Regex.Match(created, "Confirm: ConfirmTagKeyRoom\n  UserId: (\\d+)").Groups[1].Value;
+        Assert.Contains("Screen: ScreenTagPlayWait\n  StageName: はじめての協力\n  Note: あと1人", created);
+
+        string[] joined = GameProcess.Together((a, "wait 16\nshow"),
+            (b, ToTagConfirm + "click ButtonKey\nwait 1\nclick ButtonEnter\nwait 1\ntype " + key + "\nclick ButtonOk\nwait 3\nshow"));
+        Assert.Equal(2, Regex.Matches(joined[0], "  PlayerName: unknown").Count);
+        Assert.Equal(2, Regex.Matches(joined[1], "  PlayerName: unknown").Count);
+    }
+
+    [Fact]
+    public void J68_AnUnknownKeyFailsToJoinAndAnEmptyKeyDoesNothing()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        string output = game.Run(ToTagConfirm + "click ButtonKey\nwait 1\nclick ButtonEnter\nwait 1\nclick ButtonOk\nwait 1\nshow\n"
+            + "type 999\nclick ButtonOk\nwait 3\nshow");
+        Assert.Contains("Confirm: ConfirmTagKeyRoomInput\n> type 999", output);
+        Assert.Contains("Confirm: ConfirmCommon\n  Title: 入室に失敗しました。", output);
+        Assert.Equal("999", game.Sql("EnglishRPGPref.bytes", "select value from StringPref where key = 'T_ROOM_KEY_CACHE'"));
+    }
 }
