@@ -30,6 +30,11 @@ public partial class ScreenTGEventBattleController
 		}
 		foreach (string playerId in result.answerResultDic.Keys)
 		{
+			// only the cards that went forward (a right answer) come back
+			if (result.answerResultDic[playerId] != (int)EnumQuizeResult.DoubleCircle && result.answerResultDic[playerId] != (int)EnumQuizeResult.Correct)
+			{
+				continue;
+			}
 			if (playerIdDic.ContainsKey(playerId))
 			{
 				playerIdDic[playerId].Back();

@@ -33,7 +33,11 @@ public partial class ScreenTagPlayBattleController
         }
         foreach (string playerId in result.answerResultDic.Keys)
         {
-            this.playerIdDic[playerId].Back();
+            // only the allies that went forward (a right answer) come back
+            if (result.answerResultDic[playerId] == (int)EnumQuizeResult.DoubleCircle || result.answerResultDic[playerId] == (int)EnumQuizeResult.Correct)
+            {
+                this.playerIdDic[playerId].Back();
+            }
         }
         if (this.didGetCard)
         {

@@ -25,6 +25,12 @@ namespace GameServer
         static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         readonly JsonNode data;
+
+        // The data read from data.json (a test may change it, e.g. the minimum version code).
+        public JsonNode Data
+        {
+            get { return data; }
+        }
         readonly string[] words;
         HttpListener listener;
         Thread loop;

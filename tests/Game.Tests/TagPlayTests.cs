@@ -131,4 +131,108 @@ public class TagPlayTests
         Assert.Contains("Confirm: ConfirmCommon\n  Title: 入室に失敗しました。", output);
         Assert.Equal("999", game.Sql("EnglishRPGPref.bytes", "select value from StringPref where key = 'T_ROOM_KEY_CACHE'"));
     }
+
+    const string ToMatching = ToMap + "wait 2\nclick ButtonSpecial\nwait 5\nclick ButtonEntry\nwait 1\nclick PopUpCommonYesOff\nwait 4\n";
+
+    /// <summary>A played save that may enter the TG event (stage 5 cleared, so the map shows the event button).</summary>
+    static void EventSave(GameRun game)
+    {
+        game.PlayedSave();
+        game.Sql("EnglishRPGDynamic.bytes", "insert or replace into StageState(stageId, isClear, stamp1, stamp2, stamp3) values (5, 1, 0, 0, 0)");
+    }
+
+    static string Post(GameRun game, string endpoint, Dictionary<string, string> form)
+    {
+        using var client = new HttpClient();
+        return client.PostAsync(game.ServerUrl + "/" + endpoint, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
+    }
+
+    [Fact]
+    public void J69_TwoPlayersMakeAnEvenRoomAndTheWinnerGainsRankAndATicket()
+    {
+        using var first = new GameRun();
+        using var second = new GameRun();
+        EventSave(first);
+        EventSave(second);
+        // Input made for a short battle: the first player's cards at level 10, the second's deck of one card.
+        first.Sql("EnglishRPGDynamic.bytes", "update CardOnHand set level = 10");
+        second.Sql("EnglishRPGPref.bytes", "update IntPref set value = 0 where key in ('DECK_0_2', 'DECK_0_3', 'DECK_0_4', 'DECK_0_5')");
+        using var a = first.Start();
+        using var b = second.Start();
+        Assert.Contains("LeftTime: メンバーが偶数になるまで待機中", a.Send(ToMatching + "wait 8\nshow"));
+
+        GameProcess.Together((a, "wait 25"), (b, ToMatching + "wait 10"));
+        string[] result = null;
+        for (int turn = 0; turn < 40; turn++)
+        {
+            string[] shown = GameProcess.Together((a, "wait 1\nshow"), (b, "wait 1\nshow"));
+            if (shown.All(s => s.Contains("Screen: ScreenTGEventResult"))) { result = shown; break; }
+            if (!shown.All(s => s.Contains("Question:"))) { continue; }
+            int right = Answer(first, shown[0]);
+            int wrong = Answer(second, shown[1]) % 4 + 1;
+            GameProcess.Together((a, "click Selection" + right + "/PartSelection/SelectionButton\nwait 5"), (b, "click Selection" + wrong + "/PartSelection/SelectionButton\nwait 5"));
+        }
+        Assert.NotNull(result);
+        string[] trophy = GameProcess.Together((a, "wait 6\nshow\nclick ButtonOk\nwait 3\nshow\nclick OkButton\nwait 5\nshow"), (b, "wait 6\nshow\nclick ButtonOk\nwait 3\nshow"));
+        Assert.Contains("  Victory: 1\n", trophy[0]);
+        Assert.Contains("  Victory: 0\n", trophy[1]);
+        Assert.Contains("Confirm: ConfirmCommon\n  Title: チケットを1枚ゲットしたよ！", trophy[0]);
+        Assert.Contains("Screen: ScreenTGEventTrophy", trophy[0]);
+        Assert.Contains("Screen: ScreenTGEventTrophy", trophy[1]);
+
+        // The winner: a win, a streak, rank 1 + 6 (a complete win at rank D) and the first win's ticket; the loser: a loss
+        // and the event's AP (10, capped at a fifth of max AP).
+        Assert.Equal(new[] { 1, 1, 7, 1 }, new[] { "PK_TGE_TWIN", "PK_TGE_CWIN", "PK_TGE_RANK", "PK_TGE_NOWTICKET" }.Select(k => Pref(first, k)));
+        Assert.Equal(new[] { 0, 1, 1, 16 }, new[] { "PK_TGE_TWIN", "PK_TGE_LOSE", "PK_TGE_RANK", "UserInfoDaonowAp" }.Select(k => Pref(second, k)));
+        string ranking = Post(first, "TGEventRanking", new Dictionary<string, string> { ["userId"] = "0", ["eventId"] = "1" });
+        string userId = first.Sql("EnglishRPGPref.bytes", "select value from StringPref where key = 'UserInfoDaouserId'");
+        string registered = System.Text.Json.Nodes.JsonNode.Parse(ranking)["all1"].GetValue<string>();
+        Assert.Contains("\"userId\":\"" + userId + "\"", registered);
+    }
+
+    [Fact]
+    public void J70_TheRankingListsTheRegisteredRecordsTiesSharingAPlaceAndTheOwnRowFromPrefs()
+    {
+        using var game = new GameRun();
+        EventSave(game);
+        const string ToEvent = ToMap + "wait 2\nclick ButtonSpecial\nwait 5\n";
+        game.Run(ToEvent);
+        string userId = game.Sql("EnglishRPGPref.bytes", "select value from StringPref where key = 'UserInfoDaouserId'");
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref(key, value) values ('PK_TGE_CWIN', 4)");
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into StringPref(key, value) values ('PRE_KEY_USERNAME', 'じぶん')");
+        foreach (var (id, name, streak) in new[] { ("900001", "ななみ", 5), ("900002", "けんた", 5), (userId, "じぶん", 9) })
+        {
+            Post(game, "TGEventRankingRegister", new Dictionary<string, string>
+            {
+                ["userId"] = id, ["eventId"] = "1", ["name"] = name, ["cardId"] = "1", ["rensho"] = streak.ToString(), ["shori"] = "0", ["rank"] = "1",
+            });
+        }
+        string output = game.Run(ToEvent + "click ButtonRanking\nwait 3\nshow\nclick ButtonBack\nwait 1\nshow");
+        // The server's own record (9) is replaced by the local one (4); equal streaks share a place.
+        Assert.Contains("Canvas: CanvasTGEventRanking\n  Title: 連勝数ランキング\n  No: 1\n  Name: ななみ\n  Score: 5<size=30>連勝</size>\n"
+            + "  No: 1\n  Name: けんた\n  Score: 5<size=30>連勝</size>\n  No: 3\n  Name: じぶん\n  Score: 4<size=30>連勝</size>\n", output);
+        Assert.Single(Regex.Matches(output, "Canvas: CanvasTGEventRanking"));
+    }
+
+    [Fact]
+    public void AnOlderBuildThanTheServersMinimumIsAskedToUpdate()
+    {
+        var server = new GameServer.Server();
+        server.Data["minVersionCode"] = 101;
+        int port = server.Start(0);
+        try
+        {
+            using var game = new GameRun { ServerUrl = "http://127.0.0.1:" + port };
+            EventSave(game);
+            // (The event's tag card makes the tag button open the tag gacha first; its ButtonStage opens the stages.)
+            string output = game.Run(ToMap + "wait 2\nclick ButtonSpecial\nwait 5\nshow\nclick PopUpCommonNoOff\nwait 1\n"
+                + "click ButtonTag\nwait 2\nclick ButtonStage\nwait 3\nshow");
+            Assert.Contains("Confirm: ConfirmCommonYesNo\n  Title: バージョンアップしてね！\n  Note: イベントに参加するには", output);
+            Assert.Contains("Confirm: ConfirmCommonYesNo\n  Title: バージョンアップしてね！\n  Note: 協力プレイをするには", output);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
 }

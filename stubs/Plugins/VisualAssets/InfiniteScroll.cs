@@ -1,5 +1,6 @@
-// Stand-in for the InfiniteScroll list component: state only (item size and the item-update event); Item is
-// its list-entry component.
+// Stand-in for the InfiniteScroll list component: item size and the item-update event. At start it tells its
+// setup components (OnPostSetupItems) and then updates each item, its children in order (nothing scrolls);
+// Item is its list-entry component.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -18,6 +19,15 @@ public class InfiniteScroll : MonoBehaviour
     public float ItemScale
     {
         get { return itemScale; }
+    }
+
+    void Start()
+    {
+        SendMessage("OnPostSetupItems", SendMessageOptions.DontRequireReceiver);
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            onUpdateItem.Invoke(i, transform.GetChild(i).gameObject);
+        }
     }
 }
 
