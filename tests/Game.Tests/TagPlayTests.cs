@@ -16,7 +16,7 @@ public class TagPlayTests
             + "' union select answer from WordTest where answerJp = '" + question.Replace("'", "''")
             + "' union select answer from GrammerTest where question = '" + question.Replace("'", "''") + "'");
         var lines = shown.Split('\n').SkipWhile(l => !l.StartsWith("  Question: "));
-        var selections = lines.Where(l => l.StartsWith("  Text: ")).Take(4).Select(l => l.Substring(8).Trim()).ToList();
+        var selections = lines.Where(l => l.StartsWith("  SelectionText: ")).Take(4).Select(l => l.Substring(17).Trim()).ToList();
         return selections.FindIndex(s => answers.Split('\n').Contains(s)) + 1;
     }
 
@@ -234,5 +234,77 @@ public class TagPlayTests
         {
             server.Stop();
         }
+    }
+
+    const string ToTournament = ToMap + "click ButtonTournament\nwait 4\n";
+
+    [Fact]
+    public void J71_ATournamentRunIsRecordedAndFirstPlaceGetsBothRewards()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        // Input made for a short run: the deck's cards at level 10; a slower, heavier opponent on both courses.
+        game.Sql("EnglishRPGDynamic.bytes", "update CardOnHand set level = 10");
+        foreach (int courseId in new[] { 1, 4001 })
+        {
+            Post(game, "RegisterTournamentRecord", new Dictionary<string, string>
+            {
+                ["userId"] = "900101",
+                ["json"] = "{\"name\":\"やまびこ\",\"deckCost\":40,\"courseId\":" + courseId + ",\"turn\":40,\"leaderCardId\":1,\"countRace\":1,\"countChallenge\":1,\"userLevel\":1}",
+            });
+        }
+        using var host = game.Start();
+        string top = host.Send(ToTournament + "type たろう\nclick ButtonOk\nwait 1\nshow\nclick ButtonRule\nwait 1\nshow\n"
+            + "click PartBackAnchor/PartBack/Button\nwait 1\nclick ButtonEnter\nwait 1\nshow\nclick ButtonYes\nwait 8");
+        Assert.Contains("Screen: ScreenTournament\n", top);
+        Assert.Contains("  UserRank: このレースはまだ走破してないよ", top);
+        Assert.Contains("PopUp: PopUpTournamentRule\n  Title: 〜ルールその１〜", top);
+        // The day's first run is free and its course stays hidden.
+        Assert.Contains("Confirm: ConfirmTournamentChallenge\n  DeckCost: 15\n  Ap: 0\n  Course: ?", top);
+
+        string result = null;
+        for (int step = 0; step < 150 && result == null; step++)
+        {
+            string shown = host.Send("show");
+            if (shown.Contains("Screen: ScreenTournamentResult")) { result = host.Send("wait 3\nshow"); }
+            else if (shown.Contains("Question:")) { host.Send("click Selection" + Answer(game, shown) + "/PartSelection/SelectionButton\nwait 4"); }
+            else if (shown.Contains("GenreType:")) { host.Send("click Genre1/PartGenre/PartGenruBack\nwait 2"); }
+            else { host.Send("wait 2"); }
+        }
+        host.Quit();
+
+        // Stage 20000's gold and exp at level 1: 100 x 1.1 x 2 and 50 x 1.1.
+        Assert.Contains("  GetEx: 55\n  GetGold: 220\n", result);
+        Assert.Contains("  DeckCost: 15\n  TurnRank: 1着\n  DeckCostRank: 1位\n", result);
+        Assert.Equal(new[] { 1, 1, 2, 15 }, new[] { "PRE_KEY_TOURNAMENT_FAST", "PRE_KEY_TOURNAMENT_LOWCOST", "UserInfoDaochocolate", "TournamentRecordModeldeckCost" }
+            .Select(k => Pref(game, k)));
+        string course = game.Sql("EnglishRPGPref.bytes", "select value from IntPref where key = 'TournamentRecordModelcourseId'");
+        string opponents = Post(game, "GetTournamentOpponentsList", new Dictionary<string, string> { ["userId"] = "900101", ["userLevel"] = "1", ["courseId"] = course });
+        Assert.Contains("\"name\":\"たろう\"", opponents);
+    }
+
+    [Fact]
+    public void AnotherTournamentCourseCostsAChocolate()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        string output = game.Run(ToTournament + "type たろう\nclick ButtonOk\nwait 1\nclick ButtonOtherRace\nwait 1\nclick ButtonYes\nwait 1\nshow");
+        Assert.Contains("Confirm: ConfirmLackOfChocolate", output);
+
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref(key, value) values ('UserInfoDaochocolate', 1)");
+        game.Run(ToTournament + "click ButtonOtherRace\nwait 1\nclick ButtonYes\nwait 3");
+        // A new race with new opponents; its course is drawn again from every course (the current one included).
+        Assert.Equal(new[] { 0, 2 }, new[] { "UserInfoDaochocolate", "PREF_KEY_COUNTRACE" }.Select(k => Pref(game, k)));
+        Assert.Contains(Pref(game, "PREF_KEY_TARGET_PROVINCE"), new[] { 1, 4001 });
+    }
+
+    [Fact]
+    public void TheTournamentNeedsTheServersDateOrOneCachedBefore()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Run(ToMap);
+        game.ServerUrl = "http://127.0.0.1:1";
+        Assert.Contains("Confirm: ConfirmNetworkError", game.Run(ToTournament + "show"));
     }
 }
