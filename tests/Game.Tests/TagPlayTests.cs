@@ -20,7 +20,7 @@ public class TagPlayTests
         return selections.FindIndex(s => answers.Split('\n').Contains(s)) + 1;
     }
 
-    /// <summary>Plays the shown tag battles to their result (every host answers right), then opens the trophy.</summary>
+    /// <summary>Plays the shown tag battles to their result (the first host answers right, any other wrong), then opens the trophy.</summary>
     static string[] PlayTagBattle(params (GameRun Game, GameProcess Host)[] players)
     {
         for (int turn = 0; turn < 20; turn++)
@@ -28,7 +28,8 @@ public class TagPlayTests
             string[] shown = GameProcess.Together(players.Select(p => (p.Host, "wait 1\nshow")).ToArray());
             if (shown.All(s => s.Contains("Screen: ScreenTagPlayResult"))) { break; }
             if (!shown.All(s => s.Contains("Question:"))) { continue; }
-            GameProcess.Together(players.Select((p, i) => (p.Host, "click Selection" + Answer(p.Game, shown[i]) + "/PartSelection/SelectionButton\nwait 5")).ToArray());
+            GameProcess.Together(players.Select((p, i) => (p.Host, "click Selection" + (i == 0 ? Answer(p.Game, shown[i]) : Answer(p.Game, shown[i]) % 4 + 1)
+                + "/PartSelection/SelectionButton\nwait 5")).ToArray());
         }
         return GameProcess.Together(players.Select(p => (p.Host, "show\nclick ButtonOk\nwait 6\nshow")).ToArray());
     }
@@ -48,11 +49,12 @@ public class TagPlayTests
         Assert.Contains("Screen: ScreenTagPlayWait\n  StageName: はじめての協力\n  Note: あと1人「準備OK!」を押すとスタート！", waiting);
         int gold = Pref(game, "UserInfoDaogold");
 
-        host.Send("click ButtonOk\nwait 15");
+        // The first question is left unanswered until its time is up (15 s, 30 s for grammar), the next one answered.
+        host.Send("click ButtonOk\nwait 15\nwait 35");
         string trophy = PlayTagBattle((game, host))[0];
         host.Quit();
 
-        Assert.Contains("Screen: ScreenTagPlayResult\n  PlayerName: unknown\n  Racio: 100\n  Fastest: 1\n  DefeatAmount: 1\n  EnemyAmount: 1", trophy);
+        Assert.Contains("Screen: ScreenTagPlayResult\n  PlayerName: unknown\n  Racio: 50\n  Fastest: 1\n  DefeatAmount: 1\n  EnemyAmount: 1", trophy);
         // Full clear: gold 100 x (2 + star 2 + star 3) and the fastest bonus of 30 %; exp 50 x 4.
         Assert.Contains("Screen: ScreenTagTrophy\n  GetEx: 200\n  GetGold: 400\n  No1AnswerBonusGold: 120", trophy);
         Assert.Equal(gold + 520, Pref(game, "UserInfoDaogold"));
@@ -74,20 +76,23 @@ public class TagPlayTests
         Assert.Equal(2, Regex.Matches(waiting[0], "  PlayerName: unknown").Count);
         Assert.Equal(2, Regex.Matches(waiting[1], "  PlayerName: unknown").Count);
 
-        // One ready player of two is not more than half: the master waits for the second.
-        string[] ready = GameProcess.Together((a, "click ButtonOk\nwait 2\nshow"), (b, "wait 2.5\nshow"));
+        // One ready player of two is not more than half: the master waits for the second. A comment reaches both.
+        string[] ready = GameProcess.Together((a, "click ButtonOk\nwait 1\nclick PartTagComment/Record4/PartTagCommentRecord\nwait 2\nshow"), (b, "wait 3.5\nshow"));
         Assert.Contains("Note: あと1人「準備OK!」を押すとスタート！", ready[1]);
+        Assert.All(ready, shown => Assert.Contains("  Text: Ready?\n", shown));
         GameProcess.Together((a, "wait 12"), (b, "click ButtonOk\nwait 12"));
 
+        // The first player answers right (its card beats the enemy), the second wrong: both win, one ratio is 0.
         string[] trophy = PlayTagBattle((first, a), (second, b));
         foreach (string shown in trophy)
         {
             Assert.Contains("Screen: ScreenTagPlayResult", shown);
-            Assert.Equal(2, Regex.Matches(shown, "  PlayerName: unknown").Count);
+            Assert.Contains("  PlayerName: unknown\n  Racio: 100\n  Fastest: 1\n", shown);
+            Assert.Contains("  PlayerName: unknown\n  Racio: 0\n  Fastest: 0\n", shown);
             Assert.Contains("Screen: ScreenTagTrophy\n  GetEx: 200\n  GetGold: 400", shown);
         }
-        // The first right answer to arrive wins the fastest bonus: one player of the two.
-        Assert.Single(trophy, s => s.Contains("No1AnswerBonusGold: 120"));
+        Assert.Contains("No1AnswerBonusGold: 120", trophy[0]);
+        Assert.Contains("No1AnswerBonusGold: 0", trophy[1]);
         Assert.Equal("1|1|1", second.Sql("EnglishRPGDynamic.bytes", "select stamp1, stamp2, stamp3 from StageState where stageId = 50001"));
     }
 
@@ -306,5 +311,48 @@ public class TagPlayTests
         game.Run(ToMap);
         game.ServerUrl = "http://127.0.0.1:1";
         Assert.Contains("Confirm: ConfirmNetworkError", game.Run(ToTournament + "show"));
+    }
+
+    [Theory]
+    [InlineData("{\"message\":\"OK!\"}")]
+    [InlineData("{\"stage\":\"はじめての協力\",\"playerId\":\"2\"}")]
+    public void MoRpcParamsAreTheLengthAndBZip2OfAsciiJsonInBase64(string json)
+    {
+        // The game serializes with MiniJSON (non-ASCII as \\u escapes) before sending.
+        string param = MiniJSON.Json.Serialize(MiniJSON.Json.Deserialize(json));
+        string sent = IxdaLixUtil.Base64FromStringComp(param);
+        byte[] bytes = Convert.FromBase64String(sent);
+        Assert.Equal(param.Length, BitConverter.ToInt32(bytes, 0));
+        Assert.Equal("BZh", System.Text.Encoding.ASCII.GetString(bytes, 4, 3));
+        Assert.Equal(MiniJSON.Json.Serialize(MiniJSON.Json.Deserialize(json)), IxdaLixUtil.StringFromBase64Comp(sent));
+        Assert.Equal(((IDictionary<string, object>)MiniJSON.Json.Deserialize(json)).Values, ((IDictionary<string, object>)MiniJSON.Json.Deserialize(IxdaLixUtil.StringFromBase64Comp(sent))).Values);
+    }
+
+    [Theory]
+    [InlineData(new[] { 9, 5, 7, 7 }, new[] { 1, 2, 2, 4 })]
+    [InlineData(new[] { 3, 3, 3 }, new[] { 1, 1, 1 })]
+    public void TournamentRanksSortAscendingAndTiesShareAPlace(int[] values, int[] ranks)
+    {
+        var byTurn = values.Select(v => new TournamentRecordModel { turn = v }).ToList();
+        TournamentLogic.SortAndPutRankByTurn(byTurn);
+        Assert.Equal(ranks, byTurn.Select(r => r.rank));
+        var byCost = values.Select(v => new TournamentRecordModel { deckCost = v }).ToList();
+        TournamentLogic.SortAndPutRankByDeckCost(byCost);
+        Assert.Equal(ranks, byCost.Select(r => r.rank));
+        Assert.Equal(values.OrderBy(v => v), byCost.Select(r => r.deckCost));
+    }
+
+    [Fact]
+    public void WithoutTheServerTheTournamentUsesTheCachedDayAndSaysSo()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Run(ToTournament + "type たろう\nclick ButtonOk\nwait 1");
+        string day = game.Sql("EnglishRPGPref.bytes", "select value from StringPref where key = 'PREF_KEY_TARGET_DAY'");
+        game.ServerUrl = "http://127.0.0.1:1";
+        string output = game.Run(ToTournament + "wait 2\nshow");
+        Assert.Contains("Screen: ScreenTournament\n  Info: 通信エラー", output);
+        Assert.DoesNotContain("ConfirmNetworkError", output);
+        Assert.Equal(day, game.Sql("EnglishRPGPref.bytes", "select value from StringPref where key = 'PREF_KEY_TARGET_DAY'"));
     }
 }
