@@ -167,7 +167,7 @@ namespace PhotonRelay
                     ListChanged(room.Version);
                     break;
                 case "SetMasterClient":
-                    if (Player(room, (int)m["actor"]) != null)
+                    if (Player(room, (int)m["actor"]) != null && room.Master != (int)m["actor"])
                     {
                         room.Master = (int)m["actor"];
                         ToRoom(room, null, new JsonObject { ["ev"] = "MasterSwitched", ["actor"] = room.Master });
