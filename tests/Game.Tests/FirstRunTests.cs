@@ -32,8 +32,8 @@ public class FirstRunTests
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
         game.ServerUrl = "http://127.0.0.1:" + port;
-        using var host = new HostSession(game);
-        output = host.Run("click ScreenTopStart\nclick ButtonStart\nwait 2\nshow\nclick ButtonDelete");
+        using var host = game.Start();
+        output = host.Send("click ScreenTopStart\nclick ButtonStart\nwait 2\nshow\nclick ButtonDelete");
         Assert.Contains("Confirm: ConfirmFailDownLoadAll", output);
         Assert.Empty(SpriteFiles(game));
 
@@ -41,7 +41,7 @@ public class FirstRunTests
         server.Start(port);
         try
         {
-            output = host.Run("click PopUpCommonYesOff\nwait 3\nshow");
+            output = host.Send("click PopUpCommonYesOff\nwait 3\nshow");
         }
         finally
         {
@@ -76,10 +76,10 @@ public class FirstRunTests
     public void OpeningWonGrantsTheStageRewardsAndOpensTheMap()
     {
         using var game = new GameRun();
-        using var host = new HostSession(game);
-        string output = host.Run(ToOpening(2, true));
+        using var host = game.Start();
+        string output = host.Send(ToOpening(2, true));
         Assert.Contains("PopUp: PopUpStory\n  TextGJ: ある日、町に小さな冒険者がやってきた。", output);
-        output = Answer(host, game, true) + host.Run("wait 8\nclick OkButton\nwait 2\nshow\nclick ButtonStoryNext\nclick ButtonStoryNext\nclick ButtonStoryNext\n"
+        output = Answer(host, game, true) + host.Send("wait 8\nclick OkButton\nwait 2\nshow\nclick ButtonStoryNext\nclick ButtonStoryNext\nclick ButtonStoryNext\n"
             + "click ButtonStoryNext\nwait 3\nshow\nwait 2\nclick ButtonOk\nwait 2\nshow\nclick ReviewStartButton\nwait 1\nshow\nclick ButtonOk\nwait 3\nshow");
         Assert.Contains("PopUp: PopUpStory\n  TextGJ: 道の先で何かが待っている。", output);
         Assert.Contains("Screen: ScreenTrophy\n  Percent: 100\n  NeedAp: 0\n  StageTitle: はじまり\n  GetEx: 12\n  GetGold: 100", output);
@@ -98,16 +98,16 @@ public class FirstRunTests
     public void OpeningMissesLowerTheLevelsDownToZeroAndALossGoesBackToTheTitle()
     {
         using var game = new GameRun();
-        using var host = new HostSession(game);
-        host.Run(ToOpening(1));
+        using var host = game.Start();
+        host.Send(ToOpening(1));
         Answer(host, game, false);
-        host.Run("wait 8");
+        host.Send("wait 8");
         Assert.Equal("0|0", Levels(game));
-        host.Run(Genre);
+        host.Send(Genre);
         Answer(host, game, false);
-        host.Run("wait 8\n" + Genre);
+        host.Send("wait 8\n" + Genre);
         Answer(host, game, false);
-        string output = host.Run("wait 10\nshow\nclick PopUpCommonNoOff\nwait 3\nshow");
+        string output = host.Send("wait 10\nshow\nclick PopUpCommonNoOff\nwait 3\nshow");
         Assert.Equal("0|0", Levels(game));
         Assert.Contains("Confirm: ConfirmContinue", output);
         Assert.EndsWith("Screen: ScreenTop\n  Version: Ver.100\n", output);
@@ -138,22 +138,22 @@ public class FirstRunTests
         game.Run("wait 1");
         game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref(key, value) values ('PRE_KEY_DONE_SLIDESHOW', 1), "
             + "('PRE_KEY_DONE_LEVELSETTING', 1), ('StorySetting', 2), ('WordLevelSetting', " + word + "), ('GrammerLevelSetting', " + grammer + ")");
-        using var host = new HostSession(game);
-        host.Run("click ScreenTopStart\nclick ButtonStart\nwait 5\nclick OkButton\nwait 1\nclick OkButton\nwait 1\nclick Tap\nwait 1\n"
+        using var host = game.Start();
+        host.Send("click ScreenTopStart\nclick ButtonStart\nwait 5\nclick OkButton\nwait 1\nclick OkButton\nwait 1\nclick Tap\nwait 1\n"
             + Genre + "click OkButton\nwait 2");
         if (answer == "pass")
         {
-            host.Run("click ButtonPass");
+            host.Send("click ButtonPass");
         }
         else if (answer == "timeover")
         {
-            host.Run("wait 35");
+            host.Send("wait 35");
         }
         else
         {
             Answer(host, game, true);
         }
-        host.Run("wait 3");
+        host.Send("wait 3");
         Assert.Equal(levels, Levels(game));
     }
 
@@ -167,15 +167,15 @@ public class FirstRunTests
     }
 
     /// <summary>Clicks the right (or a wrong) choice of the shown word or grammar question, found in the master data.</summary>
-    static string Answer(HostSession host, GameRun game, bool right)
+    static string Answer(GameProcess host, GameRun game, bool right)
     {
-        string shown = host.Run("wait 3\nshow");
+        string shown = host.Send("wait 3\nshow");
         string question = Regex.Match(shown, "  Question: (.*)").Groups[1].Value.Replace("\\n", "").Trim();
         var answers = game.Sql("EnglishRPGStatic.bytes", "select answer, answerJp from WordTest union all select answer, question from GrammerTest")
             .Split('\n').Select(row => row.Split('|')).Where(row => row.Contains(question)).Select(row => row[0] == question ? row[1] : row[0]).ToList();
         Assert.True(answers.Count > 0, shown);
         var choices = Regex.Matches(shown, "  SelectionText: (.*)").Select(m => m.Groups[1].Value.Trim()).ToList();
         int index = choices.FindIndex(c => answers.Contains(c) == right);
-        return shown + host.Run("click Selection" + (index + 1) + "/PartSelection/SelectionButton");
+        return shown + host.Send("click Selection" + (index + 1) + "/PartSelection/SelectionButton");
     }
 }
