@@ -51,18 +51,18 @@ public class StudyTests
     }
 
     /// <summary>Wins the first stage answering right (the first question wrong when asked) and goes on from the trophy to the review list.</summary>
-    static string WinTheFirstStage(HostSession host, GameRun game, bool firstWrong)
+    static string WinTheFirstStage(GameProcess host, GameRun game, bool firstWrong)
     {
-        string shown = host.Run(ToBattle);
+        string shown = host.Send(ToBattle);
         for (int turn = 0; turn < 40 && !shown.Contains("Screen: ScreenTrophy"); turn++)
         {
-            shown = host.Run("click Genre1/PartGenre/PartGenruBack\nwait 2\nshow");
-            if (!shown.Contains("  Question: ")) { shown = host.Run("wait 5\nshow"); continue; }
+            shown = host.Send("click Genre1/PartGenre/PartGenruBack\nwait 2\nshow");
+            if (!shown.Contains("  Question: ")) { shown = host.Send("wait 5\nshow"); continue; }
             int place = RightPlace(game, shown);
-            shown = host.Run("click Selection" + (firstWrong ? place % 4 + 1 : place) + "/PartSelection/SelectionButton\nwait 10\nshow");
+            shown = host.Send("click Selection" + (firstWrong ? place % 4 + 1 : place) + "/PartSelection/SelectionButton\nwait 10\nshow");
             firstWrong = false;
         }
-        return host.Run("wait 10\nclick ButtonOk\nwait 5\nshow");
+        return host.Send("wait 10\nclick ButtonOk\nwait 5\nshow");
     }
 
     static int Cookie(GameRun game)
@@ -209,15 +209,15 @@ public class StudyTests
         Dynamic(game, "insert into QuestionState values ('1_2_1',1,2,1," + (now - 2 * day) + ",0,0,0,1," + (now - 2 * day) + ",1,0,0,0,3,0,0,1,0,0), "
             + "('1_3_1',1,3,1," + (now - 8 * day) + ",0,0,0,1," + (now - 8 * day) + ",1,1,0,0,3,0,0,1,0,0)");
         string output;
-        using (var host = new HostSession(game))
+        using (var host = game.Start())
         {
-            string shown = host.Run(ToStudy + "click ReviewButton\nwait 3\nshow\nclick OneMonthBack\nshow\nclick OneDayBack\nclick StartButton\nwait 1\nshow");
+            string shown = host.Send(ToStudy + "click ReviewButton\nwait 3\nshow\nclick OneMonthBack\nshow\nclick OneDayBack\nclick StartButton\nwait 1\nshow");
             Assert.Contains("Count: (2)\n  Count: (1)\n  Count: (1)\n", shown);
             Assert.Contains("  No: 1\n  Title: run\n", shown);
-            host.Run("click Selection" + Place(shown, "PopUp: PopUpQuestionDetailForReview", "am") + "/SelectionButton\nclick ButtonNext\nwait 1");
-            shown = host.Run("show");
+            host.Send("click Selection" + Place(shown, "PopUp: PopUpQuestionDetailForReview", "am") + "/SelectionButton\nclick ButtonNext\nwait 1");
+            shown = host.Send("show");
             int right = Place(shown, "PopUp: PopUpQuestionDetailForReview", "apple");
-            output = host.Run("click Selection" + (right % 4 + 1) + "/SelectionButton\nclick ButtonNext\nwait 1\nshow\nclick OkButton\nwait 1\nshow");
+            output = host.Send("click Selection" + (right % 4 + 1) + "/SelectionButton\nclick ButtonNext\nwait 1\nshow\nclick OkButton\nwait 1\nshow");
         }
         Assert.Contains("PopUp: ConfirmReviewQuestionSuccess\n  Title: 500Gゲット！\n  Note: あと9問で復習ボーナスゲット！", output);
         Assert.Contains("Screen: ScreenStudyReview\n", output);
@@ -236,10 +236,10 @@ public class StudyTests
         game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('PREF_KEY_REVIEW_SUCCESS_COUNT', 9)");
         int before = Chocolate(game);
         string output;
-        using (var host = new HostSession(game))
+        using (var host = game.Start())
         {
-            string shown = host.Run(ToStudy + "click ReviewButton\nwait 3\nclick StartButton\nwait 1\nshow");
-            output = host.Run("click Selection" + Place(shown, "PopUp: PopUpQuestionDetailForReview", "am") + "/SelectionButton\nclick ButtonNext\n"
+            string shown = host.Send(ToStudy + "click ReviewButton\nwait 3\nclick StartButton\nwait 1\nshow");
+            output = host.Send("click Selection" + Place(shown, "PopUp: PopUpQuestionDetailForReview", "am") + "/SelectionButton\nclick ButtonNext\n"
                 + "wait 1\nclick Selection1/SelectionButton\nclick ButtonNext\nwait 1\nclick OkButton\nwait 1\nshow");
         }
         Assert.Contains("Confirm: ConfirmReviewReward", output);
@@ -289,10 +289,10 @@ public class StudyTests
         Dynamic(game, "insert into QuestionState values ('2_6001_2',2,6001,2," + past + ",0,0,0,1," + past + ",0,0,0,0,3,0,0,1,0,0)");
         game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('GameFlagDaoboughtShrineMoreEx50', " + (perk ? 1 : 0) + ")");
         string output;
-        using (var host = new HostSession(game))
+        using (var host = game.Start())
         {
-            int place = Place(host.Run(ToStudy + "click ReviewButton\nwait 3\nclick StartButton\nwait 1\nshow"), "PopUp: PopUpQuestionDetailForReview", "am");
-            output = host.Run("click Selection" + (right ? place : place % 4 + 1) + "/SelectionButton\nclick ButtonNext\nwait 1\nshow");
+            int place = Place(host.Send(ToStudy + "click ReviewButton\nwait 3\nclick StartButton\nwait 1\nshow"), "PopUp: PopUpQuestionDetailForReview", "am");
+            output = host.Send("click Selection" + (right ? place : place % 4 + 1) + "/SelectionButton\nclick ButtonNext\nwait 1\nshow");
         }
         Assert.Contains("PopUp: " + confirm + "\n", output);
         Assert.Equal(gold == 0 ? "" : gold.ToString(), Pref(game, "UserInfoDaogold"));
@@ -305,13 +305,13 @@ public class StudyTests
         game.PlayedSave();
         WordsInFormOne(game);
         string output;
-        using (var host = new HostSession(game))
+        using (var host = game.Start())
         {
-            string shown = host.Run(ToBattle + "click Genre1/PartGenre/PartGenruBack\nwait 2\nshow");
+            string shown = host.Send(ToBattle + "click Genre1/PartGenre/PartGenruBack\nwait 2\nshow");
             Assert.Contains("  QuestionTitle: 日本語と同様の適切な語句を選びなさい。\n", shown);
             int right = RightPlace(game, shown);
             string selection = "click Selection" + right + "/PartSelection/SelectionButton\n";
-            output = host.Run(selection + selection + Retire + "show");
+            output = host.Send(selection + selection + Retire + "show");
         }
         Assert.Contains(" but from is ShowSelection\n", output);
         Assert.Contains("Screen: ScreenReviewList\n", output);
@@ -330,11 +330,11 @@ public class StudyTests
         using var game = new GameRun();
         game.PlayedSave();
         WordsInFormOne(game);
-        using (var host = new HostSession(game))
+        using (var host = game.Start())
         {
-            int right = RightPlace(game, host.Run(ToBattle + "click Genre1/PartGenre/PartGenruBack\nwait 2\nshow"));
+            int right = RightPlace(game, host.Send(ToBattle + "click Genre1/PartGenre/PartGenruBack\nwait 2\nshow"));
             int other = right % 4 + 1;
-            host.Run(answer.Replace("{right}", right + "/PartSelection/SelectionButton").Replace("{other}", other + "/PartSelection/SelectionButton") + "\n" + Retire);
+            host.Send(answer.Replace("{right}", right + "/PartSelection/SelectionButton").Replace("{other}", other + "/PartSelection/SelectionButton") + "\n" + Retire);
             // A wrong choice below the answer is stored as its place, above it as its place less one.
             if (selection == -3) { selection = other > right ? other - 1 : other; }
         }
@@ -345,9 +345,9 @@ public class StudyTests
     /// <summary>Answers the first question of the first battle right or wrong, retires and goes back to the map from the review list.</summary>
     static string OneAnswerThenBackToTheMap(GameRun game, bool right)
     {
-        using var host = new HostSession(game);
-        int place = RightPlace(game, host.Run(ToBattle + "click Genre1/PartGenre/PartGenruBack\nwait 2\nshow"));
-        return host.Run("click Selection" + (right ? place : place % 4 + 1) + "/PartSelection/SelectionButton\n" + Retire
+        using var host = game.Start();
+        int place = RightPlace(game, host.Send(ToBattle + "click Genre1/PartGenre/PartGenruBack\nwait 2\nshow"));
+        return host.Send("click Selection" + (right ? place : place % 4 + 1) + "/PartSelection/SelectionButton\n" + Retire
             + "show\nclick ReviewStartButton\nwait 5\nclick ButtonOk\nwait 1\nshow");
     }
 
@@ -391,9 +391,9 @@ public class StudyTests
         using var game = new GameRun();
         game.PlayedSave();
         game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('CategoryEnable1', 0), ('CategoryEnable2', 0), ('CategoryEnable" + category + "', 1)");
-        using (var host = new HostSession(game))
+        using (var host = game.Start())
         {
-            host.Run(ToBattle + "click Genre1/PartGenre/PartGenruBack\nwait 2\nclick ButtonPass\n" + Retire);
+            host.Send(ToBattle + "click Genre1/PartGenre/PartGenruBack\nwait 2\nclick ButtonPass\n" + Retire);
         }
         Assert.Equal(category + "|4|1", Dynamic(game, "select category, state, reviewFlag from QuestionState"));
     }
@@ -408,14 +408,14 @@ public class StudyTests
         WordsInFormOne(game);
         string output;
         int before;
-        using (var host = new HostSession(game))
+        using (var host = game.Start())
         {
             Assert.Contains("  Result: ", WinTheFirstStage(host, game, true));
-            string shown = host.Run("click ReviewStartButton\nwait 2\nshow");
+            string shown = host.Send("click ReviewStartButton\nwait 2\nshow");
             Assert.Contains("Screen: ScreenReviewBonus\n", shown);
             before = Cookie(game);
             int place = RightPlace(game, shown, "ScreenReviewBonus");
-            output = host.Run("click Selection" + (right ? place : place % 4 + 1) + "/PartSelection/SelectionButton\nwait 3\nshow");
+            output = host.Send("click Selection" + (right ? place : place % 4 + 1) + "/PartSelection/SelectionButton\nwait 3\nshow");
         }
         Assert.Contains("Confirm: " + confirm + "\n", output);
         Assert.Equal(before + cookies, Cookie(game));
@@ -429,11 +429,11 @@ public class StudyTests
         WordsInFormOne(game);
         string output;
         int before;
-        using (var host = new HostSession(game))
+        using (var host = game.Start())
         {
             Assert.Contains("問正解\n", WinTheFirstStage(host, game, false));
             before = Cookie(game);
-            output = host.Run("click ReviewStartButton\nwait 2\nshow");
+            output = host.Send("click ReviewStartButton\nwait 2\nshow");
         }
         Assert.Contains("Confirm: ConfirmBonusAllCorrect\n", output);
         Assert.Equal(before + 5, Cookie(game));
@@ -451,9 +451,9 @@ public class StudyTests
         string flags = string.Join(", ", Enumerable.Range(1, 5).Select(n => "('CategoryEnable" + n + "', " + (enabled.Contains(n.ToString()) ? 1 : 0) + ")"));
         game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values " + flags + ", ('WordLevelSetting', " + wordLevel + "), ('CATEGORY_SETTING_JPEN', 0)");
         string shown;
-        using (var host = new HostSession(game))
+        using (var host = game.Start())
         {
-            shown = host.Run(ToBattle + "show\nclick Genre1/PartGenre/PartGenruBack\nwait 2\nshow");
+            shown = host.Send(ToBattle + "show\nclick Genre1/PartGenre/PartGenruBack\nwait 2\nshow");
         }
         var tiles = Regex.Matches(shown, "^  GenreType: (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToList();
         Assert.Equal(4, tiles.Count);
@@ -465,42 +465,5 @@ public class StudyTests
             int level = int.Parse(game.Sql("EnglishRPGStatic.bytes", "select levelId from WordTest where answerJp = '" + question + "' limit 1"));
             Assert.InRange(level, wordLevel - 2, wordLevel + 1);
         }
-    }
-}
-
-/// <summary>
-/// A host process fed one batch of commands at a time, for input that depends on what the game showed
-/// (answer positions are random). Each batch ends at the echo of a closing "wait 0".
-/// </summary>
-sealed class HostSession : IDisposable
-{
-    readonly Process process;
-
-    public HostSession(GameRun game, params string[] hostArgs)
-    {
-        var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory };
-        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "host.dll"));
-        foreach (var arg in hostArgs) { start.ArgumentList.Add(arg); }
-        start.Environment["GAME_DATA_DIR"] = game.DataDir;
-        start.Environment["GAME_SERVER"] = game.ServerUrl;
-        process = Process.Start(start);
-    }
-
-    public string Run(string commands)
-    {
-        process.StandardInput.WriteLine(commands + "\nwait 0");
-        var output = new System.Text.StringBuilder();
-        string line;
-        while ((line = process.StandardOutput.ReadLine()) != null && line != "> wait 0") { output.AppendLine(line); }
-        return output.ToString().Replace("\r", "");
-    }
-
-    public void Dispose()
-    {
-        process.StandardInput.WriteLine("quit");
-        process.StandardInput.Close();
-        process.StandardOutput.ReadToEnd();
-        if (!process.WaitForExit(60000)) { process.Kill(true); }
-        process.Dispose();
     }
 }
