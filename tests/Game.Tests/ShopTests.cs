@@ -21,8 +21,8 @@ public class ShopTests
         var game = new GameRun();
         game.PlayedSave();
         long soon = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 3600000;
-        Strings(game, ("PRE_KEY_SUCCESS_TIME", soon.ToString()), ("P_K_SERVER_NOTIFICATION_TIMESTAMP", "0"));
-        Strings(game, ("RecoverAp.timestamp", (DateTime.Now.Ticks / TimeSpan.TicksPerSecond).ToString()));
+        Strings(game, ("PRE_KEY_SUCCESS_TIME", soon.ToString()), ("P_K_SERVER_NOTIFICATION_TIMESTAMP", "0"),
+            ("RecoverAp.timestamp", (DateTime.Now.Ticks / TimeSpan.TicksPerSecond).ToString()));
         foreach (var pref in prefs)
         {
             game.Sql(Pref, $"insert or replace into IntPref(key, value) values ('{pref.Key}', {pref.Value})");
@@ -52,14 +52,15 @@ public class ShopTests
     public void J58_ChocolatePacksUnpaidGrantNothingAndAPaidPackAddsItsChocolate()
     {
         using var game = Save();
-        string unpaid = game.Run(ToShop + "show\nclick " + Pack6 + "\nwait 2\nshow\nclick Close\nclick ButtonMapBack\nwait 1\nclick ButtonMenu\nclick ButtonShop\nwait 1\nshow");
+        string unpaid = game.Run(ToShop + "show\nclick Navi/ButtonNext\nshow\nclick Navi/ButtonNext\nclick " + Pack6 + "\nwait 2\nshow\nclick Close\nclick ButtonMapBack\nwait 1\nclick ButtonMenu\nclick ButtonShop\nwait 1\nshow");
         Assert.Contains("PopUp: PopUpShop\n  Title: チョコ15個+福引券10枚\n  Description: １回限定パック\n  Price: ¥120\n  Title: チョコ85個\n  Price: ¥1800\n"
             + "  Title: チョコ1個\n  Price: ¥100\n  Title: チョコ6個\n  Price: ¥300\n  Title: チョコ12個\n  Price: ¥500\n  Title: チョコ30個\n  Price: ¥1000\n"
             + "  NowPage: 1\n  LastPage: 2\n", Shown(unpaid, 1));
+        Assert.EndsWith("PopUp: PopUpShop\n  Title: チョコ60個\n  Price: ¥1500\n  NowPage: 2\n  LastPage: 2\n", Shown(unpaid, 2));
         Assert.Contains("[Billing] purchase cancelled: chocolate6", unpaid);
-        Assert.DoesNotContain("Confirm:", Shown(unpaid, 2));
+        Assert.DoesNotContain("Confirm:", Shown(unpaid, 3));
         Assert.Equal(0, Int(game, "UserInfoDaochocolate"));
-        Assert.Contains("PopUp: PopUpShop\n  Title: チョコ15個+福引券10枚\n", Shown(unpaid, 3));
+        Assert.Contains("PopUp: PopUpShop\n  Title: チョコ15個+福引券10枚\n", Shown(unpaid, 4));
 
         string paid = game.Run(ToShop + "click " + Pack6 + "\nwait 2\nshow", "--billing-paid", "chocolate6");
         Assert.EndsWith("Confirm: ConfirmBoughtChocolate\n  Title: チョコレートを6こ\n  Note: ご購入ありがとうございました！\n", Shown(paid, 1));
@@ -94,6 +95,30 @@ public class ShopTests
         Assert.EndsWith("Confirm: ConfirmBoughtPray\n  Explain: 願いが聞き届けられ、\r\\nゆるキャラ上限が50増加しました。\n", Shown(paid, 1));
         Assert.EndsWith("Confirm: ConfirmAlreadyPurchased\n  Title: 購入済みです\n", Shown(paid, 2));
         Assert.Equal(new[] { 80, 1 }, new[] { Int(game, "UserInfoDaolimitCard"), Int(game, "GameFlagDaoboughtShrineMaxCardAdd50") });
+    }
+
+    [Fact]
+    public void J60_TicketsCostChocolateOrAPaidPackAndUnpaidPacksGrantNothing()
+    {
+        using var game = Save(("UserInfoDaochocolate", 10));
+        // Input made for the TG event: stage 5 cleared, so the map shows the event button.
+        game.Sql("EnglishRPGDynamic.bytes", "insert or replace into StageState(stageId, isClear, stamp1, stamp2, stamp3) values (5, 1, 0, 0, 0)");
+        string output = game.Run(ToTicketShop + "show\nclick Button5\nclick PopUpCommonYesOff\nwait 1\nshow\nclick OkButton\n"
+            + "click Button6\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 1\nshow\nclick Close\nwait 1\nclick Button1\nwait 2\nshow\nclick ButtonClose\nwait 1\nshow");
+        Assert.Contains("PopUp: PopUpTicketShop\n  Ticket: 0\n  Choco: 10\n  Price: ¥4800\n  Price: ¥1200\n  Price: ¥120\n", Shown(output, 1));
+        Assert.EndsWith("Confirm: ConfirmCommon\n  Title: チケット2枚を購入しました。\n  Note: チョコ8個を消費しました。\n", Shown(output, 2));
+        Assert.Contains("  Ticket: 2\n  Choco: 2\n", Shown(output, 2));
+        Assert.EndsWith("Confirm: ConfirmLackOfChocolate\n", Shown(output, 3));
+        Assert.Contains("PopUp: PopUpShop\n", Shown(output, 4));
+        Assert.Contains("[Billing] purchase cancelled: ticket_high", output);
+        Assert.Contains("PopUp: PopUpTicketShop\n  Ticket: 2\n  Choco: 2\n", Shown(output, 5));
+        Assert.EndsWith("PopUp: PopUpTGEventGacha\n  MonzetRatio: 1\\n%\n  UntilFixedGacha: 10\\n回\n  Ticket: 2\n", Shown(output, 6));
+        Assert.Equal(new[] { 2, 2 }, new[] { Int(game, "PK_TGE_NOWTICKET"), Int(game, "UserInfoDaochocolate") });
+
+        string paid = game.Run(ToTicketShop + "click Button1\nwait 2\nshow", "--billing-paid", "ticket_high");
+        Assert.EndsWith("  Ticket: 55\n  Choco: 2\n  Price: ¥4800\n  Price: ¥1200\n  Price: ¥120\n"
+            + "Confirm: ConfirmCommon\n  Title: チケット53枚を購入しました。\n  Note: ご購入ありがとうございました！\n", Shown(paid, 1));
+        Assert.Equal(55, Int(game, "PK_TGE_NOWTICKET"));
     }
 
     [Theory]
