@@ -2,8 +2,8 @@
 -- Area 2 opens when area 1 is cleared; area 10 (the islands) shows once stage 5 is cleared.
 INSERT INTO Area VALUES (2, 'River Lands', 'かわの国', 0, 0, 1, 0, 0, 1);
 INSERT INTO Area VALUES (10, 'Far Islands', 'はなれ島', 0, 0, 0, 0, 0, 0);
--- Province 2 opens when province 1 is cleared.
-INSERT INTO Province VALUES (2, 1, 2, 0, 'Oak Hill', 'かしの丘', 0, 0, 1, 0, 0, 0, 0, 0, 0, 0, 2);
+-- Province 2 opens when province 1 is cleared; it has a local gacha (ProvinceDao.GetReachedStage needs one such row).
+INSERT INTO Province VALUES (2, 1, 2, 0, 'Oak Hill', 'かしの丘', 0, 0, 1, 0, 0, 0, 1, 0, 0, 0, 2);
 INSERT INTO Province VALUES (11, 2, 1, 0, 'Reed Bank', 'あしの岸', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 1);
 INSERT INTO Province VALUES (10, 10, 1, 0, 'Father Isle', 'ちち島', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 1);
 -- Area 11 holds the phonetic provinces; province 30 holds the weekly stages (turn 0: no area chain).
@@ -73,3 +73,7 @@ INSERT INTO Phase VALUES (2005, 'かえで町の物語が読めるよ！', 'エ�
 -- Tips (CanvasTips after a clear of a stage with id >= 7 that is not its province's last), lowest turn first.
 INSERT INTO Tips VALUES (2001, 1, '問題のジャンル', 'ジャンルの色は味方の属性だよ。同じ色の味方が攻撃するよ。');
 INSERT INTO Tips VALUES (2002, 2, 'ごはんをあげよう', '敵をタップするとごはんをあげられるよ。仲間になりやすくなるよ。');
+-- Words with synonym and antonym forms (QuestionIndex forms 3 and 4 at level 5): the English-only event stage 172
+-- asks only English-English forms from level 5 up (StudyWordFactory.CreateQuestionIndexList).
+INSERT INTO WordTest VALUES (2001, 3, 3, 'happy', 'angry', 'tired', 'hungry', 'glad', 'sad', 1, 0, 1, 1, 0, '', 'hǽpi', '幸せな', '怒った', '疲れた', '空腹の', 'うれしい', '悲しい', '', 1);
+INSERT INTO WordTest VALUES (2002, 3, 3, 'large', 'quiet', 'early', 'empty', 'big', 'small', 1, 0, 1, 1, 0, '', 'lɑ́ːrdʒ', '大きい', '静かな', '早い', '空の', '大きい', '小さい', '', 1);

@@ -45,4 +45,71 @@ public class MapTests
         Assert.Contains("Confirm: ConfirmRecoveriedAp", output);
         Assert.Equal("1|20", game.Sql("EnglishRPGPref.bytes", "select group_concat(value, '|') from IntPref where key in ('UserInfoDaochocolate', 'UserInfoDaonowAp') order by key"));
     }
+
+    /// <summary>A save with stages 1-5 cleared (the islands show) plus the given rows.</summary>
+    static GameRun IslandSave(string stageStates = "", string prefs = "")
+    {
+        var game = new GameRun();
+        game.PlayedSave();
+        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,1,1,1),(2,1,1,1,1),(3,1,1,1,1),(4,1,1,1,1),(5,1,1,1,1)" + stageStates);
+        if (prefs != "") { game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values " + prefs); }
+        return game;
+    }
+
+    [Fact]
+    public void UraNeedsAllStampsThenBuildsItsStage()
+    {
+        using var game = IslandSave(prefs: "('Province1', 1)");
+        game.Sql("EnglishRPGDynamic.bytes", "update StageState set stamp3 = 0 where stageId = 5");
+        string output = game.Run(ToMap + "click Kanto\nwait 2\nclick Tokyo\nwait 1\nclick UraBack\nwait 1\nshow");
+        Assert.Contains("Confirm: ConfirmNeedClearAllStamp", output);
+        game.Sql("EnglishRPGDynamic.bytes", "update StageState set stamp3 = 1 where stageId = 5");
+        output = game.Run("click ScreenTopStart\nwait 3\nclick Kanto\nwait 2\nclick Tokyo\nwait 1\nclick UraBack\nwait 1\nshow\nclick ButtonYes\nwait 4\nshow");
+        Assert.Contains("Confirm: ConfirmChallengeUra\n  Ap: 10\n  Province: かえで町", output);
+        Assert.Contains("StageDetail/1_Stage_30001_/1_Start", output);
+        Assert.Contains("Screen: ScreenExplore", output);
+    }
+
+    [Fact]
+    public void MonthlyOpensThisMonthAndSellsAnHourOfAnother()
+    {
+        using var game = IslandSave(prefs: "('UserInfoDaochocolate', 3)");
+        int other = DateTime.UtcNow.AddHours(9).Month % 12 + 1;
+        string output = game.Run(ToMap + "click Ogasawara\nwait 2\nclick ButtonMonthly\nwait 3\nshow\nclick Month" + other + "/PartStageMonthlyRecord/BackSprite\nwait 1\nshow\n"
+            + "click PopUpCommonYesOff\nwait 3\nclick Month" + other + "/PartStageMonthlyRecord/BackSprite\nwait 1\nshow\nclick PartBack/Button\nwait 1\nclick ButtonWeekly\nwait 3\nshow");
+        Assert.Contains("Time: 今月のみ", output);
+        Assert.Contains("Title: " + other + "月のまつりを１時間限定で開く？", output);
+        Assert.Contains("Confirm: ConfirmChallengeMonthly\n  NeedAp: 10\n  StageTitle: " + other + "月のまつり", output);
+        Assert.Contains("PopUp: PopUpStageWeekly\n  Time: 本日のみ", output);
+        Assert.Equal("0|1", game.Sql("EnglishRPGPref.bytes", "select (select value from IntPref where key = 'UserInfoDaochocolate'), "
+            + "(select count(*) from StringPref where key = 'PREF_KEY_MONTHLY_STAGE" + (other - 1) + "')"));
+        game.ServerUrl = "http://127.0.0.1:1";
+        output = game.Run("click ScreenTopStart\nwait 3\nclick Ogasawara\nwait 2\nclick ButtonMonthly\nwait 12\nshow");
+        Assert.Contains("Confirm: ConfirmNetworkError", output);
+    }
+
+    [Fact]
+    public void PhoneticPagesFollowClearedProvincesAndWaitADay()
+    {
+        using var game = IslandSave(",(2481,1,0,0,0)");
+        game.Sql("EnglishRPGPref.bytes", "insert into StringPref values ('PHONETICSTAMP', '" + DateTime.Now.Ticks + "')");
+        string output = game.Run(ToMap + "click Ogasawara\nwait 2\nclick ButtonPhonetic\nwait 2\nshow\nclick Stage2/PartPhoneticStageRecord/BackSprite\nwait 1\nshow");
+        Assert.Contains("PopUp: PopUpStagePhonetic\n  Title: 音の島1", output);
+        Assert.Contains("State: 解放まで23時間59分", output);
+        Assert.Contains("Confirm: ConfirmPhoneticProgress", output);
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('Province48', 1), ('Province49', 1), ('Province51', 1), ('Province52', 1)");
+        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (247,1,0,0,0),(257,1,0,0,0),(262,1,0,0,0)");
+        output = game.Run("click ScreenTopStart\nwait 3\nclick Ogasawara\nwait 2\nclick ButtonPhonetic\nwait 2\nshow\nclick NaviGroup/ButtonBack\nwait 1\nshow");
+        Assert.Contains("PopUp: PopUpStagePhonetic\n  Title: 音の島5", output);
+        Assert.Contains("PopUp: PopUpStagePhonetic\n  Title: 音の島4", output);
+    }
+
+    [Fact]
+    public void CategoryStageStartsItsEvent()
+    {
+        using var game = IslandSave();
+        string output = game.Run(ToMap + "click Ogasawara\nwait 2\nclick ButtonCategory\nwait 1\nclick EigoOnly/BackSprite\nwait 1\nshow\nclick ButtonYes\nwait 4\nshow");
+        Assert.Contains("Confirm: ConfirmEventChallengeEnglishOnly\n  Ap: 5", output);
+        Assert.Contains("StageDetail/1_Stage_172_Word Trial/1_Start", output);
+    }
 }
