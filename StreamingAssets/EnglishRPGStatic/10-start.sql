@@ -1,11 +1,11 @@
 
 -- Area 1 and province 1 (open from the start; uraCardId set so ProvinceDao.GetHasUra finds a row).
 INSERT INTO Area VALUES (1, 'Green Plains', 'みどり平原', 0, 0, 0, 0, 0, 1);
-INSERT INTO Province VALUES (1, 1, 1, 0, 'Maple Town', 'かえで町', 0, 0, 0, 0, 0, 153, 0, 0, 0, 0, 1);
+INSERT INTO Province VALUES (1, 1, 1, 0, 'Maple Town', 'かえで町', 0, 0, 0, 0, 0, 153, 1, 0, 0, 0, 1);
 
 -- Stage 9999 is the opening battle; stages 1-5 are province 1, turns 1-5, each needing the one before.
 -- boss: [[cardId, level, hpMul, strMul]]; enemy: a list of groups of such entries.
-INSERT INTO Stage VALUES (9999, 0, 0, 'Opening', 'はじまり', 1, 0, 0, 0, 0, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[21,1,1,1]]', '[[[1,1,1,1]]]', 0, 0, 0, 0, 10);
+INSERT INTO Stage VALUES (9999, 0, 0, 'Opening', 'はじまり', 1, 0, 0, 0, 0, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[1000,1,1,1]]', '[[[1,1,1,1]]]', 100, 10, 0, 0, 10);
 INSERT INTO Stage VALUES (1, 1, 1, 'Maple Road 1', 'かえで道 1', 1, 3, 0, 0, 0, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[1,2,1,1]]', '[[[2,1,1,1]],[[3,1,1,1]]]', 100, 10, 0, 0, 10);
 INSERT INTO Stage VALUES (2, 1, 2, 'Maple Road 2', 'かえで道 2', 1, 3, 0, 0, 0, 1, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 2, '[[2,3,1,1]]', '[[[1,1,1,1]],[[3,1,1,1]]]', 120, 12, 0, 0, 10);
 INSERT INTO Stage VALUES (3, 1, 3, 'Maple Road 3', 'かえで道 3', 1, 4, 0, 0, 0, 2, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 2, '[[3,3,1,1]]', '[[[1,2,1,1],[2,2,1,1]],[[3,2,1,1]]]', 140, 14, 0, 0, 10);
@@ -46,6 +46,11 @@ INSERT INTO CardLevel VALUES (17, 160);
 INSERT INTO CardLevel VALUES (18, 170);
 INSERT INTO CardLevel VALUES (19, 180);
 INSERT INTO CardLevel VALUES (20, 190);
+INSERT INTO CardLevel VALUES (21, 200);
+INSERT INTO CardLevel VALUES (22, 210);
+INSERT INTO CardLevel VALUES (23, 220);
+INSERT INTO CardLevel VALUES (24, 230);
+INSERT INTO CardLevel VALUES (25, 240);
 
 -- PlayerLevel: ap (stamina), ex (to the next level), dc (deck cost), fr (friends).
 INSERT INTO PlayerLevel VALUES (1, 20, 30, 30, 5);
@@ -53,10 +58,10 @@ INSERT INTO PlayerLevel VALUES (2, 21, 50, 32, 5);
 INSERT INTO PlayerLevel VALUES (3, 22, 80, 34, 6);
 
 -- The opening stories (ScreenOpening2 plays 736 and 737).
-INSERT INTO Story VALUES (1, 736, 'Narration', '', 'StoryBack1', 'ある日、町に小さな冒険者がやってきた。', 'One day, a small adventurer came to town.', '', '');
-INSERT INTO Story VALUES (2, 736, 'Narration', '', 'StoryBack1', '英語の力で仲間と進もう。', 'Go on with friends by the power of English.', '', '');
-INSERT INTO Story VALUES (3, 737, 'Narration', '', 'StoryBack1', '道の先で何かが待っている。', 'Something waits down the road.', '', '');
-INSERT INTO Story VALUES (4, 737, 'Narration', '', 'StoryBack1', 'さあ、出発だ。', 'Now, let us go.', '', '');
+INSERT INTO Story VALUES (1, 736, 'Narration', NULL, 'StoryBack1', 'ある日、町に小さな冒険者がやってきた。', 'One day, a small adventurer came to town.', '', '');
+INSERT INTO Story VALUES (2, 736, 'Narration', NULL, 'StoryBack1', '英語の力で仲間と進もう。', 'Go on with friends by the power of English.', '', '');
+INSERT INTO Story VALUES (3, 737, 'Narration', NULL, 'StoryBack1', '道の先で何かが待っている。', 'Something waits down the road.', '', '');
+INSERT INTO Story VALUES (4, 737, 'Narration', NULL, 'StoryBack1', 'さあ、出発だ。', 'Now, let us go.', '', '');
 
 -- Tweets for the stages (Stage.tweetId = Tweet.type).
 INSERT INTO Tweet VALUES (1, 'normal', 'いい天気だね。');
