@@ -1,9 +1,110 @@
-// J22-J25 battle rules: WarLogic, the models' stats, GameResultLogic stars (in-process where pure), and battles
-// played through the host.
+// J22-J25: battles played through the host, then the rules they rest on (WarLogic, the models' stats and
+// GameResultLogic stars in-process where pure).
+using System.Diagnostics;
+using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class BattleTests
 {
+    static string ToStage(int stage) => MapTests.ToMap + "click Kanto\nwait 2\nclick Tokyo\nwait 1\nclick Stage" + stage
+        + "/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8";
+
+    [Fact]
+    public void RightAnswersWinAndTheSkillsAct()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Sql("EnglishRPGDynamic.bytes", "update CardOnHand set cardId = 2001 where id = 2");
+        using var host = new Session(game);
+        host.Send(ToStage(1));
+        string output = host.Send("click PartExploreNaviPlayerSkill\nwait 1\nshow\nclick YesButton\nwait 3\nclick PartExploreNaviPlayerSkill");
+        Assert.Contains("Confirm: ConfirmPlayerSkill", output);
+        Assert.Contains("no active object: PartExploreNaviPlayerSkill", output);
+        host.Answer(true);
+        host.Answer(true);
+        while (!host.Send("wait 1\nshow").Contains("GenreType")) { }
+        output = host.Send("click Ally2/PartAlly/Target\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 3");
+        Assert.Contains("Confirm: ConfirmUseSkill\n  Note: 味方全員のHPを30%回復", output);
+        output = host.Play(true);
+        Assert.Contains("Screen: ScreenTrophy", output);
+        Assert.DoesNotContain("[Error]", output);
+        Assert.Equal("1", game.Sql("EnglishRPGDynamic.bytes", "select stamp1 from StageState where stageId = 1"));
+    }
+
+    static string Prefs(GameRun game, string keys) => game.Sql("EnglishRPGPref.bytes",
+        "select group_concat(value, '|') from (select value from IntPref where key in (" + keys + ") order by key)");
+
+    [Fact]
+    public void FeedingAnEnemyRaisesItsDropChance()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,1,1,1)");
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('UserInfoDaochocolate', 2), ('UserInfoDaocookie', 1)");
+        using var host = new Session(game);
+        host.Send(ToStage(2));
+        string output = host.Send("click Enemy1/PartEnemy/AnchorLineTarget\nwait 1\nshow\nclick ButtonGiveChocolate\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 1\nshow\n"
+            + "click ButtonGiveChocolate\nwait 1\nclick PopUpCommonYesOff\nwait 1\nshow");
+        Assert.Contains("PopUp: PopUpGiveFood\n  Drop: 20%", output);
+        Assert.Contains("Confirm: ConfirmGiveChocolate\n  Title: チョコを1個あげる？", output);
+        Assert.Contains("PopUp: PopUpGiveFood\n  Drop: 30%", output);
+        Assert.Contains("Confirm: ConfirmLackOfChocolate", output);
+        Assert.Equal("1", Prefs(game, "'UserInfoDaochocolate'"));
+    }
+
+    [Fact]
+    public void ContinueCostsAChocolateAndGameOverOrRetireSpendsAp()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,1,1,1),(2,1,1,1,1),(3,1,1,1,1),(4,1,1,1,1),(5,1,1,1,1),"
+            + "(141,1,1,1,1),(142,1,1,1,1),(143,1,1,1,1),(144,1,1,1,1),(145,1,1,1,1),(146,1,1,1,1),(147,1,1,1,1)");
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('Province30', 1), ('UserInfoDaochocolate', 1), ('DECK_0_2', 0), ('DECK_0_3', 0), ('DECK_0_4', 0), ('DECK_0_5', 0)");
+        using (var host = new Session(game))
+        {
+            host.Send(MapTests.ToMap + "click Ogasawara\nwait 2\nclick ButtonWeekly\nwait 3\nclick UraBack\nwait 1\nclick PopUpCommonYesOff\nwait 8");
+            Assert.Contains("Confirm: ConfirmContinue", host.Play(false, "ConfirmContinue"));
+            host.Send("click PopUpCommonYesOff\nwait 2");
+            Assert.Equal("0", Prefs(game, "'UserInfoDaochocolate'"));
+            Assert.Contains("Confirm: ConfirmContinue", host.Play(false, "ConfirmContinue"));
+            Assert.Contains("Screen: ScreenReviewList", host.Send("click PopUpCommonNoOff\nwait 4\nshow"));
+            Assert.Equal("10", Prefs(game, "'UserInfoDaonowAp'"));
+        }
+        string output = game.Run("click ScreenTopStart\nwait 3\nclick Kanto\nwait 2\nclick Tokyo\nwait 1\nclick Stage1/PartStageRecord/BackSprite\nwait 1\n"
+            + "click PopUpCommonYesOff\nwait 3\nclick PartExploreNaviRetire\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 3\nshow");
+        Assert.Matches("Confirm: ConfirmRetire\n  Note: ~ 進行度: [0-9]+％ ~", output);
+        Assert.Contains("Confirm: ConfirmCanChangeLevel", output);
+        Assert.Equal("7", Prefs(game, "'UserInfoDaonowAp'"));
+    }
+
+    [Fact]
+    public void FirstClearGivesTheRewardsAndASecondClearNoClearReward()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,1,1,1),(2,1,1,1,1),(3,1,1,1,1),(4,1,1,1,1),(5,1,1,1,1)");
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('Province1', 1), ('UserInfoDaonowEx', 25)");
+        const string oakPath = "click Kanto\nwait 2\nclick Saitama\nwait 1\nclick Stage1/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8";
+        const string done = "wait 6\nshow\nclick ButtonOk\nwait 2\nclick ButtonOk\nwait 2\nshow\nclick ButtonOk\nwait 2";
+        using (var host = new Session(game))
+        {
+            host.Send(MapTests.ToMap + oakPath);
+            host.Play(true);
+            string output = host.Send(done);
+            Assert.Matches("Screen: ScreenTrophy\n(  .*\n)*  GetEx: 15\n  GetGold: 150\n", output);
+            Assert.Contains("Confirm: ConfirmLevelUp\n  BeforeLevel: 1\n  BeforeDc: 30\n  BeforeAp: 20\n  BeforeFr: 5\n  AfterLevel: 2\n  AfterDc: 32\n  AfterAp: 21", output);
+            Assert.Contains("Confirm: ConfirmClearReward\n  Title: かしの道初クリア報酬！\n  Present: チョコレートを2こゲット！", output);
+            Assert.Equal("2|150|2|21|10", Prefs(game, "'UserInfoDaochocolate', 'UserInfoDaogold', 'UserInfoDaolv', 'UserInfoDaonowEx', 'UserInfoDaonowAp'"));
+            Assert.Equal("1|1", game.Sql("EnglishRPGDynamic.bytes", "select isClear, stamp1 from StageState where stageId = 2201"));
+            host.Send("click ReviewStartButton\nwait 2\nclick ButtonOk\nwait 4\nclick OkButton\nwait 2\nclick PartMainMenu/ButtonExplore\nwait 3");
+            host.Send("click Kanto\nwait 2\nclick Saitama\nwait 1\nclick Stage1/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8");
+            host.Play(true);
+            Assert.DoesNotContain("ConfirmClearReward", host.Send(done));
+        }
+        Assert.Equal("2|300|16", Prefs(game, "'UserInfoDaochocolate', 'UserInfoDaogold', 'UserInfoDaonowAp'"));
+    }
+
     [Theory]
     [InlineData(EnumAttribute.Fire, EnumAttribute.Wind, 1.5f)]
     [InlineData(EnumAttribute.Wind, EnumAttribute.Fire, 0.5f)]
@@ -66,5 +167,73 @@ public class BattleTests
         ChainHolder.DoContine();
         ChainHolder.SetDied();
         Assert.False(GameResultLogic.CanGetStar1() || GameResultLogic.CanGetStar2() || GameResultLogic.CanGetStar3(stage));
+    }
+
+    /// <summary>The host kept running: Send runs commands and returns what they printed.</summary>
+    public sealed class Session : IDisposable
+    {
+        readonly GameRun game;
+        readonly Process process;
+        int marks;
+
+        public Session(GameRun game)
+        {
+            this.game = game;
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory };
+            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "host.dll"));
+            start.Environment["GAME_DATA_DIR"] = game.DataDir;
+            start.Environment["GAME_SERVER"] = game.ServerUrl;
+            process = Process.Start(start);
+        }
+
+        public string Send(string commands)
+        {
+            string mark = "mark" + ++marks;
+            process.StandardInput.WriteLine(commands + "\n" + mark);
+            var output = new StringBuilder();
+            string line;
+            while ((line = process.StandardOutput.ReadLine()) != null && line != "unknown command: " + mark)
+            {
+                if (line != "> " + mark) { output.Append(line).Append('\n'); }
+            }
+            return output.ToString();
+        }
+
+        /// <summary>Picks the first word genre shown, then its right (or a wrong) choice, found in the master data.</summary>
+        public string Answer(bool right)
+        {
+            string shown = Send("show");
+            var genres = Regex.Matches(shown, "  GenreType: (.*)").Select(m => m.Groups[1].Value).ToList();
+            int genre = genres.FindIndex(g => g != "文法") + 1;
+            shown = Send("click Genre" + genre + "/PartGenre/PartGenruBack\nwait 3\nshow");
+            string question = Regex.Match(shown, "  Question: (.*)").Groups[1].Value.Trim();
+            var answers = game.Sql("EnglishRPGStatic.bytes", "select answer, answerJp, synonym, antonym from WordTest").Split('\n')
+                .Select(row => row.Split('|')).Where(row => row.Contains(question)).Select(row => row[0] == question ? row[1] : row[0]).ToList();
+            var choices = Regex.Matches(shown, "  SelectionText: (.*)").Select(m => m.Groups[1].Value.Trim()).ToList();
+            int index = choices.FindIndex(c => answers.Contains(c) == right);
+            return shown + Send("click Selection" + (index + 1) + "/PartSelection/SelectionButton\nwait 6");
+        }
+
+        /// <summary>Answers until the battle screen is gone (or a confirm stops it); returns all that was printed.</summary>
+        public string Play(bool right, string until = "Screen: ScreenTrophy")
+        {
+            var all = new StringBuilder();
+            for (int i = 0; i < 40; i++)
+            {
+                string shown = Send("wait 2\nshow");
+                all.Append(shown);
+                if (shown.Contains(until) || !shown.Contains("Screen: ScreenExplore")) { break; }
+                if (shown.Contains("GenreType")) { all.Append(Answer(right)); }
+            }
+            return all.ToString();
+        }
+
+        public void Dispose()
+        {
+            process.StandardInput.WriteLine("quit");
+            process.StandardInput.Close();
+            if (!process.WaitForExit(30000)) { process.Kill(true); }
+            process.Dispose();
+        }
     }
 }

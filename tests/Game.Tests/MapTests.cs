@@ -4,7 +4,7 @@ using Xunit;
 public class MapTests
 {
     // From the title to the map: the login bonus and the server notice come first.
-    const string ToMap = "click ScreenTopStart\nwait 3\nclick ButtonOk\nwait 2\nclick PopUpCommonYesOff\nwait 1\n";
+    internal const string ToMap = "click ScreenTopStart\nwait 3\nclick ButtonOk\nwait 2\nclick PopUpCommonYesOff\nwait 1\n";
 
     [Fact]
     public void MapOpensAreasAndProvincesByTheirNeeds()
