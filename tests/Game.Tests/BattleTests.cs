@@ -105,6 +105,43 @@ public class BattleTests
         Assert.Equal("2|300|16", Prefs(game, "'UserInfoDaochocolate', 'UserInfoDaogold', 'UserInfoDaonowAp'"));
     }
 
+    [Fact]
+    public void MonthlyStageRewardsScaleWithThePlayerLevel()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,1,1,1),(2,1,1,1,1),(3,1,1,1,1),(4,1,1,1,1),(5,1,1,1,1)");
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('UserInfoDaolv', 3), ('UserInfoDaomaxEx', 80)");
+        int month = DateTime.UtcNow.AddHours(9).Month;
+        using var host = new Session(game);
+        string output = host.Send(MapTests.ToMap + "click Ogasawara\nwait 2\nclick ButtonMonthly\nwait 3\nclick Month" + month
+            + "/PartStageMonthlyRecord/BackSprite\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 8");
+        Assert.Contains("Confirm: ConfirmChallengeMonthly\n  NeedAp: 10", output);
+        host.Play(true);
+        // gold 500 + 10 * lv, exp 30 + 2 * lv, AP maxAp / 2
+        Assert.Matches("  GetEx: 36\n  GetGold: 530\n", host.Send("wait 6\nshow"));
+        Assert.Equal("530|10|36", Prefs(game, "'UserInfoDaogold', 'UserInfoDaonowAp', 'UserInfoDaonowEx'"));
+    }
+
+    [Fact]
+    public void BossWithAFixedProbabilityDropsAtThatRate()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,1,1,1),(2,1,1,1,1),(3,1,1,1,1),(4,1,1,1,1),(5,1,1,1,1),(2201,1,1,1,1)");
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('Province1', 1)");
+        using var host = new Session(game);
+        host.Send(MapTests.ToMap + "click Kanto\nwait 2\nclick Saitama\nwait 1\nclick Stage2/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8");
+        string output = "";
+        for (int i = 0; i < 20 && !output.Contains("Drop: 12%"); i++)
+        {
+            output = host.Send("wait 2\nclick Enemy1/PartEnemy/AnchorLineTarget\nwait 1\nshow\nclick PartClose/Button");
+            if (output.Contains("Drop: 20%")) { host.Answer(true); }
+        }
+        // The boss entry [21, 6, 1, 1, 12] gives 12% instead of the rank table; its zako (card 3, rare 1, rank 1) 20%.
+        Assert.Contains("Drop: 12%\n  BossLabel: ボス戦では第１進化形態がドロップします。\n  CardName: いしのばん", output);
+    }
+
     [Theory]
     [InlineData(EnumAttribute.Fire, EnumAttribute.Wind, 1.5f)]
     [InlineData(EnumAttribute.Wind, EnumAttribute.Fire, 0.5f)]

@@ -64,10 +64,19 @@ public class MapTests
         string output = game.Run(ToMap + "click Kanto\nwait 2\nclick Tokyo\nwait 1\nclick UraBack\nwait 1\nshow");
         Assert.Contains("Confirm: ConfirmNeedClearAllStamp", output);
         game.Sql("EnglishRPGDynamic.bytes", "update StageState set stamp3 = 1 where stageId = 5");
-        output = game.Run("click ScreenTopStart\nwait 3\nclick Kanto\nwait 2\nclick Tokyo\nwait 1\nclick UraBack\nwait 1\nshow\nclick ButtonYes\nwait 4\nshow");
-        Assert.Contains("Confirm: ConfirmChallengeUra\n  Ap: 10\n  Province: かえで町", output);
+        output = game.Run("click ScreenTopStart\nwait 3\nclick Kanto\nwait 2\nclick Tokyo\nwait 1\nclick UraBack\nwait 1\nshow\nclick ButtonYes\nwait 8\nclick Enemy1/PartEnemy/AnchorLineTarget\nwait 1\nshow");
+        Assert.Contains("Confirm: ConfirmChallengeUra\n  Ap: 10\n  Province: かえで町\n  Drop: 2%", output);
         Assert.Contains("StageDetail/1_Stage_30001_/1_Start", output);
-        Assert.Contains("Screen: ScreenExplore", output);
+        Assert.Matches("PopUp: PopUpGiveFood\n  Drop: [0-9.]+%\n  CardName: (はっぱのこ|みずたまり|ひのこ|いしのばん|かえでのぬし)\n", output);
+    }
+
+    [Fact]
+    public void UraDropRateCountsTheStagesWhoseCardsAreAllOwned()
+    {
+        using var game = IslandSave(prefs: "('Province1', 1)");
+        game.Sql("EnglishRPGDynamic.bytes", "insert into GetCardRecord (cardId) values (1), (2), (3)");
+        string output = game.Run(ToMap + "click Kanto\nwait 2\nclick Tokyo\nwait 1\nclick UraBack\nwait 1\nshow");
+        Assert.Contains("Confirm: ConfirmChallengeUra\n  Ap: 10\n  Province: かえで町\n  Drop: 7%", output);
     }
 
     [Fact]
@@ -108,8 +117,36 @@ public class MapTests
     public void CategoryStageStartsItsEvent()
     {
         using var game = IslandSave();
-        string output = game.Run(ToMap + "click Ogasawara\nwait 2\nclick ButtonCategory\nwait 1\nclick EigoOnly/BackSprite\nwait 1\nshow\nclick ButtonYes\nwait 4\nshow");
+        string output = game.Run(ToMap + "click Ogasawara\nwait 2\nclick ButtonCategory\nwait 1\nclick EigoOnly/BackSprite\nwait 1\nshow\nclick ButtonYes\nwait 8\nclick Genre1/PartGenre/PartGenruBack\nwait 3\nshow");
         Assert.Contains("Confirm: ConfirmEventChallengeEnglishOnly\n  Ap: 5", output);
         Assert.Contains("StageDetail/1_Stage_172_Word Trial/1_Start", output);
+        // English-only: an English question with English choices (forms 3-5), never the Japanese forms.
+        Assert.Matches("  Question: [A-Za-z' -]+ \n  BeforeResult: New\n(  SelectionText: [A-Za-z' -]+\n){4}", output);
+    }
+
+    [Fact]
+    public void PhaseNoticeAfterItsStageAndTipsAfterLaterClears()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('Province1', 1), ('UserInfoDaomaxAp', 120), ('UserInfoDaonowAp', 120), ('UserInfoDaomaxEx', 100000)");
+        using var host = new BattleTests.Session(game);
+        const string done = "wait 6\nclick ButtonOk\nwait 2\nclick ButtonOk\nwait 2\nclick ButtonOk\nwait 2\nclick ReviewStartButton\nwait 2\nclick ButtonOk\nwait 4\nshow";
+        host.Send(ToMap + "click Kanto\nwait 2\nclick Tokyo\nwait 1\nclick Stage1/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8");
+        host.Play(true);
+        host.Send(done + "\nclick PartBack/Button\nwait 1");
+        string output = host.Send("click PartMainMenu/ButtonExplore\nwait 4\nshow\nclick OkButton\nwait 1");
+        Assert.Contains("Confirm: ConfirmPhase\n  Title: ふれあい村がひらいた！\n  Note: 村でみんなとおしゃべりしよう。", output);
+        // Tips come after about one clear in three of a stage with id 7 or more that is not its province's last.
+        for (int i = 0; i < 20 && game.Sql("EnglishRPGDynamic.bytes", "select count(*) from TipsState") == "0"; i++)
+        {
+            host.Send("click Kanto\nwait 2\nclick Saitama\nwait 1\nclick Stage1/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8");
+            host.Play(true);
+            output = host.Send(done);
+            host.Send("click PartBack/Button\nwait 2\nclick Button\nwait 1");
+        }
+        Assert.Equal("2001", game.Sql("EnglishRPGDynamic.bytes", "select group_concat(id) from TipsState"));
+        Assert.DoesNotContain("Screen:", output);
+        Assert.Contains("PopUp: PopUpStage\n  Title: かしの丘", host.Send("click OkButton\nwait 2\nshow"));
     }
 }
