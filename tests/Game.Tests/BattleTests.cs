@@ -241,25 +241,29 @@ public class BattleTests
         {
             string shown = Send("show");
             var genres = Regex.Matches(shown, "  GenreType: (.*)").Select(m => m.Groups[1].Value).ToList();
-            int genre = genres.FindIndex(g => g != "文法") + 1;
+            int genre = Math.Max(genres.FindIndex(g => g != "文法"), 0) + 1;
             shown = Send("click Genre" + genre + "/PartGenre/PartGenruBack\nwait 3\nshow");
             string question = Regex.Match(shown, "  Question: (.*)").Groups[1].Value.Trim();
-            var answers = game.Sql("EnglishRPGStatic.bytes", "select answer, answerJp, synonym, antonym from WordTest").Split('\n')
+            var answers = game.Sql("EnglishRPGStatic.bytes", "select answer, answerJp, synonym, antonym from WordTest union all select answer, question, '', '' from GrammerTest").Split('\n')
                 .Select(row => row.Split('|')).Where(row => row.Contains(question)).Select(row => row[0] == question ? row[1] : row[0]).ToList();
             var choices = Regex.Matches(shown, "  SelectionText: (.*)").Select(m => m.Groups[1].Value.Trim()).ToList();
             int index = choices.FindIndex(c => answers.Contains(c) == right);
             return shown + Send("click Selection" + (index + 1) + "/PartSelection/SelectionButton\nwait 6");
         }
 
-        /// <summary>Answers until the battle screen is gone (or a confirm stops it); returns all that was printed.</summary>
-        public string Play(bool right, string until = "Screen: ScreenTrophy")
+        /// <summary>
+        /// Answers until the battle screen is gone (or a confirm stops it); returns all that was printed. In a guided
+        /// tutorial it also taps the tutorial's messages and goes on through the trophy to the review list.
+        /// </summary>
+        public string Play(bool right, string until = "Screen: ScreenTrophy", bool tutorial = false)
         {
             var all = new StringBuilder();
-            for (int i = 0; i < 40; i++)
+            for (int i = 0; i < 80; i++)
             {
                 string shown = Send("wait 2\nshow");
                 all.Append(shown);
-                if (shown.Contains(until) || !shown.Contains("Screen: ScreenExplore")) { break; }
+                if (shown.Contains(until) || !tutorial && !shown.Contains("Screen: ScreenExplore")) { break; }
+                if (tutorial) { Send("click EffectTutorial/Tap\nclick EffectTutorial/OkButton" + (shown.Contains("Screen: ScreenTrophy") ? "\nclick ButtonOk" : "")); }
                 if (shown.Contains("GenreType")) { all.Append(Answer(right)); }
             }
             return all.ToString();

@@ -149,4 +149,74 @@ public class MapTests
         Assert.DoesNotContain("Screen:", output);
         Assert.Contains("PopUp: PopUpStage\n  Title: かしの丘", host.Send("click OkButton\nwait 2\nshow"));
     }
+
+    /// <summary>A save in the guided tutorial at the given progress, the stages before it cleared.</summary>
+    static GameRun TutorialSave(int progress, int clearedStages)
+    {
+        var game = new GameRun();
+        game.PlayedSave();
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('GameFlagDaoneedTutorial', 1), ('PRE_KEY_TUTORIAL_PROGRESS', " + progress + ")");
+        for (int stage = 1; stage <= clearedStages; stage++) { game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (" + stage + ",1,1,1,1)"); }
+        return game;
+    }
+
+    static string Progress(GameRun game) => game.Sql("EnglishRPGPref.bytes",
+        "select (select value from IntPref where key = 'PRE_KEY_TUTORIAL_PROGRESS') || '|' || (select value from IntPref where key = 'GameFlagDaoneedTutorial')");
+
+    // The repair confirm (fewer than 8 cards seen) lets the start go on; the tutorial's first message starts the stage.
+    const string TutorialStart = "click ScreenTopStart\nwait 3\nclick ButtonStart\nwait 4\nclick EffectTutorial/Tap\nwait 2";
+
+    [Theory]
+    [InlineData(0, 0, "1|1")]
+    [InlineData(2, 1, "3|1")]
+    [InlineData(4, 2, "5|1")]
+    public void TutorialStagesAdvanceTheProgress(int progress, int clearedStages, string after)
+    {
+        using var game = TutorialSave(progress, clearedStages);
+        using var host = new BattleTests.Session(game);
+        host.Send(TutorialStart);
+        host.Play(true, "Screen: ScreenReviewList", tutorial: true);
+        Assert.Equal(after, Progress(game));
+        Assert.Equal("1", game.Sql("EnglishRPGDynamic.bytes", "select isClear from StageState where stageId = " + (progress / 2 + 1)));
+    }
+
+    [Fact]
+    public void TutorialSkillAndHelperStepsEndWithTheSpecialGacha()
+    {
+        using (var game = TutorialSave(6, 3))
+        using (var host = new BattleTests.Session(game))
+        {
+            // The step taps the leader's skill: the leader is a card with a normal skill (card 9999 has none).
+            game.Sql("EnglishRPGDynamic.bytes", "update CardOnHand set cardId = 2001 where id = 1");
+            string output = host.Send(TutorialStart + "\nwait 6\nclick EffectTutorial/OkButton\nwait 2\nclick Ally1/PartAlly/Target\nwait 1\nshow\nclick EffectTutorial/Tap\nwait 3\nclick EffectTutorial/OkButton");
+            Assert.Contains("Confirm: ConfirmUseSkill\n  Note: 味方全員のHPを30%回復", output);
+            host.Play(true, "Screen: ScreenReviewList", tutorial: true);
+            Assert.Equal("7|1", Progress(game));
+        }
+        using (var game = TutorialSave(7, 4))
+        using (var host = new BattleTests.Session(game))
+        {
+            string output = host.Send(TutorialStart + "\nclick EffectTutorial/Tap\nwait 4\nshow\nclick Record1/PartHelperRecord/Back\nwait 2\nclick EffectTutorial/OkButton\nwait 8");
+            Assert.Contains("PopUp: PopUpFriendCall", output);
+            host.Play(true);
+            output = host.Send("wait 6\nclick ButtonOk\nwait 3\nshow\nclick EffectTutorial/OkButton\nwait 8\nclick StorySkip\nwait 3\nclick EffectTutorial/OkButton\nwait 2\nshow");
+            Assert.Contains("PopUp: ConfirmClearSpecialGacha", output);
+            Assert.Contains("Screen: ScreenGachaClearSpecial", output);
+            Assert.Equal("9|0", Progress(game));
+            // The gacha's card goes into slot 3, new cards 1 and 2 into slots 4 and 5.
+            string slots = game.Sql("EnglishRPGPref.bytes", "select group_concat(value) from (select value from IntPref where key in ('DECK_0_4', 'DECK_0_5') order by key)");
+            Assert.Equal("1|2", game.Sql("EnglishRPGDynamic.bytes", "select group_concat(cardId, '|') from (select cardId from CardOnHand where id in (" + slots + ") order by id)"));
+        }
+    }
+
+    [Fact]
+    public void MoreThanEightCardsSeenEndsTheTutorial()
+    {
+        using var game = TutorialSave(2, 1);
+        game.Sql("EnglishRPGDynamic.bytes", "insert or ignore into GetCardRecord (cardId) values (1), (2), (3), (21), (153), (1000), (4), (157), (158)");
+        string output = game.Run("click ScreenTopStart\nwait 3\nshow");
+        Assert.Equal("2|0", Progress(game));
+        Assert.Contains("Screen: ScreenQuest", output);
+        Assert.Contains("PopUp: PopUpLoginBonus", output);
+    }
 }
