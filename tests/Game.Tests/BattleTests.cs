@@ -42,15 +42,24 @@ public class BattleTests
         game.PlayedSave();
         game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,1,1,1)");
         game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('UserInfoDaochocolate', 2), ('UserInfoDaocookie', 1)");
-        using var host = new Session(game);
-        host.Send(ToStage(2));
-        string output = host.Send("click Enemy1/PartEnemy/AnchorLineTarget\nwait 1\nshow\nclick ButtonGiveChocolate\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 1\nshow\n"
-            + "click ButtonGiveChocolate\nwait 1\nclick PopUpCommonYesOff\nwait 1\nshow");
-        Assert.Contains("PopUp: PopUpGiveFood\n  Drop: 20%", output);
-        Assert.Contains("Confirm: ConfirmGiveChocolate\n  Title: チョコを1個あげる？", output);
-        Assert.Contains("PopUp: PopUpGiveFood\n  Drop: 30%", output);
-        Assert.Contains("Confirm: ConfirmLackOfChocolate", output);
-        Assert.Equal("1", Prefs(game, "'UserInfoDaochocolate'"));
+        string output;
+        using (var host = new Session(game))
+        {
+            host.Send(ToStage(2));
+            output = host.Send("click Enemy1/PartEnemy/AnchorLineTarget\nwait 1\nshow\nclick ButtonGiveChocolate\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 1\nshow\n"
+                + "click ButtonGiveChocolate\nwait 1\nclick PopUpCommonYesOff\nwait 1\nshow");
+            Assert.Contains("PopUp: PopUpGiveFood\n  Drop: 20%", output);
+            Assert.Contains("Confirm: ConfirmGiveChocolate\n  Title: チョコを1個あげる？", output);
+            Assert.Contains("PopUp: PopUpGiveFood\n  Drop: 30%", output);
+            Assert.Contains("Confirm: ConfirmLackOfChocolate", output);
+            Assert.Equal("1", Prefs(game, "'UserInfoDaochocolate'"));
+        }
+        output = game.Run("click ScreenTopStart\nwait 3\nclick Kanto\nwait 2\nclick Tokyo\nwait 1\nclick Stage2/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8\n"
+            + "click Enemy1/PartEnemy/AnchorLineTarget\nwait 1\nclick ButtonGaveCookie\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 1\nshow\nclick ButtonGaveCookie\nwait 1\nclick PopUpCommonYesOff\nwait 1\nshow");
+        Assert.Contains("Confirm: ConfirmGiveCookie\n  Title: クッキーを1個あげる？", output);
+        Assert.Contains("PopUp: PopUpGiveFood\n  Drop: 22%", output);
+        Assert.Contains("Confirm: ConfirmLackOfCookie", output);
+        Assert.Equal("0", Prefs(game, "'UserInfoDaocookie'"));
     }
 
     [Fact]

@@ -16,6 +16,10 @@ public class MapTests
         Assert.Contains("no active object: Saitama", output);
         Assert.Contains("PopUp: PopUpStage\n  Title: かえで町\n  NeedAp: 3\n  StageTitle: かえで道 1", output);
         Assert.Equal("1|1|1", game.Sql("EnglishRPGPref.bytes", "select group_concat(value, '|') from IntPref where key in ('PREF_KEY_COUNT_OPEN_QUEST', 'PRE_KEY_AREANEWFLAG1', 'PRE_KEY_PROVINCENEWFLAG1')"));
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('Area1', 1)");
+        output = game.Run("click ScreenTopStart\nwait 3\nclick Kinki\nwait 2\nclick Osaka\nwait 1\nshow");
+        Assert.Contains("PopUp: PopUpStage\n  Title: あしの岸", output);
+        Assert.Equal("2", game.Sql("EnglishRPGPref.bytes", "select value from IntPref where key = 'PREF_KEY_COUNT_OPEN_QUEST'"));
     }
 
     static string NowSeconds() => (DateTime.Now.Ticks / TimeSpan.TicksPerSecond).ToString();
