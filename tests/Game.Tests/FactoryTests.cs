@@ -61,16 +61,16 @@ public class FactoryTests
     }
 
     /// <summary>Clicks the right (or a wrong) choice of the question shown and returns what was shown after.</summary>
-    static string Answer(GameRun game, HostSession host, bool right)
+    static string Answer(GameRun game, GameProcess host, bool right)
     {
-        string shown = host.Run("show");
+        string shown = host.Send("show");
         string japanese = Shown(shown, "Japanese");
         string word = game.Sql("EnglishRPGStatic.bytes", $"select answer from WordTest where answerJp = '{japanese}' union select answer from ToeicWord where answerJp = '{japanese}'");
         for (int i = 1; i <= 5; i++)
         {
             if (word.Contains(Shown(shown, "Sellect" + i)) == right)
             {
-                return host.Run($"click Sellect{i}\nwait 2\nshow");
+                return host.Send($"click Sellect{i}\nwait 2\nshow");
             }
         }
         throw new InvalidOperationException("no choice to click: " + shown);
@@ -81,14 +81,14 @@ public class FactoryTests
     {
         using var game = Save(0, "PRF_KEY_FOCTORY_MAGIC_AMOUNT=2");
         string toeic, wrong, result;
-        using (var host = new HostSession(game))
+        using (var host = game.Start())
         {
-            host.Run(ToFactory);
+            host.Send(ToFactory);
             Answer(game, host, true);
-            toeic = host.Run("click Change\nwait 2\nshow");
+            toeic = host.Send("click Change\nwait 2\nshow");
             Answer(game, host, true);
             wrong = Answer(game, host, false);
-            result = host.Run("wait 5\nclick FinishButton\nwait 1\nshow\nclick ButtonOk\nwait 1\nshow");
+            result = host.Send("wait 5\nclick FinishButton\nwait 1\nshow\nclick ButtonOk\nwait 1\nshow");
         }
         Assert.Equal("TOEIC単語", Shown(toeic, "TargetText"));
         Assert.Equal("5|4|3", Shown(wrong, "Sellect1") + "|" + Shown(wrong, "Sellect2") + "|" + Shown(wrong, "Sellect3"));
@@ -180,9 +180,9 @@ public class FactoryTests
     {
         using var game = Save(0, "PRF_KEY_FOCTORY_MAGIC_AMOUNT=1", "PRF_KEY_FOCTORY_SUGAR_AMOUNT=1", "PRF_KEY_FOCTORY_SNACK_TYPE=8");
         var shown = new List<string>();
-        using (var host = new HostSession(game))
+        using (var host = game.Start())
         {
-            host.Run(ToFactory);
+            host.Send(ToFactory);
             for (int i = 0; i < 3; i++)
             {
                 string output = Answer(game, host, true);
@@ -237,12 +237,12 @@ public class FactoryTests
     {
         using var game = Save(0);
         string none, result;
-        using (var host = new HostSession(game))
+        using (var host = game.Start())
         {
-            none = host.Run(ToFactory + "click FinishButton\nwait 1\nshow");
-            host.Run("click ButtonFactory\nwait 2");
+            none = host.Send(ToFactory + "click FinishButton\nwait 1\nshow");
+            host.Send("click ButtonFactory\nwait 2");
             Answer(game, host, true);
-            result = host.Run("wait 60\nclick FinishButton\nwait 1\nshow");
+            result = host.Send("wait 60\nclick FinishButton\nwait 1\nshow");
         }
         Assert.EndsWith("> show\nScreen: ScreenVillage\n  Label: 限定パック追加!\n", none);
         Assert.Matches("CorrectAmount: 1問正解！\n  TimeAmount: 1分[0-9]秒学習したよ！\n", result);

@@ -302,47 +302,13 @@ public class FriendTests
         players.Apply(13001, 100001);
         game.Run(ToFriend + "click AcceptButton\nwait 1\n" + Record1 + "click FriendAcceptButton\nwait 1\n");
         string cookies = Int(game, "UserInfoDaocookie");
-        using var host = new HostSession(game);
-        host.Run(ToFriend + "click CheerButton\nwait 1\n");
+        using var host = game.Start();
+        host.Send(ToFriend + "click CheerButton\nwait 1\n");
         players.Dispose();
-        string output = host.Run("click CheerAllButton\nwait 1\nshow\nclick OkButton\nwait 1\nclick BackButton\nwait 1\nclick ListButton\nwait 1\n"
+        string output = host.Send("click CheerAllButton\nwait 1\nshow\nclick OkButton\nwait 1\nclick BackButton\nwait 1\nclick ListButton\nwait 1\n"
             + Record1 + "click DeleteFriendButton\nwait 1\nshow");
         Assert.Equal(2, Count(output, "Confirm: ConfirmNetworkError"));
         Assert.Equal(cookies, Int(game, "UserInfoDaocookie"));
         Assert.Equal("13001:10|", Relations(game) + "|" + game.Sql(Dynamic, "select cheerDate from FriendRelationModel"));
-    }
-
-    /// <summary>A host kept running between commands (for a server that goes away mid-run).</summary>
-    sealed class HostSession : IDisposable
-    {
-        readonly Process process;
-
-        public HostSession(GameRun game)
-        {
-            var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory };
-            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "host.dll"));
-            start.Environment["GAME_DATA_DIR"] = game.DataDir;
-            start.Environment["GAME_SERVER"] = game.ServerUrl;
-            process = Process.Start(start);
-        }
-
-        /// <summary>Runs the commands and returns what the host printed for them (up to the echo of a closing "wait 0").</summary>
-        public string Run(string commands)
-        {
-            process.StandardInput.WriteLine(commands + "\nwait 0");
-            var output = new System.Text.StringBuilder();
-            string line;
-            while ((line = process.StandardOutput.ReadLine()) != null && line != "> wait 0") { output.AppendLine(line); }
-            return output.ToString().Replace("\r", "");
-        }
-
-        public void Dispose()
-        {
-            process.StandardInput.WriteLine("quit");
-            process.StandardInput.Close();
-            process.StandardOutput.ReadToEnd();
-            if (!process.WaitForExit(60000)) { process.Kill(true); }
-            process.Dispose();
-        }
     }
 }
