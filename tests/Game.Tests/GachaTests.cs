@@ -116,7 +116,7 @@ public class GachaTests
         using var game = new GameRun();
         game.PlayedSave();
         Prefs(game, "('UserInfoDaolotteryTicket', 4)");
-        string output = game.Run(ToMap + "click ButtonFukubiki\nwait 1\nclick ButtonDraw\nshow\nclick ButtonOk\nclick ButtonBuy\nclick PopUpCommonYesOff\nwait 2\n"
+        string output = game.Run(ToMap + "click ButtonFukubiki\nwait 1\nclick ButtonDraw\nshow\nclick OkButton\nclick ButtonBuy\nclick PopUpCommonYesOff\nwait 2\n"
             + "show\nclick ButtonOk\nclick ButtonDraw\nclick PopUpCommonYesOff\nwait 1\nshow", "--billing-paid", "lottery_ticket");
         Assert.Contains("Title: 福引券が足りません。", output);
         Assert.Contains("Confirm: ConfirmBoughtLotteryTicket", output);
