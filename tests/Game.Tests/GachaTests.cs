@@ -110,6 +110,39 @@ public class GachaTests
         Assert.Equal(1, Achievement(game, 9));
     }
 
+    // The debug menu's "Skip buttle" clears the started stage with no battle (J92).
+    static readonly string[] SkipBattle = { "--add", "IxdaLixDebugObject", "debugMenu=Prefab/IxdaLixDebugMenu" };
+    const string ClearStage5 = "gui ShowDebug\ngui Skip buttle\n" + ToMap + "click Kanto\nwait 2\nclick Tokyo\nwait 1\n"
+        + "click Stage5/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8\nclick ButtonOk\nwait 2\n";
+
+    /// <summary>A played save with stages 1-4 of province 1 cleared, so its last stage (5) can be played.</summary>
+    static GameRun Stage5Save(int chocolate)
+    {
+        var game = new GameRun();
+        game.PlayedSave();
+        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,0,0,0),(2,1,0,0,0),(3,1,0,0,0),(4,1,0,0,0)");
+        Prefs(game, "('UserInfoDaochocolate', " + chocolate + ")");
+        return game;
+    }
+
+    [Fact]
+    public void J45_ClearSpecialGachaAfterTheProvincesLastStage()
+    {
+        using var game = Stage5Save(5);
+        string output = game.Run(ClearStage5 + "show\nclick MoneyButton\nwait 2\nclick ChocoButton\nwait 1\nshow\nclick StorySkip\nwait 2\nclick Close\nwait 2\nshow", SkipBattle);
+        Assert.Contains("PopUp: ConfirmClearSpecialGacha\n  Price: 特別価格¥100でガチャる", output);
+        Assert.Contains("[Billing] purchase cancelled: gacha_clear", output);
+        Assert.Contains("Screen: ScreenGachaClearSpecial", output);
+        Assert.Contains("Screen: ScreenReviewList", output);
+        Assert.Equal(0, Pref(game, "UserInfoDaochocolate"));
+        Assert.Equal(1, Pref(game, "Province_SpecialGacha1"));
+        var drawn = Drawn(game);
+        Assert.Single(drawn);
+        Assert.True(In(game, drawn[0], ClearSpecialPool));
+        AssertRecorded(game, drawn);
+        Assert.Equal(1, Achievement(game, 9));
+    }
+
     [Fact]
     public void J46_LotteryDrawSpendsFiveTicketsForACardOfTheTiers()
     {
@@ -175,6 +208,18 @@ public class GachaTests
         var drawn = Drawn(game);
         Assert.Equal(10, drawn.Count);
         Assert.All(drawn.Skip(1), id => Assert.True(In(game, id, ChocolatePool)));
+    }
+
+    [Fact]
+    public void ClearSpecialGachaPaidWithMoneyGivesItsCardWithoutChocolate()
+    {
+        using var game = Stage5Save(0);
+        string output = game.Run(ClearStage5 + "click MoneyButton\nwait 2\nshow", SkipBattle.Append("--billing-paid").Append("gacha_clear").ToArray());
+        Assert.Contains("Screen: ScreenGachaClearSpecial", output);
+        Assert.Equal(0, Pref(game, "UserInfoDaochocolate"));
+        var drawn = Drawn(game);
+        Assert.Single(drawn);
+        Assert.True(In(game, drawn[0], ClearSpecialPool));
     }
 
     [Fact]
