@@ -180,15 +180,45 @@ public class GachaTests
         Assert.Equal(21, drawn[1]);
     }
 
-    [Theory]
-    [InlineData("UserInfoDaocookie", 29, "ButtonSuperCookieGacha", "ConfirmLackOfCookie")]
-    [InlineData("UserInfoDaochocolate", 49, "ButtonChocolateGacha10", "ConfirmLackOfChocolate")]
-    public void DrawsShortOfTheirPriceShowTheLackConfirmAndSpendNothing(string currency, int amount, string button, string confirm)
+    [Fact]
+    public void J48_TicketGachaSpendsTicketsAndGivesARare4Or5AtTheFixedTry()
     {
         using var game = new GameRun();
         game.PlayedSave();
-        Prefs(game, "('" + currency + "', " + amount + ")");
-        string output = game.Run(ToGacha + "click " + button + "\nclick PopUpCommonYesOff\nshow");
+        // Stage 5 cleared shows the event button; the event (id 1) was entered before, nine tries ago.
+        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (5,1,0,0,0)");
+        Prefs(game, "('PK_TG_EVENTID', 1), ('PK_TGE_NOWTICKET', 49), ('PK_TGE_GACHATRY', 9)");
+        string output = game.Run(ToMap + "wait 2\nclick ButtonSpecial\nwait 5\nclick ButtonGacha\nwait 1\nshow\nclick Button1\nclick PopUpCommonYesOff\nwait 1\nshow\n"
+            + "click Close\nwait 1\nclick Button10\nclick PopUpCommonYesOff\nwait 1\nshow\nclick Close\nwait 1\nclick Button1\nclick PopUpCommonYesOff\nshow");
+        Assert.Contains("PopUp: PopUpTGEventGacha\n  MonzetRatio: 10\\n%\n  UntilFixedGacha: 1\\n回\n  Ticket: 49", output);
+        Assert.Contains("Screen: ScreenGachaChoco5", output);
+        Assert.Contains("Screen: ScreenGachaChoco10", output);
+        Assert.Contains("Confirm: ConfirmLackOfTicket", output);
+        Assert.Equal(4, Pref(game, "PK_TGE_NOWTICKET"));
+        Assert.Equal(20, Pref(game, "PK_TGE_GACHATRY"));
+        Assert.Equal(11, Pref(game, "PK_TGE_GACHA"));
+        var drawn = Drawn(game);
+        Assert.Equal(11, drawn.Count);
+        // The event's own cards (stageId = the server's theme, 1) or the common event cards (a province of area 12).
+        const string EventPool = "stageId = 1 or stageId in (select id from Province where area = 12)";
+        Assert.All(drawn, id => Assert.True(In(game, id, EventPool)));
+        // Tries 9 and 19 are the fixed ones: the single draw and the last of the ten.
+        Assert.True(In(game, drawn[0], "rare in (4, 5)"));
+        Assert.True(In(game, drawn[10], "rare in (4, 5)"));
+        Assert.Equal(drawn.Count(id => In(game, id, "rare = 5")), Pref(game, "PK_TGE_MONZETSU"));
+    }
+
+    [Theory]
+    [InlineData("UserInfoDaocookie", 29, "click ButtonGacha\nwait 1\nclick ButtonSuperCookieGacha", "ConfirmLackOfCookie")]
+    [InlineData("UserInfoDaochocolate", 49, "click ButtonGacha\nwait 1\nclick ButtonChocolateGacha10", "ConfirmLackOfChocolate")]
+    [InlineData("PK_TGE_NOWTICKET", 39, "wait 2\nclick ButtonSpecial\nwait 5\nclick ButtonGacha\nwait 1\nclick Button10", "ConfirmLackOfTicket")]
+    public void DrawsShortOfTheirPriceShowTheLackConfirmAndSpendNothing(string currency, int amount, string draw, string confirm)
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (5,1,0,0,0)");
+        Prefs(game, "('PK_TG_EVENTID', 1), ('" + currency + "', " + amount + ")");
+        string output = game.Run(ToMap + draw + "\nclick PopUpCommonYesOff\nshow");
         Assert.Contains("Confirm: " + confirm, output);
         Assert.Equal(amount, Pref(game, currency));
         Assert.Empty(Drawn(game));
