@@ -1,6 +1,5 @@
 // J22-J25: battles played through the host, then the rules they rest on (WarLogic, the models' stats and
 // GameResultLogic stars in-process where pure).
-using System.Diagnostics;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -16,17 +15,17 @@ public class BattleTests
         using var game = new GameRun();
         game.PlayedSave();
         game.Sql("EnglishRPGDynamic.bytes", "update CardOnHand set cardId = 2001 where id = 2");
-        using var host = new Session(game);
+        using var host = game.Start();
         host.Send(ToStage(1));
         string output = host.Send("click PartExploreNaviPlayerSkill\nwait 1\nshow\nclick YesButton\nwait 3\nclick PartExploreNaviPlayerSkill");
         Assert.Contains("Confirm: ConfirmPlayerSkill", output);
         Assert.Contains("no active object: PartExploreNaviPlayerSkill", output);
-        host.Answer(true);
-        host.Answer(true);
+        Answer(game, host, true);
+        Answer(game, host, true);
         while (!host.Send("wait 1\nshow").Contains("GenreType")) { }
         output = host.Send("click Ally2/PartAlly/Target\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 3");
         Assert.Contains("Confirm: ConfirmUseSkill\n  Note: 味方全員のHPを30%回復", output);
-        output = host.Play(true);
+        output = Play(game, host, true);
         Assert.Contains("Screen: ScreenTrophy", output);
         Assert.DoesNotContain("[Error]", output);
         Assert.Equal("1", game.Sql("EnglishRPGDynamic.bytes", "select stamp1 from StageState where stageId = 1"));
@@ -43,7 +42,7 @@ public class BattleTests
         game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,1,1,1)");
         game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('UserInfoDaochocolate', 2), ('UserInfoDaocookie', 1)");
         string output;
-        using (var host = new Session(game))
+        using (var host = game.Start())
         {
             host.Send(ToStage(2));
             output = host.Send("click Enemy1/PartEnemy/AnchorLineTarget\nwait 1\nshow\nclick ButtonGiveChocolate\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 1\nshow\n"
@@ -70,13 +69,13 @@ public class BattleTests
         game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,1,1,1),(2,1,1,1,1),(3,1,1,1,1),(4,1,1,1,1),(5,1,1,1,1),"
             + "(141,1,1,1,1),(142,1,1,1,1),(143,1,1,1,1),(144,1,1,1,1),(145,1,1,1,1),(146,1,1,1,1),(147,1,1,1,1)");
         game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('Province30', 1), ('UserInfoDaochocolate', 1), ('DECK_0_2', 0), ('DECK_0_3', 0), ('DECK_0_4', 0), ('DECK_0_5', 0)");
-        using (var host = new Session(game))
+        using (var host = game.Start())
         {
             host.Send(MapTests.ToMap + "click Ogasawara\nwait 2\nclick ButtonWeekly\nwait 3\nclick UraBack\nwait 1\nclick PopUpCommonYesOff\nwait 8");
-            Assert.Contains("Confirm: ConfirmContinue", host.Play(false, "ConfirmContinue"));
+            Assert.Contains("Confirm: ConfirmContinue", Play(game, host, false, "ConfirmContinue"));
             host.Send("click PopUpCommonYesOff\nwait 2");
             Assert.Equal("0", Prefs(game, "'UserInfoDaochocolate'"));
-            Assert.Contains("Confirm: ConfirmContinue", host.Play(false, "ConfirmContinue"));
+            Assert.Contains("Confirm: ConfirmContinue", Play(game, host, false, "ConfirmContinue"));
             Assert.Contains("Screen: ScreenReviewList", host.Send("click PopUpCommonNoOff\nwait 4\nshow"));
             Assert.Equal("10", Prefs(game, "'UserInfoDaonowAp'"));
         }
@@ -96,10 +95,10 @@ public class BattleTests
         game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('Province1', 1), ('UserInfoDaonowEx', 25)");
         const string oakPath = "click Kanto\nwait 2\nclick Saitama\nwait 1\nclick Stage1/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8";
         const string done = "wait 6\nshow\nclick ButtonOk\nwait 2\nclick ButtonOk\nwait 2\nshow\nclick ButtonOk\nwait 2";
-        using (var host = new Session(game))
+        using (var host = game.Start())
         {
             host.Send(MapTests.ToMap + oakPath);
-            host.Play(true);
+            Play(game, host, true);
             string output = host.Send(done);
             Assert.Matches("Screen: ScreenTrophy\n(  .*\n)*  GetEx: 15\n  GetGold: 150\n", output);
             Assert.Contains("Confirm: ConfirmLevelUp\n  BeforeLevel: 1\n  BeforeDc: 30\n  BeforeAp: 20\n  BeforeFr: 5\n  AfterLevel: 2\n  AfterDc: 32\n  AfterAp: 21", output);
@@ -108,7 +107,7 @@ public class BattleTests
             Assert.Equal("1|1", game.Sql("EnglishRPGDynamic.bytes", "select isClear, stamp1 from StageState where stageId = 2201"));
             host.Send("click ReviewStartButton\nwait 2\nclick ButtonOk\nwait 4\nclick OkButton\nwait 2\nclick PartMainMenu/ButtonExplore\nwait 3");
             host.Send("click Kanto\nwait 2\nclick Saitama\nwait 1\nclick Stage1/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8");
-            host.Play(true);
+            Play(game, host, true);
             Assert.DoesNotContain("ConfirmClearReward", host.Send(done));
         }
         Assert.Equal("2|300|16", Prefs(game, "'UserInfoDaochocolate', 'UserInfoDaogold', 'UserInfoDaonowAp'"));
@@ -122,11 +121,11 @@ public class BattleTests
         game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,1,1,1),(2,1,1,1,1),(3,1,1,1,1),(4,1,1,1,1),(5,1,1,1,1)");
         game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('UserInfoDaolv', 3), ('UserInfoDaomaxEx', 80)");
         int month = DateTime.UtcNow.AddHours(9).Month;
-        using var host = new Session(game);
+        using var host = game.Start();
         string output = host.Send(MapTests.ToMap + "click Ogasawara\nwait 2\nclick ButtonMonthly\nwait 3\nclick Month" + month
             + "/PartStageMonthlyRecord/BackSprite\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 8");
         Assert.Contains("Confirm: ConfirmChallengeMonthly\n  NeedAp: 10", output);
-        host.Play(true);
+        Play(game, host, true);
         // gold 500 + 10 * lv, exp 30 + 2 * lv, AP maxAp / 2
         Assert.Matches("  GetEx: 36\n  GetGold: 530\n", host.Send("wait 6\nshow"));
         Assert.Equal("530|10|36", Prefs(game, "'UserInfoDaogold', 'UserInfoDaonowAp', 'UserInfoDaonowEx'"));
@@ -139,13 +138,13 @@ public class BattleTests
         game.PlayedSave();
         game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,1,1,1),(2,1,1,1,1),(3,1,1,1,1),(4,1,1,1,1),(5,1,1,1,1),(2201,1,1,1,1)");
         game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('Province1', 1)");
-        using var host = new Session(game);
+        using var host = game.Start();
         host.Send(MapTests.ToMap + "click Kanto\nwait 2\nclick Saitama\nwait 1\nclick Stage2/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8");
         string output = "";
         for (int i = 0; i < 20 && !output.Contains("Drop: 12%"); i++)
         {
             output = host.Send("wait 2\nclick Enemy1/PartEnemy/AnchorLineTarget\nwait 1\nshow\nclick PartClose/Button");
-            if (output.Contains("Drop: 20%")) { host.Answer(true); }
+            if (output.Contains("Drop: 20%")) { Answer(game, host, true); }
         }
         // The boss entry [21, 6, 1, 1, 12] gives 12% instead of the rank table; its zako (card 3, rare 1, rank 1) 20%.
         Assert.Contains("Drop: 12%\n  BossLabel: ボス戦では第１進化形態がドロップします。\n  CardName: いしのばん", output);
@@ -215,75 +214,36 @@ public class BattleTests
         Assert.False(GameResultLogic.CanGetStar1() || GameResultLogic.CanGetStar2() || GameResultLogic.CanGetStar3(stage));
     }
 
-    /// <summary>The host kept running: Send runs commands and returns what they printed.</summary>
-    public sealed class Session : IDisposable
+    /// <summary>Picks the first word genre shown, then its right (or a wrong) choice, found in the master data.</summary>
+    public static string Answer(GameRun game, GameProcess host, bool right)
     {
-        readonly GameRun game;
-        readonly Process process;
-        int marks;
+        string shown = host.Send("show");
+        var genres = Regex.Matches(shown, "  GenreType: (.*)").Select(m => m.Groups[1].Value).ToList();
+        int genre = Math.Max(genres.FindIndex(g => g != "文法"), 0) + 1;
+        shown = host.Send("click Genre" + genre + "/PartGenre/PartGenruBack\nwait 3\nshow");
+        string question = Regex.Match(shown, "  Question: (.*)").Groups[1].Value.Trim();
+        var answers = game.Sql("EnglishRPGStatic.bytes", "select answer, answerJp, synonym, antonym from WordTest union all select answer, question, '', '' from GrammerTest").Split('\n')
+            .Select(row => row.Split('|')).Where(row => row.Contains(question)).Select(row => row[0] == question ? row[1] : row[0]).ToList();
+        var choices = Regex.Matches(shown, "  SelectionText: (.*)").Select(m => m.Groups[1].Value.Trim()).ToList();
+        int index = choices.FindIndex(c => answers.Contains(c) == right);
+        return shown + host.Send("click Selection" + (index + 1) + "/PartSelection/SelectionButton\nwait 6");
+    }
 
-        public Session(GameRun game)
+    /// <summary>
+    /// Answers until the battle screen is gone (or a confirm stops it); returns all that was printed. In a guided
+    /// tutorial it also taps the tutorial's messages and goes on through the trophy to the review list.
+    /// </summary>
+    public static string Play(GameRun game, GameProcess host, bool right, string until = "Screen: ScreenTrophy", bool tutorial = false)
+    {
+        var all = new StringBuilder();
+        for (int i = 0; i < 80; i++)
         {
-            this.game = game;
-            var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory };
-            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "host.dll"));
-            start.Environment["GAME_DATA_DIR"] = game.DataDir;
-            start.Environment["GAME_SERVER"] = game.ServerUrl;
-            process = Process.Start(start);
+            string shown = host.Send("wait 2\nshow");
+            all.Append(shown);
+            if (shown.Contains(until) || !tutorial && !shown.Contains("Screen: ScreenExplore")) { break; }
+            if (tutorial) { host.Send("click EffectTutorial/Tap\nclick EffectTutorial/OkButton" + (shown.Contains("Screen: ScreenTrophy") ? "\nclick ButtonOk" : "")); }
+            if (shown.Contains("GenreType")) { all.Append(Answer(game, host, right)); }
         }
-
-        public string Send(string commands)
-        {
-            string mark = "mark" + ++marks;
-            process.StandardInput.WriteLine(commands + "\n" + mark);
-            var output = new StringBuilder();
-            string line;
-            while ((line = process.StandardOutput.ReadLine()) != null && line != "unknown command: " + mark)
-            {
-                if (line != "> " + mark) { output.Append(line).Append('\n'); }
-            }
-            return output.ToString();
-        }
-
-        /// <summary>Picks the first word genre shown, then its right (or a wrong) choice, found in the master data.</summary>
-        public string Answer(bool right)
-        {
-            string shown = Send("show");
-            var genres = Regex.Matches(shown, "  GenreType: (.*)").Select(m => m.Groups[1].Value).ToList();
-            int genre = Math.Max(genres.FindIndex(g => g != "文法"), 0) + 1;
-            shown = Send("click Genre" + genre + "/PartGenre/PartGenruBack\nwait 3\nshow");
-            string question = Regex.Match(shown, "  Question: (.*)").Groups[1].Value.Trim();
-            var answers = game.Sql("EnglishRPGStatic.bytes", "select answer, answerJp, synonym, antonym from WordTest union all select answer, question, '', '' from GrammerTest").Split('\n')
-                .Select(row => row.Split('|')).Where(row => row.Contains(question)).Select(row => row[0] == question ? row[1] : row[0]).ToList();
-            var choices = Regex.Matches(shown, "  SelectionText: (.*)").Select(m => m.Groups[1].Value.Trim()).ToList();
-            int index = choices.FindIndex(c => answers.Contains(c) == right);
-            return shown + Send("click Selection" + (index + 1) + "/PartSelection/SelectionButton\nwait 6");
-        }
-
-        /// <summary>
-        /// Answers until the battle screen is gone (or a confirm stops it); returns all that was printed. In a guided
-        /// tutorial it also taps the tutorial's messages and goes on through the trophy to the review list.
-        /// </summary>
-        public string Play(bool right, string until = "Screen: ScreenTrophy", bool tutorial = false)
-        {
-            var all = new StringBuilder();
-            for (int i = 0; i < 80; i++)
-            {
-                string shown = Send("wait 2\nshow");
-                all.Append(shown);
-                if (shown.Contains(until) || !tutorial && !shown.Contains("Screen: ScreenExplore")) { break; }
-                if (tutorial) { Send("click EffectTutorial/Tap\nclick EffectTutorial/OkButton" + (shown.Contains("Screen: ScreenTrophy") ? "\nclick ButtonOk" : "")); }
-                if (shown.Contains("GenreType")) { all.Append(Answer(right)); }
-            }
-            return all.ToString();
-        }
-
-        public void Dispose()
-        {
-            process.StandardInput.WriteLine("quit");
-            process.StandardInput.Close();
-            if (!process.WaitForExit(30000)) { process.Kill(true); }
-            process.Dispose();
-        }
+        return all.ToString();
     }
 }

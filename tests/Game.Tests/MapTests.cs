@@ -134,10 +134,10 @@ public class MapTests
         using var game = new GameRun();
         game.PlayedSave();
         game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('Province1', 1), ('UserInfoDaomaxAp', 120), ('UserInfoDaonowAp', 120), ('UserInfoDaomaxEx', 100000)");
-        using var host = new BattleTests.Session(game);
+        using var host = game.Start();
         const string done = "wait 6\nclick ButtonOk\nwait 2\nclick ButtonOk\nwait 2\nclick ButtonOk\nwait 2\nclick ReviewStartButton\nwait 2\nclick ButtonOk\nwait 4\nshow";
         host.Send(ToMap + "click Kanto\nwait 2\nclick Tokyo\nwait 1\nclick Stage1/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8");
-        host.Play(true);
+        BattleTests.Play(game, host, true);
         host.Send(done + "\nclick PartBack/Button\nwait 1");
         string output = host.Send("click PartMainMenu/ButtonExplore\nwait 4\nshow\nclick OkButton\nwait 1");
         Assert.Contains("Confirm: ConfirmPhase\n  Title: ふれあい村がひらいた！\n  Note: 村でみんなとおしゃべりしよう。", output);
@@ -145,7 +145,7 @@ public class MapTests
         for (int i = 0; i < 20 && game.Sql("EnglishRPGDynamic.bytes", "select count(*) from TipsState") == "0"; i++)
         {
             host.Send("click Kanto\nwait 2\nclick Saitama\nwait 1\nclick Stage1/PartStageRecord/BackSprite\nwait 1\nclick PopUpCommonYesOff\nwait 8");
-            host.Play(true);
+            BattleTests.Play(game, host, true);
             output = host.Send(done);
             host.Send("click PartBack/Button\nwait 2\nclick Button\nwait 1");
         }
@@ -177,9 +177,9 @@ public class MapTests
     public void TutorialStagesAdvanceTheProgress(int progress, int clearedStages, string after)
     {
         using var game = TutorialSave(progress, clearedStages);
-        using var host = new BattleTests.Session(game);
+        using var host = game.Start();
         host.Send(TutorialStart);
-        host.Play(true, "Screen: ScreenReviewList", tutorial: true);
+        BattleTests.Play(game, host, true, "Screen: ScreenReviewList", tutorial: true);
         Assert.Equal(after, Progress(game));
         Assert.Equal("1", game.Sql("EnglishRPGDynamic.bytes", "select isClear from StageState where stageId = " + (progress / 2 + 1)));
     }
@@ -188,21 +188,21 @@ public class MapTests
     public void TutorialSkillAndHelperStepsEndWithTheSpecialGacha()
     {
         using (var game = TutorialSave(6, 3))
-        using (var host = new BattleTests.Session(game))
+        using (var host = game.Start())
         {
             // The step taps the leader's skill: the leader is a card with a normal skill (card 9999 has none).
             game.Sql("EnglishRPGDynamic.bytes", "update CardOnHand set cardId = 2001 where id = 1");
             string output = host.Send(TutorialStart + "\nwait 6\nclick EffectTutorial/OkButton\nwait 2\nclick Ally1/PartAlly/Target\nwait 1\nshow\nclick EffectTutorial/Tap\nwait 3\nclick EffectTutorial/OkButton");
             Assert.Contains("Confirm: ConfirmUseSkill\n  Note: 味方全員のHPを30%回復", output);
-            host.Play(true, "Screen: ScreenReviewList", tutorial: true);
+            BattleTests.Play(game, host, true, "Screen: ScreenReviewList", tutorial: true);
             Assert.Equal("7|1", Progress(game));
         }
         using (var game = TutorialSave(7, 4))
-        using (var host = new BattleTests.Session(game))
+        using (var host = game.Start())
         {
             string output = host.Send(TutorialStart + "\nclick EffectTutorial/Tap\nwait 4\nshow\nclick Record1/PartHelperRecord/Back\nwait 2\nclick EffectTutorial/OkButton\nwait 8");
             Assert.Contains("PopUp: PopUpFriendCall", output);
-            host.Play(true);
+            BattleTests.Play(game, host, true);
             output = host.Send("wait 6\nclick ButtonOk\nwait 3\nshow\nclick EffectTutorial/OkButton\nwait 8\nclick StorySkip\nwait 3\nclick EffectTutorial/OkButton\nwait 2\nshow");
             Assert.Contains("PopUp: ConfirmClearSpecialGacha", output);
             Assert.Contains("Screen: ScreenGachaClearSpecial", output);
