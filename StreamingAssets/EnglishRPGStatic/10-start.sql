@@ -13,8 +13,9 @@ INSERT INTO Stage VALUES (4, 1, 4, 'Maple Road 4', 'かえで道 4', 1, 4, 0, 0,
 INSERT INTO Stage VALUES (5, 1, 5, 'Maple Road 5', 'かえで道 5', 1, 5, 0, 0, 0, 4, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 3, '[[153,5,1,1]]', '[[[1,3,1,1],[2,3,1,1]],[[3,3,1,1],[21,2,1,1]]]', 200, 20, 0, 0, 10);
 
 -- Cards: the starter deck (9999, 49, 112, 133, 146), the tutorial cards (21, 1, 2, 3, 153) that are also
--- the enemies above; 1, 2, 3 drop in stages 1-3 (stageId). No skills (ns*/ls* 0), one form each.
-INSERT INTO Card VALUES (9999, 'ルーキー', 0, 0, 0, 1, 1, 1, 1, 1, 0, 3, 120, 25, 360, 75, 10, 0, '', 0, 0, 10, 2, 1, 'はじめの仲間。', 'The first friend.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+-- the enemies above; 1, 2, 3 drop in stages 1-3 (stageId). No skills (ns*/ls* 0) but the normal skill of 9999
+-- (attack up, tapped in the tutorial's sixth step); one form each.
+INSERT INTO Card VALUES (9999, 'ルーキー', 0, 0, 0, 1, 1, 1, 1, 1, 0, 3, 120, 25, 360, 75, 10, 0, '', 0, 0, 10, 2, 1, 'はじめの仲間。', 'The first friend.', 'はじめの一撃', '{1}ターンの間、味方全員の攻撃力を{0}%アップ', '', '', 0, 0, 0, 0, 0, 0, 1, 0, 4, 4, 0, 50, 1, 3);
 INSERT INTO Card VALUES (49, 'ぷるぷるゼリー', 0, 0, 0, 1, 1, 2, 1, 1, 0, 3, 100, 20, 300, 60, 10, 0, '', 0, 50, 10, 2, 1, 'やわらかいゼリー。', 'A soft jelly.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO Card VALUES (112, 'てつのよろい', 0, 0, 0, 1, 1, 3, 1, 1, 0, 3, 150, 15, 450, 45, 10, 0, '', 0, 50, 10, 3, 1, 'かたいよろい。', 'A hard armor.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO Card VALUES (133, 'ほねほね', 0, 0, 0, 1, 1, 1, 1, 1, 0, 3, 90, 25, 270, 75, 10, 0, '', 0, 50, 10, 2, 1, 'ほねだけの戦士。', 'A warrior of bones.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
@@ -22,7 +23,9 @@ INSERT INTO Card VALUES (146, 'ねむりびと', 0, 0, 0, 1, 1, 2, 1, 1, 0, 3, 1
 INSERT INTO Card VALUES (1, 'はっぱのこ', 1, 0, 100, 1, 1, 3, 1, 1, 0, 2, 80, 15, 240, 45, 10, 0, '', 0, 50, 10, 2, 1, 'はっぱの子ども。', 'A leaf child.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO Card VALUES (2, 'みずたまり', 2, 0, 100, 1, 1, 2, 1, 1, 0, 2, 90, 12, 270, 36, 10, 0, '', 0, 50, 10, 2, 1, 'うごく水たまり。', 'A moving puddle.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO Card VALUES (3, 'ひのこ', 3, 0, 100, 1, 1, 1, 1, 1, 0, 2, 70, 18, 210, 54, 10, 0, '', 0, 50, 10, 2, 1, '小さな火の玉。', 'A small fireball.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
-INSERT INTO Card VALUES (21, 'いしのばん', 0, 0, 0, 1, 1, 3, 2, 2, 0, 4, 200, 20, 600, 60, 10, 0, '', 0, 100, 20, 3, 1, '道をふさぐ石。', 'A stone on the road.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+INSERT INTO Card VALUES (21, 'いしのばん', 0, 0, 0, 1, 2, 3, 2, 2, 0, 4, 200, 20, 600, 60, 10, 22, '[1,2,3]', 1000, 100, 20, 3, 1, '道をふさぐ石。', 'A stone on the road.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+-- 22: the form card 21 evolves into in the tutorial's evolve step (stocks 1, 2, 3).
+INSERT INTO Card VALUES (22, 'いわのばん', 0, 0, 0, 2, 2, 3, 2, 3, 0, 6, 400, 40, 1200, 120, 10, 0, '', 0, 200, 30, 3, 1, '道をまもる岩。', 'A rock that guards the road.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO Card VALUES (153, 'かえでのぬし', 0, 0, 0, 1, 1, 1, 3, 3, 0, 5, 300, 30, 900, 90, 10, 0, '', 0, 200, 30, 3, 1, '町の森のぬし。', 'Master of the town wood.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 
 -- CardLevel.ex is the ex needed to reach that level (level 1 needs none); rows past lvMax cover exceeded cards.

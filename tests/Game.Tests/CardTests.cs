@@ -67,10 +67,10 @@ public class CardTests
     {
         using var game = Save("7005", "1");
         string output = game.Run(ToTeam + "click Button1Edit\nwait 1\n"
-            + "drag Icon7/PartIconOnHand Ally2/PartAlliesCard\nwait 1\n"
-            + "drag Icon6/PartIconOnHand Ally3/PartAlliesCard\nwait 1\nshow\nclick ButtonOk\n"
-            + "drag Ally1/PartAlliesCard ColliderDown\nwait 1\nshow\nclick ButtonOk\n"
-            + "drag Ally5/PartAlliesCard ColliderDown\nwait 1\n"
+            + "drag AnchorIcon07/PartIconOnHand AnchorAlliesCard2/PartAlliesCard\nwait 1\n"
+            + "drag AnchorIcon06/PartIconOnHand AnchorAlliesCard3/PartAlliesCard\nwait 1\nshow\nclick ButtonOk\n"
+            + "drag AnchorLeaderCard/PartAlliesCard ColliderDown\nwait 1\nshow\nclick ButtonOk\n"
+            + "drag AnchorAlliesCard5/PartAlliesCard ColliderDown\nwait 1\n"
             + "click TextDeckName\nwait 1\ntype ドラゴンのなかまたち\nclick ButtonOk\nwait 1\nshow");
         Assert.Contains("Confirm: ConfirmTeamOverDeckCost", output);
         Assert.Contains("Confirm: ConfirmNeedLeader", output);
@@ -85,8 +85,8 @@ public class CardTests
         using var game = Save("7003", "7004");
         Pref(game, "UserInfoDaogold", 1000);
         string output = game.Run(ToTeam + "click Button2Strengthen\nwait 1\n"
-            + "drag Icon2/PartIconOnHand Leader/PartLeaderImage\nwait 1\n"
-            + "drag Icon6/PartIconOnHand Sacrifice1/PartDeleteIcon\nwait 1\ndrag Icon7/PartIconOnHand Sacrifice2/PartDeleteIcon\nwait 1\nshow\n"
+            + "drag AnchorIcon02/PartIconOnHand AnchorLeaderCard/PartLeaderImage\nwait 1\n"
+            + "drag AnchorIcon06/PartIconOnHand Sacrifice1/PartDeleteIcon\nwait 1\ndrag AnchorIcon07/PartIconOnHand Sacrifice2/PartDeleteIcon\nwait 1\nshow\n"
             + "click PartOkButton\nwait 5\nshow\nclick AnchorOkButton\nwait 1\nshow");
         Assert.Contains("GoldNeeded: 660\n  TotalGold: 1000\n  Exp: Exp: 162\\nMax:450", output);
         Assert.Contains("PopUp: PopupStrAnimationNew\n  Name: Lv.\n  Prev: 1\n  Now: 6", output);
@@ -102,7 +102,7 @@ public class CardTests
         using var game = Save("7001:10", "7003", "7004");
         Pref(game, "UserInfoDaogold", 1000);
         string output = game.Run(ToTeam + "click Button3Progress\nwait 1\n"
-            + "drag Icon6/PartIconOnHand Leader/PartLeaderImage\nwait 1\nshow\n"
+            + "drag AnchorIcon06/PartIconOnHand AnchorLeaderCard/PartLeaderImage\nwait 1\nshow\n"
             + "click PartOkButton\nwait 1\nclick StorySkip\nwait 1\nshow\nclick OkButton\nwait 1\nshow");
         Assert.Contains("Level: MAX\n  Cost: 5\n  GoldNeeded: 500\n  TotalGold: 1000", output);
         Assert.Contains("PopUp: PopupTeamProgressAnimation\n  Form: 進化段階： <color=red>2/2</color>\n  Level: 1\n  Next: 10\n  Hp: 300\n  Pow: 60", output);
@@ -117,7 +117,7 @@ public class CardTests
         using var game = Save("7002:10", "7002");
         Pref(game, "UserInfoDaogold", 300000);
         string output = game.Run(ToLimitBreak
-            + "drag Icon6/PartIconOnHand Leader/PartLeaderImage\nwait 1\nshow\nclick PartOkButton\nwait 3\nshow\nclick OkButton\nwait 1\nshow\n"
+            + "drag AnchorIcon06/PartIconOnHand Leader/PartLeaderImage\nwait 1\nshow\nclick PartOkButton\nwait 3\nshow\nclick OkButton\nwait 1\nshow\n"
             + "click PartBack/Button\nwait 1\nshow");
         Assert.Contains("GoldNeeded: 100000\n  TotalGold: 300000", output);
         Assert.Contains("Screen: ScreenVillage", output.Substring(output.LastIndexOf("> show")));
@@ -133,8 +133,8 @@ public class CardTests
         using var game = Save("7003", "7004", "49");
         Pref(game, "UserInfoDaogold", 100);
         string output = game.Run(ToTeam + "click Button4Sell\nwait 1\n"
-            + "drag Icon6/PartIconOnHand Sell1/PartDeleteIcon\nwait 1\ndrag Icon7/PartIconOnHand Sell2/PartDeleteIcon\nwait 1\n"
-            + "drag Icon8/PartIconOnHand Sell3/PartDeleteIcon\nwait 1\ndrag Sell3/PartDeleteIcon ColliderDown\nwait 1\nshow\n"
+            + "drag AnchorIcon06/PartIconOnHand Sell1/PartDeleteIcon\nwait 1\ndrag AnchorIcon07/PartIconOnHand Sell2/PartDeleteIcon\nwait 1\n"
+            + "drag AnchorIcon08/PartIconOnHand Sell3/PartDeleteIcon\nwait 1\ndrag Sell3/PartDeleteIcon ColliderDown\nwait 1\nshow\n"
             + "click PartOkButton\nwait 1\nshow");
         Assert.Contains("SellPrice: 20\n  TotalGold: 100", output);
         Assert.Contains("SellPrice: 0\n  TotalGold: 120", output);
@@ -161,7 +161,7 @@ public class CardTests
     public void CardDetailLocksTheCardWalksTheListAndReadsItInEnglish()
     {
         using var game = Save("7001");
-        string output = game.Run(ToTeam + "click Button1Edit\nwait 1\nclick Icon6/PartIconOnHand\nwait 1\nshow\n"
+        string output = game.Run(ToTeam + "click Button1Edit\nwait 1\nclick AnchorIcon06/PartIconOnHand\nwait 1\nshow\n"
             + "click ButtonLock\nclick ButtonNext\nwait 1\nshow\nclick ButtonBack\nclick ButtonBack\nwait 1\nshow\n"
             + "click ButtonEnglish\nwait 1\nclick AnchorPartCard\nwait 1\nshow");
         Assert.Contains("[Log] [TTS] Always sleepy.", output);
@@ -176,7 +176,7 @@ public class CardTests
     public void CameraShowsTheCardOverTheCameraAndSavesTheOrientation()
     {
         using var game = Save();
-        string output = game.Run(ToTeam + "click Button1Edit\nwait 1\nclick Icon1/PartIconOnHand\nwait 1\n"
+        string output = game.Run(ToTeam + "click Button1Edit\nwait 1\nclick AnchorIcon01/PartIconOnHand\nwait 1\n"
             + "click ButtonCamera\nwait 1\nclick ChangeOrientRightLeft\nclick ChangeOrientBackDown\nclick ChangeOrientBackDown\n"
             + "click ButtonGroup/ButtonBack\nwait 1\nclick CloseButton\nwait 1\nshow");
         Assert.Contains("[Log] isC0True", output);
@@ -239,8 +239,8 @@ public class CardTests
     public void StrengthenExpAndGoldFollowAttributeRankAndLevel(string leader, string sacrifice, string shown)
     {
         using var game = Save(leader, sacrifice);
-        string output = game.Run(ToTeam + "click Button2Strengthen\nwait 1\ndrag Icon6/PartIconOnHand Leader/PartLeaderImage\nwait 1\n"
-            + "drag Icon7/PartIconOnHand Sacrifice1/PartDeleteIcon\nwait 1\nshow\nclick PartOkButton\nwait 1\nshow");
+        string output = game.Run(ToTeam + "click Button2Strengthen\nwait 1\ndrag AnchorIcon06/PartIconOnHand AnchorLeaderCard/PartLeaderImage\nwait 1\n"
+            + "drag AnchorIcon07/PartIconOnHand Sacrifice1/PartDeleteIcon\nwait 1\nshow\nclick PartOkButton\nwait 1\nshow");
         Assert.Contains(shown, output);
         Assert.Contains("Confirm: ConfirmTeamLackOfMoney", output); // no gold
         Assert.Equal("7", game.Sql("EnglishRPGDynamic.bytes", "select count(*) from CardOnHand"));
@@ -254,9 +254,9 @@ public class CardTests
         using var game = Save(leader, "7005");
         Pref(game, "UserInfoDaogold", 1000);
         game.Sql("EnglishRPGDynamic.bytes", "delete from CardOnHand where id = 2; update CardOnHand set id = 2 where id = 6");
-        string output = game.Run(ToTeam + "click Button2Strengthen\nwait 1\ndrag Icon2/PartIconOnHand Leader/PartLeaderImage\nwait 1\n"
-            + "drag Icon6/PartIconOnHand Sacrifice1/PartDeleteIcon\nwait 1\nclick PartOkButton\nwait 5\nshow\nclick AnchorOkButton\nwait 1\n"
-            + "drag Icon2/PartIconOnHand Leader/PartLeaderImage\nwait 1\nshow");
+        string output = game.Run(ToTeam + "click Button2Strengthen\nwait 1\ndrag AnchorIcon02/PartIconOnHand AnchorLeaderCard/PartLeaderImage\nwait 1\n"
+            + "drag AnchorIcon06/PartIconOnHand Sacrifice1/PartDeleteIcon\nwait 1\nclick PartOkButton\nwait 5\nshow\nclick AnchorOkButton\nwait 1\n"
+            + "drag AnchorIcon02/PartIconOnHand AnchorLeaderCard/PartLeaderImage\nwait 1\nshow");
         Assert.Contains("Next: Next: -", output);
         var reopened = output.Substring(output.LastIndexOf("> show"));
         Assert.Contains("Info: Max", reopened);
@@ -273,8 +273,8 @@ public class CardTests
     {
         using var game = Save("7003", sacrifice);
         Pref(game, "UserInfoDaogold", 1000);
-        string output = game.Run(ToTeam + "click Button2Strengthen\nwait 1\ndrag Icon6/PartIconOnHand Leader/PartLeaderImage\nwait 1\n"
-            + "drag Icon7/PartIconOnHand Sacrifice1/PartDeleteIcon\nwait 1\nclick PartOkButton\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 1\nshow");
+        string output = game.Run(ToTeam + "click Button2Strengthen\nwait 1\ndrag AnchorIcon06/PartIconOnHand AnchorLeaderCard/PartLeaderImage\nwait 1\n"
+            + "drag AnchorIcon07/PartIconOnHand Sacrifice1/PartDeleteIcon\nwait 1\nclick PartOkButton\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 1\nshow");
         if (note == null)
         {
             Assert.DoesNotContain("ConfirmStlengthenYesNo", output);
@@ -294,12 +294,12 @@ public class CardTests
         Pref(game, "UserInfoDaogold", 1000);
         Pref(game, "UserInfoDaocookie", 1500);
         Pref(game, "GameFlagDaoboughtShrineProgressHalf", 1);
-        string output = game.Run(ToTeam + "click Button3Progress\nwait 1\ndrag Icon6/PartIconOnHand Leader/PartLeaderImage\nwait 1\n"
+        string output = game.Run(ToTeam + "click Button3Progress\nwait 1\ndrag AnchorIcon06/PartIconOnHand AnchorLeaderCard/PartLeaderImage\nwait 1\n"
             + "click PartOkButton\nwait 1\nshow");
         Assert.Contains("GoldNeeded: 250", output);
         Assert.Contains("Confirm: ConfirmTeamLackOfLevelMax", output);
         game.Sql("EnglishRPGDynamic.bytes", "update CardOnHand set level = 10 where id = 6");
-        output = game.Run(ToTeam + "click Button3Progress\nwait 1\ndrag Icon6/PartIconOnHand Leader/PartLeaderImage\nwait 1\n"
+        output = game.Run(ToTeam + "click Button3Progress\nwait 1\ndrag AnchorIcon06/PartIconOnHand AnchorLeaderCard/PartLeaderImage\nwait 1\n"
             + "click PartOkButton\nwait 1\nshow\nclick ButtonOk\nclick ButtonPop\nwait 1\nshow\nclick ButtonCookie\nclick PopUpCommonYesOff\nwait 1\n"
             + "click PartOkButton\nwait 1\nclick StorySkip\nclick OkButton\nwait 1");
         Assert.Contains("Confirm: ConfirmTeamLackOfSacrifice", output);
@@ -315,7 +315,7 @@ public class CardTests
         using var game = Save("7002:10:250:1", "7002:1:0:1", "7001");
         Pref(game, "UserInfoDaogold", 300000);
         string output = game.Run(ToLimitBreak + "show\n"
-            + "drag Icon6/PartIconOnHand Leader/PartLeaderImage\nwait 1\nshow\nclick PartOkButton\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 3\nshow");
+            + "drag AnchorIcon06/PartIconOnHand Leader/PartLeaderImage\nwait 1\nshow\nclick PartOkButton\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 3\nshow");
         Assert.Contains("Level: + 0\n  Info: Can't", output);
         Assert.Contains("GoldNeeded: 200000", output);
         Assert.Contains("Note: ※限界突破済みのゆるが含まれています。", output);
@@ -329,7 +329,7 @@ public class CardTests
     {
         using var game = Save("153", "7003", "7003", "7003", "7003", "7003", "7003", "7003", "7003", "7003", "7003");
         Pref(game, "GameFlagDaoboughtShrineMoreGold50", 1);
-        string drags = string.Concat(Enumerable.Range(6, 11).Select(i => $"drag Icon{i}/PartIconOnHand Sell1/PartDeleteIcon\nwait 1\n"));
+        string drags = string.Concat(Enumerable.Range(6, 11).Select(i => $"drag AnchorIcon{i:00}/PartIconOnHand Sell1/PartDeleteIcon\nwait 1\n"));
         string output = game.Run(ToTeam + "click Button4Sell\nwait 1\n" + drags + "show\nclick PartOkButton\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 1");
         Assert.Contains("SellPrice: 435\n  TotalGold: 0", output); // (200 + 9 x 10) x 1.5
         Assert.Contains("Note: ※レアなゆるが含まれています。", output);
@@ -344,7 +344,7 @@ public class CardTests
     {
         using var game = Save("7005");
         Pref(game, "UserInfoDaodeckCost", deckCost);
-        string output = game.Run(ToTeam + "click Button1Edit\nwait 1\ndrag Icon6/PartIconOnHand Ally2/PartAlliesCard\nwait 1\nshow");
+        string output = game.Run(ToTeam + "click Button1Edit\nwait 1\ndrag AnchorIcon06/PartIconOnHand AnchorAlliesCard2/PartAlliesCard\nwait 1\nshow");
         Assert.Contains(shown, output);
         Assert.Equal(deck, game.Sql("EnglishRPGPref.bytes", "select group_concat(value, '|') from (select value from IntPref where key like 'DECK_0_%' order by key)"));
     }
@@ -353,9 +353,9 @@ public class CardTests
     public void DeckSlotsSwapOtherDecksMayBeLeftEmptyAndAnEmptyNameIsNamed()
     {
         using var game = Save();
-        string output = game.Run(ToTeam + "click Button1Edit\nwait 1\ndrag Ally1/PartAlliesCard Ally3/PartAlliesCard\nwait 1\n"
-            + "click Navi/ButtonNext\nwait 1\ndrag Icon2/PartIconOnHand Ally1/PartAlliesCard\nwait 1\ndrag Ally1/PartAlliesCard ColliderDown\nwait 1\n"
-            + "drag Icon4/PartIconOnHand Ally2/PartAlliesCard\nwait 1\nshow\nclick TextDeckName\nwait 1\ntype\nclick ButtonOk\nwait 1");
+        string output = game.Run(ToTeam + "click Button1Edit\nwait 1\ndrag AnchorLeaderCard/PartAlliesCard AnchorAlliesCard3/PartAlliesCard\nwait 1\n"
+            + "click NaviGroup/ButtonNext\nwait 1\ndrag AnchorIcon02/PartIconOnHand AnchorLeaderCard/PartAlliesCard\nwait 1\ndrag AnchorLeaderCard/PartAlliesCard ColliderDown\nwait 1\n"
+            + "drag AnchorIcon04/PartIconOnHand AnchorAlliesCard2/PartAlliesCard\nwait 1\nshow\nclick TextDeckName\nwait 1\ntype\nclick ButtonOk\nwait 1");
         Assert.DoesNotContain("ConfirmNeedLeader", output);
         Assert.Contains("TextDeckName: デッキ名2", output);
         Assert.Equal("名無し", game.Sql("EnglishRPGPref.bytes", "select value from StringPref where key = 'PK_DN1'"));

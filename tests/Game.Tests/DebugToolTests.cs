@@ -45,7 +45,7 @@ public class DebugToolTests
         Assert.Contains("[Log] Check NS CardDB:" + cards + "\n", output);
         Assert.Contains("[Log] Check LS CardDB:" + cards + "\n", output);
         // A card without a skill (nsId, lsId 0) must say so (なし): the shipped texts are empty.
-        Assert.Equal(2, output.Split('\n').Count(line => line == "[Error] 9999 is not nsId"));
+        Assert.Equal(2, output.Split('\n').Count(line => line == "[Error] 49 is not nsId"));
 
         // The next stage clears with no battle: no question was asked.
         output = game.Run("gui ShowDebug\ngui Skip buttle\nclick ScreenTopStart\nwait 3\nclick ButtonOk\nwait 2\nclick PopUpCommonYesOff\nwait 1\n"

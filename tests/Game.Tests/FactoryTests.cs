@@ -117,8 +117,8 @@ public class FactoryTests
         Cards(game, "6:49:10:0:0", "7:112:3:0:0");
         game.Sql("EnglishRPGDynamic.bytes", "update CardOnHand set locked = 1 where id = 7");
         // A card at its level cap can't be placed (it would take no exp); a locked one can.
-        string lack = game.Run(ToFactory + "click CharactorSelectButton\nwait 1\ndrag Icon6/PartIconOnHand Ally3/PartAlliesCard\nwait 1\n"
-            + "drag Icon7/PartIconOnHand Ally2/PartAlliesCard\nwait 1\n"
+        string lack = game.Run(ToFactory + "click CharactorSelectButton\nwait 1\ndrag AnchorIcon06/PartIconOnHand Ally3/PartAlliesCard\nwait 1\n"
+            + "drag AnchorIcon07/PartIconOnHand Ally2/PartAlliesCard\nwait 1\n"
             + "drag Ally1/PartAlliesCard ColliderDown\nwait 1\nshow\nclick ButtonOk\nclick PartBack/Button\nwait 1\n"
             + "click Hide2/HideBack\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 1\nshow");
         Assert.Contains("Confirm: ConfirmNeedLeader", lack);

@@ -190,10 +190,9 @@ public class MapTests
         using (var game = TutorialSave(6, 3))
         using (var host = game.Start())
         {
-            // The step taps the leader's skill: the leader is a card with a normal skill (card 9999 has none).
-            game.Sql("EnglishRPGDynamic.bytes", "update CardOnHand set cardId = 2001 where id = 1");
+            // The step taps the leader's skill: card 9999's normal skill.
             string output = host.Send(TutorialStart + "\nwait 6\nclick EffectTutorial/OkButton\nwait 2\nclick Ally1/PartAlly/Target\nwait 1\nshow\nclick EffectTutorial/Tap\nwait 3\nclick EffectTutorial/OkButton");
-            Assert.Contains("Confirm: ConfirmUseSkill\n  Note: 味方全員のHPを30%回復", output);
+            Assert.Contains("Confirm: ConfirmUseSkill\n  Note: 1ターンの間、味方全員の攻撃力を50%アップ", output);
             BattleTests.Play(game, host, true, "Screen: ScreenReviewList", tutorial: true);
             Assert.Equal("7|1", Progress(game));
         }
@@ -211,6 +210,29 @@ public class MapTests
             string slots = game.Sql("EnglishRPGPref.bytes", "select group_concat(value) from (select value from IntPref where key in ('DECK_0_4', 'DECK_0_5') order by key)");
             Assert.Equal("1|2", game.Sql("EnglishRPGDynamic.bytes", "select group_concat(cardId, '|') from (select cardId from CardOnHand where id in (" + slots + ") order by id)"));
         }
+    }
+
+    // Deck edit (1): card 21 into slot 2; strengthen (3): card 153 (given) fed to card 21; evolve (5): card 21 at
+    // level 10 evolves with cards 1, 2, 3 (given) into 22. Each ends on ScreenQuest with the next progress.
+    [Theory]
+    [InlineData(1, 1, "drag AnchorIcon02/PartIconOnHand AnchorAlliesCard2/PartAlliesCard\nwait 2\nclick EffectTutorial/Tap\nwait 2",
+        "2|1 9999:1 21:1 21 0")]
+    [InlineData(3, 2, "drag AnchorIcon02/PartIconOnHand AnchorLeaderCard/PartLeaderImage\nwait 2\ndrag AnchorIcon03/PartIconOnHand Sacrifice1/PartDeleteIcon\n"
+        + "wait 2\nclick PartOkButton\nwait 1\nclick PopUpCommonYesOff\nwait 6\nclick EffectTutorial/Tap\nwait 2", "4|1 9999:1 21:10 21 9660")]
+    [InlineData(5, 3, "click EffectTutorial/Tap\nwait 2\ndrag AnchorIcon02/PartIconOnHand AnchorLeaderCard/PartLeaderImage\nwait 2\n"
+        + "click EffectTutorial/OkButton\nwait 2\nclick PartOkButton\nwait 2\nclick StorySkip\nwait 6\nclick EffectTutorial/Tap\nwait 2", "6|1 9999:1 22:1 22 9000")]
+    public void TutorialCardStepsAdvanceTheProgress(int progress, int clearedStages, string input, string after)
+    {
+        using var game = TutorialSave(progress, clearedStages);
+        // The hand after the deck edit step: the leader and card 21 (steps 1 and 5 rebuild it themselves); the
+        // starter cards' records are gone as step 0 deletes them (more than 8 seen would end the tutorial).
+        game.Sql("EnglishRPGDynamic.bytes", "delete from CardOnHand where id > 2; update CardOnHand set cardId = 21 where id = 2; "
+            + "delete from GetCardRecord where cardId in (49, 112, 133, 146)");
+        string output = game.Run(TutorialStart + "\n" + input + "\nshow");
+        Assert.Contains("Screen: ScreenQuest", output.Substring(output.LastIndexOf("> show")));
+        string slot2 = game.Sql("EnglishRPGPref.bytes", "select value from IntPref where key = 'DECK_0_2'");
+        Assert.Equal(after, Progress(game) + " " + game.Sql("EnglishRPGDynamic.bytes", "select group_concat(cardId || ':' || level, ' ') from (select * from CardOnHand order by id)")
+            + " " + game.Sql("EnglishRPGDynamic.bytes", "select cardId from CardOnHand where id = " + slot2) + " " + game.Sql("EnglishRPGPref.bytes", "select ifnull((select value from IntPref where key = 'UserInfoDaogold'), 0)"));
     }
 
     [Fact]

@@ -195,8 +195,8 @@ public class RewardTests
             + "insert into AchievementState values (4, 3, 3, 3, 7)");
         Ints(game, ("CardOnHand", 7));
         Deadlines(game, 1, 1, 1);
-        game.Run(Map + "click ButtonTeam\nwait 1\nclick Button4Sell\nwait 1\ndrag Icon6/PartIconOnHand Sell1/PartDeleteIcon\nwait 1\n"
-            + "drag Icon7/PartIconOnHand Sell2/PartDeleteIcon\nwait 1\nclick PartOkButton\nwait 1");
+        game.Run(Map + "click ButtonTeam\nwait 1\nclick Button4Sell\nwait 1\ndrag AnchorIcon06/PartIconOnHand Sell1/PartDeleteIcon\nwait 1\n"
+            + "drag AnchorIcon07/PartIconOnHand Sell2/PartDeleteIcon\nwait 1\nclick PartOkButton\nwait 1");
         Assert.Equal("5", game.Sql(Dynamic, "select count(*) from CardOnHand"));
         Assert.Equal("5|5|5|8", Counts(game, 4));
     }
