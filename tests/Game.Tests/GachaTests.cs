@@ -77,11 +77,12 @@ public class GachaTests
         Prefs(game, "('UserInfoDaochocolate', 59)");
         string output = game.Run(ToGacha + "show\nclick ButtonChocolateGacha\nclick PopUpCommonYesOff\nwait 1\nshow\nclick Close\nwait 1\n"
             + "click ButtonChocolateGacha10\nclick Once10Button\nwait 2\nclick PopUpCommonYesOff\nwait 6\nshow\nclick Tap\nwait 2\nclick Close\nwait 1\n"
-            + "click ButtonChocolateGacha\nclick PopUpCommonYesOff\nshow");
+            + "click ButtonChocolateGacha\nclick PopUpCommonYesOff\nshow\nclick PopUpCommonYesOff\nwait 1\nshow");
         Assert.Contains("[Billing] purchase cancelled: tengachabuy", output);
         Assert.Contains("Screen: ScreenGachaChoco5", output);
         Assert.Contains("Screen: ScreenGachaChoco10", output);
         Assert.Contains("Confirm: ConfirmLackOfChocolate", output);
+        Assert.Contains("PopUp: PopUpShop", output);
         Assert.Equal(4, Pref(game, "UserInfoDaochocolate"));
         var drawn = Drawn(game);
         Assert.Equal(11, drawn.Count);
