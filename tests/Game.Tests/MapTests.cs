@@ -93,7 +93,7 @@ public class MapTests
         Assert.Contains("Time: 今月のみ", output);
         Assert.Contains("Title: " + other + "月のまつりを１時間限定で開く？", output);
         Assert.Contains("Confirm: ConfirmChallengeMonthly\n  NeedAp: 10\n  StageTitle: " + other + "月のまつり", output);
-        Assert.Contains("PopUp: PopUpStageWeekly\n  Time: 本日のみ", output);
+        Assert.Matches("PopUp: PopUpStageWeekly\n(  .*\n)*  Time: 本日のみ", output);
         Assert.Equal("0|1", game.Sql("EnglishRPGPref.bytes", "select (select value from IntPref where key = 'UserInfoDaochocolate'), "
             + "(select count(*) from StringPref where key = 'PREF_KEY_MONTHLY_STAGE" + (other - 1) + "')"));
         game.ServerUrl = "http://127.0.0.1:1";
