@@ -164,11 +164,11 @@ namespace GameServer
                 room.Pending = DateTime.MinValue;
                 return Text("1");
             }
-            if (DateTime.UtcNow - room.Pending < TimeSpan.FromSeconds(5))
+            if (UtcNow() - room.Pending < TimeSpan.FromSeconds(5))
             {
                 return Text("0");
             }
-            room.Pending = DateTime.UtcNow;
+            room.Pending = UtcNow();
             room.Last++;
             return Text(room.Last.ToString());
         }

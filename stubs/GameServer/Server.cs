@@ -164,7 +164,7 @@ namespace GameServer
                 case "FriendRelationAccept": return FriendRelationAccept(f);
                 case "FriendRelationDeny": return FriendRelationDeny(f);
                 case "FriendRelationCheer": return FriendRelationCheer(f);
-                case "ConfirmDate": return Text(DateTime.UtcNow.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture));
+                case "ConfirmDate": return Text(UtcNow().ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture));
                 case "RegisterTournamentRecord": return RegisterTournamentRecord(f);
                 case "GetTournamentOpponentsList": return GetTournamentOpponentsList(f);
                 case "TagPlayGetStage": return TagPlayGetStage();
@@ -227,10 +227,18 @@ namespace GameServer
             return node.ToJsonString(JsonOptions);
         }
 
-        // The game's day runs on Japan time (UTC+9); ConfirmDate alone answers UTC.
-        static DateTime Jst()
+        // A test hook: how far this server's clock runs ahead of the real one (zero unless a test sets it).
+        public TimeSpan ClockOffset;
+
+        DateTime UtcNow()
         {
-            return DateTime.UtcNow.AddHours(9);
+            return DateTime.UtcNow + ClockOffset;
+        }
+
+        // The game's day runs on Japan time (UTC+9); ConfirmDate alone answers UTC.
+        DateTime Jst()
+        {
+            return UtcNow().AddHours(9);
         }
 
         static string Stamp(DateTime time)

@@ -53,6 +53,11 @@ public class FriendTests
 
         public void Apply(int from, int to) => Post("FriendRelationApply", ("fromId", from.ToString()), ("toId", to.ToString()));
 
+        public void Cheer(int from, int to) => Post("FriendRelationCheer", ("fromId", from.ToString()), ("toIdList", "[\"" + to + "\"]"));
+
+        /// <summary>Moves the server's clock a day on.</summary>
+        public void NextDay() => server.ClockOffset = TimeSpan.FromDays(1);
+
         public void Dispose() => server.Stop();
     }
 
@@ -141,6 +146,32 @@ public class FriendTests
         output = b.Run(ToFriend + "click GetCheerButton\nwait 1\nclick GetCheerAllButton");
         Assert.Equal("1|0", b.Sql(Dynamic, "select todayCheer, yesterdayCheer from FriendRelationModel"));
         Assert.Contains("no active object: GetCheerAllButton", output);
+    }
+
+    [Fact]
+    public void J63_YesterdaysCheersAreCollectedOneByOneOrAllForACookieEach()
+    {
+        using var players = new Players();
+        using var game = players.Save();
+        game.Run(ToFriend + Leave);
+        for (int id = 13001; id <= 13002; id++)
+        {
+            players.Register(id);
+            players.Apply(id, 100001);
+        }
+        game.Run(ToFriend + "click AcceptButton\nwait 1\n" + Record1 + "click FriendAcceptButton\nwait 1\nclick FriendAcceptButton\nwait 1\n");
+        players.Cheer(13001, 100001);
+        players.Cheer(13002, 100001);
+        players.NextDay();
+        // The game's day is the server's "time", so the collected date is the server's (tomorrow in Japan).
+        string day = DateTime.UtcNow.AddDays(1).AddHours(9).ToString("yyyyMMdd");
+        int cookies = int.Parse(Int(game, "UserInfoDaocookie"));
+        game.Run(ToFriend + "click GetCheerButton\nwait 1\nclick Record2/PartFriendRecord/Back\nwait 1\nclick GetCheerNextButton\nwait 1\n");
+        Assert.Equal((cookies + 1).ToString(), Int(game, "UserInfoDaocookie"));
+        Assert.Equal("1", game.Sql(Dynamic, "select count(*) from FriendRelationModel where getCheerDate = '" + day + "'"));
+        game.Run(ToFriend + "click GetCheerButton\nwait 1\nclick GetCheerAllButton\nwait 1\n");
+        Assert.Equal((cookies + 2).ToString(), Int(game, "UserInfoDaocookie"));
+        Assert.Equal("2", game.Sql(Dynamic, "select count(*) from FriendRelationModel where getCheerDate = '" + day + "'"));
     }
 
     [Fact]
