@@ -220,6 +220,25 @@ public class TagPlayTests
     }
 
     [Fact]
+    public void AnEmptyRankingReplyClosesTheRanking()
+    {
+        using var game = new GameRun();
+        EventSave(game);
+        bool asked = false;
+        using var server = new ProxyServer(game.ServerUrl, (path, body) =>
+        {
+            if (!path.EndsWith("/TGEventRanking")) { return body; }
+            asked = true;
+            return new byte[0];
+        });
+        game.ServerUrl = server.Url;
+        string output = game.Run(ToMap + "wait 2\nclick ButtonSpecial\nwait 5\nclick ButtonRanking\nwait 3\nshow");
+        Assert.True(asked);
+        Assert.DoesNotContain("CanvasTGEventRanking", output);
+        Assert.Contains("PopUp: PopUpTGEventTop", output);
+    }
+
+    [Fact]
     public void AnOlderBuildThanTheServersMinimumIsAskedToUpdate()
     {
         var server = new GameServer.Server();
