@@ -154,6 +154,25 @@ public class MapTests
         Assert.Contains("PopUp: PopUpStage\n  Title: かしの丘", host.Send("click OkButton\nwait 2\nshow"));
     }
 
+    [Fact]
+    public void APhaseIdWithoutAPhaseRowShowsNothing()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        // The village's phase 2001 (stage 1) taken out of a copy of the master data.
+        string assets = Path.Combine(game.DataDir, "assets");
+        Directory.CreateDirectory(assets);
+        string master = Path.Combine(assets, "EnglishRPGStatic.bytes");
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "EnglishRPGStatic.bytes"), master);
+        System.Diagnostics.Process.Start("sqlite3", new[] { master, "delete from Phase where id = 2001" })!.WaitForExit();
+        game.Settings["GAME_STREAMING_ASSETS"] = assets;
+        game.Run(ToMap);
+        game.Sql("EnglishRPGDynamic.bytes", "insert or replace into StageState(stageId, isClear, stamp1, stamp2, stamp3) values (1, 1, 1, 1, 1)");
+        string output = game.Run(ToMap + "show");
+        Assert.Contains("Screen: ScreenQuest", output);
+        Assert.DoesNotContain("ConfirmPhase", output);
+    }
+
     /// <summary>A save in the guided tutorial at the given progress, the stages before it cleared.</summary>
     static GameRun TutorialSave(int progress, int clearedStages)
     {
