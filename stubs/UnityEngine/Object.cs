@@ -121,21 +121,6 @@ namespace UnityEngine
         {
             return (T)FindObjectOfType(typeof(T));
         }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(EngineLoop.FindAll(type)).ToArray();
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> found = new List<T>();
-            foreach (Object o in EngineLoop.FindAll(typeof(T)))
-            {
-                found.Add((T)o);
-            }
-            return found.ToArray();
-        }
     }
 
     [Flags]
