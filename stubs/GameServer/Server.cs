@@ -59,9 +59,9 @@ namespace GameServer
             return port;
         }
 
+        // Close alone: after Stop it would look the port up again and may try to bind it anew.
         public void Stop()
         {
-            listener.Stop();
             listener.Close();
             loop.Join();
         }
