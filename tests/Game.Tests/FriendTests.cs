@@ -217,6 +217,25 @@ public class FriendTests
         Assert.Equal("100001|9999", String(a, "PRF_KEY_HELPER_ID") + "|" + Int(a, "PRF_KEY_HELPER_CARDID"));
     }
 
+    [Fact]
+    public void J66_AfterTheStageTheHelperIsOfferedAsAFriendAndYesSendsTheRequest()
+    {
+        using var players = new Players();
+        using var game = players.Save();
+        players.Register(13001);
+        game.Sql(Dynamic, "insert or replace into StageState values (4, 1, 0, 0, 0)");
+        // The debug menu's "Skip buttle" clears the stage with no battle (J92).
+        string output = game.Run("gui ShowDebug\ngui Skip buttle\n" + ToMap + ToChallenge + "click HelperButton\nwait 2\nclick Record1/PartHelperRecord/Back\nwait 1\n"
+            + "click PopUpCommonYesOff\nwait 8\nclick ButtonOk\nwait 2\nclick ReviewStartButton\nwait 2\nclick ButtonOk\nwait 2\nshow\n"
+            + "click PopUpCommonYesOff\nwait 2\nclick OkButton\nwait 2\nshow", "--add", "IxdaLixDebugObject", "debugMenu=Prefab/IxdaLixDebugMenu");
+        Assert.Contains("Confirm: ConfirmApplyFriend\n  Title: 助っ人にフレンド申請しますか？\n  Level: 1\n  Name: P13001\n", output);
+        Assert.Contains("  FriendApplyLimit: 申請上限まであと5人\n", output);
+        Assert.Contains("Screen: ScreenQuest", output.Substring(output.LastIndexOf("> show")));
+        Assert.DoesNotContain("[Error]", output);
+        Assert.Equal("13001:01", Relations(game));
+        Assert.Contains("\\\"fromId\\\":100001", players.Post("FriendGetRelation", ("fromId", "13001")));
+    }
+
     [Theory]
     [InlineData("Ta ro", "Taro")]
     [InlineData("a　b\nc", "abc")]
