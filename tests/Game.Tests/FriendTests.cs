@@ -199,6 +199,26 @@ public class FriendTests
     }
 
     [Fact]
+    public void J65_TheOverLimitConfirmRaisesTheLimit()
+    {
+        using var players = new Players();
+        using var game = players.Save();
+        game.Run(ToFriend + Leave);
+        for (int id = 13001; id <= 13005; id++)
+        {
+            players.Register(id);
+            players.Apply(id, 100001);
+        }
+        game.Sql(Pref, "insert or replace into IntPref values ('UserInfoDaochocolate', 10)");
+        string accept = "click FriendAcceptButton\nwait 1\n";
+        string output = game.Run(ToFriend + "click AcceptButton\nwait 1\n" + Record1 + accept + accept + accept + accept + accept
+            + "click BackButton\nwait 1\nclick ApplyButton\nwait 1\nclick OkButton\nwait 1\nclick ButtonBuyFriend\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 1\nshow");
+        Assert.Contains("Confirm: ConfirmAddMaxFriend\n  Title: チョコ10個でフレンドの上限を1人増やします。\n  Amount: 現在5人/Max5人", output);
+        Assert.DoesNotContain("Confirm:", output.Substring(output.LastIndexOf("> show"))); // the over-limit confirm closed
+        Assert.Equal("0|1", game.Sql(Pref, "select group_concat(value, '|') from IntPref where key in ('UserInfoDaochocolate', 'UserInfoDaolimitFriend') order by key"));
+    }
+
+    [Fact]
     public void J66_AHelperFromTheServersListJoinsTheStage()
     {
         using var players = new Players();
