@@ -278,6 +278,14 @@ public class MenuTests
     }
 
     [Fact]
+    public void J89_LibraryShareSendsTheCardCount()
+    {
+        using var game = PlayedToday();
+        string output = Run(game, Map + "click ButtonTeam\nwait 1\nclick Button5Library\nwait 1\nclick ButtonTwitter");
+        Assert.Contains("[Log] [Share] ゆるキャラGet数 0/4 #英語物語  http://m.onelink.me/YOUR_ONELINK_ID", output);
+    }
+
+    [Fact]
     public void J90_BackKeyAsksToQuitOnTheBareMapAndTheTwentiethVisitAsksForAReview()
     {
         using var game = PlayedToday();
