@@ -196,6 +196,26 @@ public class TagPlayTests
     }
 
     [Fact]
+    public void J69_TheLeaderLeavingMidBattleEndsItWithNoLossAndTheApBack()
+    {
+        using var first = new GameRun();
+        using var second = new GameRun();
+        EventSave(first);
+        EventSave(second);
+        using var a = first.Start();
+        using var b = second.Start();
+        a.Send(ToMatching + "wait 8");
+        GameProcess.Together((a, "wait 25"), (b, ToMatching + "wait 10"));
+        Assert.Contains("Screen: ScreenTGEventBattle", b.Send("wait 1\nshow"));
+        a.Quit();
+        string output = b.Send("wait 3\nshow\nclick OkButton\nwait 2\nshow");
+        Assert.Contains("Confirm: ConfirmNetworkError2\n  Title: 通信障害が発生しました。", output);
+        Assert.DoesNotContain("[Error]", output);
+        Assert.EndsWith("Screen: ScreenQuest\n", output.Substring(0, output.LastIndexOf("  Level:")));
+        Assert.Equal(new[] { 0, 20 }, new[] { "PK_TGE_LOSE", "UserInfoDaonowAp" }.Select(k => Pref(second, k)));
+    }
+
+    [Fact]
     public void J70_TheRankingListsTheRegisteredRecordsTiesSharingAPlaceAndTheOwnRowFromPrefs()
     {
         using var game = new GameRun();
