@@ -81,5 +81,8 @@ INSERT INTO WordTest VALUES (2001, 3, 3, 'happy', 'angry', 'tired', 'hungry', 'g
 INSERT INTO WordTest VALUES (2002, 3, 3, 'large', 'quiet', 'early', 'empty', 'big', 'small', 1, 0, 1, 1, 0, '', 'lɑ́ːrdʒ', '巨大な', '静かな', '早い', '空の', '大きい', '小さい', '', 1);
 -- A card with a normal skill (heals every ally by 30% after 2 right answers): the battle's ConfirmUseSkill path.
 INSERT INTO Card VALUES (2001, 'いやしの花', 0, 0, 0, 1, 1, 2, 2, 2, 0, 3, 100, 20, 300, 60, 10, 0, '', 0, 50, 10, 2, 1, '傷をいやす花。', 'A healing flower.', 'いやしの風', '味方全員のHPを{0}%回復', '', '', 0, 0, 0, 0, 0, 0, 5, 0, 4, 0, 0, 30, 1, 2);
+-- A card whose timed normal skill (id 9) raises every enemy's attack count by 1 after 2 right answers: the
+-- enemies' EffectCountDown.
+INSERT INTO Card VALUES (2003, 'しびれ草', 0, 0, 0, 1, 1, 3, 2, 2, 0, 3, 100, 20, 300, 60, 10, 0, '', 0, 50, 10, 2, 1, 'しびれる粉をまく草。', 'A numbing weed.', 'しびれの粉', '敵全員の攻撃カウントを{0}増加させる。', '', '', 0, 0, 0, 0, 0, 0, 9, 0, 0, 4, 0, 1, 1, 2);
 -- The weekly ura stage's dragon: strong and quick (attackInterval 1).
 INSERT INTO Card VALUES (2002, 'あばれ竜', 0, 0, 0, 1, 1, 1, 5, 4, 0, 8, 300, 200, 900, 600, 10, 0, '', 0, 500, 50, 1, 1, '曜日の門の番人。', 'The guard of the weekday gates.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);

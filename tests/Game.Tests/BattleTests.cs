@@ -31,6 +31,30 @@ public class BattleTests
         Assert.Equal("1", game.Sql("EnglishRPGDynamic.bytes", "select stamp1 from StageState where stageId = 1"));
     }
 
+    [Fact]
+    public void TimedSkillsMarkTheirTurnsAndRaiseTheEnemiesCount()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        game.Sql("EnglishRPGDynamic.bytes", "update CardOnHand set cardId = 2003 where id = 2");
+        using var host = game.Start();
+        host.Send(ToStage(1));
+        // Each answer waits for the genres (after a defeated enemy they come later).
+        for (int i = 0; i < 3; i++)
+        {
+            while (!host.Send("wait 1\nshow").Contains("GenreType")) { }
+            Answer(game, host, true);
+        }
+        while (!host.Send("wait 1\nshow").Contains("GenreType")) { }
+        // The leader's attack up (id 1, 1 turn) gets a mark with its turns left; card 2003's count up (id 9) an effect on the enemies.
+        string output = host.Send("click Ally2/PartAlly/Target\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 3\nclick Ally1/PartAlly/Target\nwait 1\nshow\nclick PopUpCommonYesOff\nwait 3");
+        Assert.Contains("Confirm: ConfirmUseSkill\n  Note: 敵全員の攻撃カウントを1増加させる。", output);
+        Assert.Contains("Confirm: ConfirmUseSkill\n  Note: 1ターンの間、味方全員の攻撃力を50%アップ", output);
+        output += Play(game, host, true);
+        Assert.Contains("Screen: ScreenTrophy", output);
+        Assert.DoesNotContain("[Error]", output);
+    }
+
     static string Prefs(GameRun game, string keys) => game.Sql("EnglishRPGPref.bytes",
         "select group_concat(value, '|') from (select value from IntPref where key in (" + keys + ") order by key)");
 
