@@ -129,6 +129,17 @@ public class MapTests
     }
 
     [Fact]
+    public void CategoryStagePreparationStartsItsEvent()
+    {
+        using var game = IslandSave();
+        string output = game.Run(ToMap + "click Ogasawara\nwait 2\nclick ButtonCategory\nwait 1\nclick Center/BackSprite\nwait 1\nclick ButtonPreparation\nwait 8\nshow");
+        // No prepared question names a segment, so the preparation screen has no group to show and starts the stage.
+        Assert.Contains("StageDetail/1_Stage_171_Exam Trial/1_Start", output);
+        Assert.Contains("Screen: ScreenExplore\n", output);
+        Assert.DoesNotContain("[Error]", output);
+    }
+
+    [Fact]
     public void PhaseNoticeAfterItsStageAndTipsAfterLaterClears()
     {
         using var game = new GameRun();
