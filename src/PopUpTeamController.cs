@@ -119,7 +119,7 @@ public class PopUpTeamController : MonoBehaviour, IClosable
             // Library reopens at the last saved province and page, defaulting to 1 for both.
             var province = (EnumProvince)IxdaLixPlayerPrefs.GetInt("PRE_KEY_LIBRARY_PROVINCE", 1);
             var page = IxdaLixPlayerPrefs.GetInt("PRE_KEY_LIBRARY_NOWPAGE",1);
-            screen.GetComponent<ScreenLibraryController>().Show(province, page);
+            screen.GetComponent<ScreenLibraryController>().Show(province, page, true);
         });
     }
 
