@@ -191,8 +191,8 @@ public class WebViewManager : SingletonMonoBehaviour<WebViewManager>
 
 	private void Update()
 	{
-		// Runs every frame with no isVisible check, so Hide fires even with no page open.
-		if (Application.platform == RuntimePlatform.Android && (Input.GetKey(KeyCode.Home) || Input.GetKey(KeyCode.Escape) || Input.GetKey(KeyCode.Menu)))
+		// As OnGUI's close button, the back key closes the page only while it is visible.
+		if (this.isVisible && Application.platform == RuntimePlatform.Android && (Input.GetKey(KeyCode.Home) || Input.GetKey(KeyCode.Escape) || Input.GetKey(KeyCode.Menu)))
 		{
 			this.Hide();
 			this.uniWebView.Stop();

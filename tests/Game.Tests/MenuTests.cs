@@ -281,10 +281,13 @@ public class MenuTests
     public void J90_BackKeyAsksToQuitOnTheBareMapAndTheTwentiethVisitAsksForAReview()
     {
         using var game = PlayedToday();
-        string output = Run(game, Map + "click ButtonMenu\nback\nshow\nclick Close\nback\nshow\nclick PopUpCommonNoOff\nwait 1\nshow\nback\nclick PopUpCommonYesOff");
+        string output = Run(game, Map + "click ButtonMenu\nback\nshow\nclick Close\nback\nshow\nclick PopUpCommonNoOff\nwait 1\nshow\n"
+            + "click ButtonMenu\nclick ButtonHelp\nwait 3\nback\nshow\nclick Close\nback\nclick PopUpCommonYesOff");
         Assert.EndsWith("PopUp: PopUpMenu\n", Shown(output, 1));
         Assert.EndsWith("Confirm: ConfirmFinish\n  Title: アプリを終了しますか？\n", Shown(output, 2));
         Assert.DoesNotContain("Confirm:", Shown(output, 3));
+        Assert.EndsWith("PopUp: PopUpMenu\n", Shown(output, 4)); // the back key closed the web view
+        Assert.DoesNotContain("[Error]", output);
         Assert.Contains("[Log] Quit\n", output);
 
         Ints(game, ("PREF_KEY_COUNT_OPEN_QUEST", 19));
