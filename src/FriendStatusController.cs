@@ -117,7 +117,7 @@ public class FriendStatusController : MonoBehaviour {
 		// passed to the last Show.
 		controller.onFinish = () => {
 			FriendDetailModel model = new FriendDetailModel();
-			Show(model, dateTime);
+			Show(model, dateTime, true);
 		};
 		controller.noteText.gameObject.SetActive(true);
 	}
@@ -127,7 +127,7 @@ public class FriendStatusController : MonoBehaviour {
 		PopUpFriendCommentController controller = popUp.GetComponent<PopUpFriendCommentController>();
 		controller.onFinish = () => {
 			FriendDetailModel model = new FriendDetailModel();
-			Show(model, dateTime);
+			Show(model, dateTime, true);
 		};
 	}
 }

@@ -84,6 +84,7 @@ public class FriendTests
             + "\nclick ButtonOk\nwait 1\nshow\n" + Leave);
         Assert.Contains("PlayerName: 名無し\n", output);
         Assert.Contains("PlayerName: Taro\n", output);
+        Assert.Equal(2, Count(output, "  Friend: 0/5\n")); // the own panel is redrawn with the friend limit
         // Cut to 50, the break after 25 counts in the next frame's cut: 49 characters stay.
         Assert.Contains("Message: 0123456789abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLM", output);
         Assert.Equal("Taro", String(game, "PRE_KEY_USERNAME"));
