@@ -1358,7 +1358,8 @@ public partial class ScreenTGEventBattleController : MonoBehaviour, ISelectable,
 
 	public void ButtonMessage()
 	{
-		SingletonMonoBehaviour<PopUpManager>.Instance.ShowPopUp("PopupTagComment", PopUpManager.Type.BASE_UPDATE, false, true);
+		GameObject popUp = SingletonMonoBehaviour<PopUpManager>.Instance.ShowPopUp("PopupTagComment", PopUpManager.Type.BASE_UPDATE, false, true);
+		popUp.GetComponent<PopupTagCommentController>().SetComment(this.before, this.center, this.after);
 	}
 
 	public void RecieveMessage(string message, string playerId)

@@ -831,7 +831,8 @@ public partial class ScreenTagPlayBattleController : MonoBehaviour, ISelectable,
     EffectTagCountDownSkillController countDownSkillEffect;
 
     public void ButtonMessage(){
-        SingletonMonoBehaviour<PopUpManager>.Instance.ShowPopUp("PopupTagComment", 1, false, true);
+        GameObject popUp = SingletonMonoBehaviour<PopUpManager>.Instance.ShowPopUp("PopupTagComment", 1, false, true);
+        popUp.GetComponent<PopupTagCommentController>().SetComment(before, center, after);
     }
 
     public void RecieveMessage(string message, string playerId){

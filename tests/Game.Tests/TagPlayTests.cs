@@ -81,6 +81,9 @@ public class TagPlayTests
         Assert.Contains("Note: あと1人「準備OK!」を押すとスタート！", ready[1]);
         Assert.All(ready, shown => Assert.Contains("  Text: Ready?\n", shown));
         GameProcess.Together((a, "wait 12"), (b, "click ButtonOk\nwait 12"));
+        // In the battle the message button's pop-up offers the stage's comments: a picked one reaches both.
+        string[] said = GameProcess.Together((a, "click ButtonMessage\nwait 1\nclick PopupTagComment/Record2/PartTagCommentRecord\nwait 2\nshow"), (b, "wait 3.5\nshow"));
+        Assert.All(said, shown => Assert.Contains("  Text: Yeah!\n", shown));
 
         // The first player answers right (its card beats the enemy), the second wrong: both win, one ratio is 0.
         string[] trophy = PlayTagBattle((first, a), (second, b));
@@ -167,6 +170,10 @@ public class TagPlayTests
         Assert.Contains("LeftTime: メンバーが偶数になるまで待機中", a.Send(ToMatching + "wait 8\nshow"));
 
         GameProcess.Together((a, "wait 25"), (b, ToMatching + "wait 10"));
+        // The message button's pop-up offers the event's comments; a picked one shows on the player's own panel.
+        string said = GameProcess.Together((a, "click ButtonMessage\nwait 1\nclick PopupTagComment/Record2/PartTagCommentRecord\nwait 2\nshow"), (b, "wait 3.5"))[0];
+        Assert.Contains("PopUp: PopupTagComment\n  Comment: C'mon!\n  Comment: Yeah!\n  Comment: Game!\n", said);
+        Assert.Contains("  Text: Yeah!\n", said);
         string[] result = null;
         for (int turn = 0; turn < 40; turn++)
         {
