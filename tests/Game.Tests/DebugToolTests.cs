@@ -132,6 +132,6 @@ public class DebugToolTests
         using var game = new GameRun();
         string output = game.Run("wait 1\nshow", DebugScene(start));
         Assert.Contains("Screen: ScreenTop\n", output);
-        Assert.DoesNotContain(Errors(output), line => !line.Contains("exceedLimit"));
+        Assert.Empty(Errors(output));
     }
 }

@@ -7,7 +7,7 @@ public class StartTests
     public void FirstStartMakesTheSaveAndASecondStartKeepsIt()
     {
         using var game = new GameRun();
-        game.Run("wait 1");
+        Assert.DoesNotContain("[Error]", game.Run("wait 1"));
         Assert.Equal("9999\n49\n112\n133\n146", game.Sql("EnglishRPGDynamic.bytes", "select cardId from CardOnHand order by id"));
         Assert.Equal("1|1|2|3|4|5", game.Sql("EnglishRPGPref.bytes",
             "select (select value from IntPref where key='GameFlagDaoneedTutorial'), group_concat(value, '|') from IntPref where key like 'DECK_0_%'"));
