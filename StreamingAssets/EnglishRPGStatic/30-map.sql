@@ -67,10 +67,11 @@ INSERT INTO Stage VALUES (262, 52, 2, 'Sound Road 52-2', '音の道52-2', 1, 3, 
 INSERT INTO Stage VALUES (2551, 55, 1, 'Sound Road 55-1', '音の道55-1', 1, 3, 0, 0, 0, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[1,3,1,1]]', '[[[2,2,1,1]]]', 100, 10, 0, 0, 10);
 INSERT INTO Stage VALUES (277, 55, 2, 'Sound Road 55-2', '音の道55-2', 1, 3, 0, 0, 0, 2551, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[2,3,1,1]]', '[[[3,2,1,1]]]', 120, 12, 0, 0, 10);
 -- Unlock notices (Phase; the ids sit on the map's buttons): ShowPhaseByStage on ButtonVillage, HideByStageMonthly/Weekly
--- on the islands' ButtonMonthly/ButtonWeekly, HideByProvince on Kanto's ButtonIntro.
+-- on the islands' ButtonMonthly/ButtonWeekly (each its own island stage: 2101 Review Cove, 2481 Sound Road 48-1),
+-- HideByProvince on Kanto's ButtonIntro.
 INSERT INTO Phase VALUES (2001, 'ふれあい村がひらいた！', '村でみんなとおしゃべりしよう。', 1);
-INSERT INTO Phase VALUES (2003, '月替わりステージがひらいた！', '毎月ちがうステージに挑戦できるよ。', 5);
-INSERT INTO Phase VALUES (2004, '曜日ステージがひらいた！', '曜日ごとのステージに挑戦できるよ。', 5);
+INSERT INTO Phase VALUES (2003, '月替わりステージがひらいた！', '毎月ちがうステージに挑戦できるよ。', 2101);
+INSERT INTO Phase VALUES (2004, '曜日ステージがひらいた！', '曜日ごとのステージに挑戦できるよ。', 2481);
 INSERT INTO Phase VALUES (2005, 'かえで町の物語が読めるよ！', 'エリアの物語をもう一度読めるよ。', 5);
 -- Tips (CanvasTips after a clear of a stage with id >= 7 that is not its province's last), lowest turn first.
 INSERT INTO Tips VALUES (2001, 1, '問題のジャンル', 'ジャンルの色は味方の属性だよ。同じ色の味方が攻撃するよ。');

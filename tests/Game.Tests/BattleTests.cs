@@ -66,7 +66,7 @@ public class BattleTests
     {
         using var game = new GameRun();
         game.PlayedSave();
-        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,1,1,1),(2,1,1,1,1),(3,1,1,1,1),(4,1,1,1,1),(5,1,1,1,1),"
+        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,1,1,1),(2,1,1,1,1),(3,1,1,1,1),(4,1,1,1,1),(5,1,1,1,1),(2481,1,1,1,1),"
             + "(141,1,1,1,1),(142,1,1,1,1),(143,1,1,1,1),(144,1,1,1,1),(145,1,1,1,1),(146,1,1,1,1),(147,1,1,1,1)");
         game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('Province30', 1), ('UserInfoDaochocolate', 1), ('DECK_0_2', 0), ('DECK_0_3', 0), ('DECK_0_4', 0), ('DECK_0_5', 0)");
         using (var host = game.Start())
@@ -118,7 +118,7 @@ public class BattleTests
     {
         using var game = new GameRun();
         game.PlayedSave();
-        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,1,1,1),(2,1,1,1,1),(3,1,1,1,1),(4,1,1,1,1),(5,1,1,1,1)");
+        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (1,1,1,1,1),(2,1,1,1,1),(3,1,1,1,1),(4,1,1,1,1),(5,1,1,1,1),(2101,1,1,1,1)");
         game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('UserInfoDaolv', 3), ('UserInfoDaomaxEx', 80)");
         int month = DateTime.UtcNow.AddHours(9).Month;
         using var host = game.Start();

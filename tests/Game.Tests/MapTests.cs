@@ -86,7 +86,7 @@ public class MapTests
     [Fact]
     public void MonthlyOpensThisMonthAndSellsAnHourOfAnother()
     {
-        using var game = IslandSave(prefs: "('UserInfoDaochocolate', 3)");
+        using var game = IslandSave(",(2101,1,0,0,0),(2481,1,0,0,0)", "('UserInfoDaochocolate', 3)");
         int other = DateTime.UtcNow.AddHours(9).Month % 12 + 1;
         string output = game.Run(ToMap + "click Ogasawara\nwait 2\nclick ButtonMonthly\nwait 3\nshow\nclick Month" + other + "/PartStageMonthlyRecord/BackSprite\nwait 1\nshow\n"
             + "click PopUpCommonYesOff\nwait 3\nclick Month" + other + "/PartStageMonthlyRecord/BackSprite\nwait 1\nshow\nclick PartBack/Button\nwait 1\nclick ButtonWeekly\nwait 3\nshow");
@@ -152,6 +152,22 @@ public class MapTests
         Assert.Equal("2001", game.Sql("EnglishRPGDynamic.bytes", "select group_concat(id) from TipsState"));
         Assert.DoesNotContain("Screen:", output);
         Assert.Contains("PopUp: PopUpStage\n  Title: かしの丘", host.Send("click OkButton\nwait 2\nshow"));
+    }
+
+    [Fact]
+    public void MonthlyAndWeeklyNoticesShowOnceEachAfterTheirIslandStages()
+    {
+        using var game = IslandSave();
+        game.Run(ToMap + "click Ogasawara\nwait 2");
+        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (2101,1,0,0,0)");
+        const string islands = "click ScreenTopStart\nwait 3\nclick Ogasawara\nwait 2\nshow\nclick OkButton\nwait 1\n";
+        string output = game.Run(islands + "click PartBack/Button\nwait 2\nclick Ogasawara\nwait 2\nshow");
+        Assert.Equal(2, output.Split("Confirm: ConfirmPhase\n  Title: 月替わりステージがひらいた！").Length);
+        Assert.DoesNotContain("曜日ステージ", output);
+        game.Sql("EnglishRPGDynamic.bytes", "insert into StageState values (2481,1,0,0,0)");
+        output = game.Run(islands);
+        Assert.Contains("Confirm: ConfirmPhase\n  Title: 曜日ステージがひらいた！", output);
+        Assert.DoesNotContain("月替わりステージ", output);
     }
 
     [Fact]
