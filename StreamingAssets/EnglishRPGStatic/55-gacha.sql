@@ -2,7 +2,8 @@
 -- rank pools; superCookie = 1 the super cookie draw; stageId -8 the tag draw's extra pool; stageId = a province of
 -- area 12 (the event area) the TG ticket draw's common pool. Ids 8000-8999 are invented; the others are named by code.
 
--- Province 8101 in area 12 (EnumArea.Event, its row is in 80-debug.sql): its cards (stageId 8101) are the common event pool, rare 1-5.
+-- Province 8101 in area 12 (EnumArea.Event, its row is in 80-debug.sql): its cards (stageId 8101) are the common event pool, rare 1-5,
+-- and the event's own pool (the server's themeId 8101).
 INSERT INTO Province VALUES (8101, 12, 1, 0, 'Festival Square', 'まつり広場', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 1);
 INSERT INTO Card VALUES (8071, 'まつりの子1', 8101, 0, 0, 1, 1, 1, 2, 1, 0, 4, 260, 31, 780, 93, 10, 0, '', 0, 50, 20, 2, 1, '', '', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO Card VALUES (8072, 'まつりの子2', 8101, 0, 0, 1, 1, 2, 3, 2, 0, 5, 360, 41, 1080, 123, 10, 0, '', 0, 100, 30, 2, 1, '', '', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);

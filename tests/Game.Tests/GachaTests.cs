@@ -195,6 +195,7 @@ public class GachaTests
         Assert.Contains("Screen: ScreenGachaChoco5", output);
         Assert.Contains("Screen: ScreenGachaChoco10", output);
         Assert.Contains("Confirm: ConfirmLackOfTicket", output);
+        Assert.DoesNotContain("[Error]", output);
         Assert.Equal(4, Pref(game, "PK_TGE_NOWTICKET"));
         Assert.Equal(20, Pref(game, "PK_TGE_GACHATRY"));
         Assert.Equal(11, Pref(game, "PK_TGE_GACHA"));
