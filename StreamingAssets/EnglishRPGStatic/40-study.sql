@@ -25,10 +25,10 @@ INSERT INTO GrammerTest VALUES (6004, 2, 6004, 2, 'They are ( ) now.', 'be動詞
 INSERT INTO GrammerTest VALUES (6005, 2, 6005, 2, 'You ( ) stop here.', '「止まらなければならない」。', 'must', 'are', 'did', 'has', '', 0, 'You must stop here.', 'ここで止まらなければならない。', 'must', 'are', 'did', 'has');
 INSERT INTO GrammerTest VALUES (6006, 2, 6006, 2, 'It will ( ) tomorrow.', 'will のあとは原形。', 'rain', 'rains', 'rained', 'raining', '', 0, 'It will rain tomorrow.', '明日は雨が降るだろう。', 'rain', 'rains', 'rained', 'raining');
 
--- Center: one question of each type (1 pronunciation, 2 accent, 3 grammar).
-INSERT INTO CenterTest VALUES (6001, 0, 1, 'Choose the word whose underlined part sounds different.', 'bread', 'meat', 'seat', 'heat', 'bread', 'ea の発音が異なるのは bread。', '下線部の発音が異なるものを選べ。', 'パン', '肉', '席', '熱');
-INSERT INTO CenterTest VALUES (6002, 0, 2, 'Choose the word stressed on a different syllable.', 'hotel', 'happy', 'garden', 'window', 'hotel', 'hotel は第二音節に強勢。', '強勢の位置が異なるものを選べ。', 'ホテル', '幸せな', '庭', '窓');
-INSERT INTO CenterTest VALUES (6003, 0, 3, 'If it ( ) tomorrow, we will stay home.', 'rains', 'rained', 'will rain', 'raining', 'rains', '条件の if 節では未来のことも現在形。', 'もし明日雨なら家にいる。', 'rains', 'rained', 'will rain', 'raining');
+-- Center: one question of each type (1 pronunciation, 2 accent, 3 grammar), at level 6 (a right answer's damage scale reads it).
+INSERT INTO CenterTest VALUES (6001, 6, 1, 'Choose the word whose underlined part sounds different.', 'bread', 'meat', 'seat', 'heat', 'bread', 'ea の発音が異なるのは bread。', '下線部の発音が異なるものを選べ。', 'パン', '肉', '席', '熱');
+INSERT INTO CenterTest VALUES (6002, 6, 2, 'Choose the word stressed on a different syllable.', 'hotel', 'happy', 'garden', 'window', 'hotel', 'hotel は第二音節に強勢。', '強勢の位置が異なるものを選べ。', 'ホテル', '幸せな', '庭', '窓');
+INSERT INTO CenterTest VALUES (6003, 6, 3, 'If it ( ) tomorrow, we will stay home.', 'rains', 'rained', 'will rain', 'raining', 'rains', '条件の if 節では未来のことも現在形。', 'もし明日雨なら家にいる。', 'rains', 'rained', 'will rain', 'raining');
 
 -- TOEIC words at levels 1 and 2; miss1-3 name other rows.
 INSERT INTO ToeicWord VALUES (6001, 1, 'invoice', '請求書', 6002, 6003, 6004, 'ínvɔis', 1, 1);
