@@ -1,7 +1,8 @@
 
--- Area 1 and province 1 (open from the start; uraCardId set so ProvinceDao.GetHasUra finds a row).
+-- Area 1 and province 1 (open from the start; uraCardId set so ProvinceDao.GetHasUra finds a row; its story 9100,
+-- in 90-menu.sql, plays before its stages the first time).
 INSERT INTO Area VALUES (1, 'Green Plains', 'みどり平原', 0, 0, 0, 0, 0, 1);
-INSERT INTO Province VALUES (1, 1, 1, 1, 'Maple Town', 'かえで町', 0, 0, 0, 0, 0, 153, 1, 0, 0, 0, 1);
+INSERT INTO Province VALUES (1, 1, 1, 1, 'Maple Town', 'かえで町', 9100, 0, 0, 0, 0, 153, 1, 0, 0, 0, 1);
 
 -- Stage 9999 is the opening battle; stages 1-5 are province 1, turns 1-5, each needing the one before.
 -- boss: [[cardId, level, hpMul, strMul]]; enemy: a list of groups of such entries.

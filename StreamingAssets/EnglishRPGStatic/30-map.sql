@@ -15,10 +15,11 @@ INSERT INTO Province VALUES (51, 11, 3, 0, 'Sound Isle 3', '音の島3', 0, 0, 4
 INSERT INTO Province VALUES (52, 11, 4, 0, 'Sound Isle 4', '音の島4', 0, 0, 51, 0, 0, 0, 0, 0, 0, 0, 4);
 INSERT INTO Province VALUES (55, 11, 5, 0, 'Sound Isle 5', '音の島5', 0, 0, 52, 0, 0, 0, 0, 0, 0, 0, 5);
 -- Stages of the map's other provinces (ids invented): 2 (Oak Hill; first-clear presents 2 chocolate, 3 cookies, the
--- province 500 gold; 2202's boss drops at a fixed 12%), 11 (Reed Bank), 10 (the review isle).
+-- province 500 gold; 2202's boss drops at a fixed 12%), 11 (Reed Bank; 2301, the map's last stage, ends with the
+-- last story 1088 and the credits), 10 (the review isle).
 INSERT INTO Stage VALUES (2201, 2, 1, 'Oak Path', 'かしの道', 1, 5, 0, 0, 0, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[2,5,1,1]]', '[[[1,4,1,1]]]', 150, 15, 1, 2, 10);
 INSERT INTO Stage VALUES (2202, 2, 2, 'Oak Top', 'かしの頂', 1, 5, 0, 0, 0, 2201, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[21,6,1,1,12]]', '[[[3,4,1,1]]]', 160, 16, 2, 3, 10);
-INSERT INTO Stage VALUES (2301, 11, 1, 'Reed Path', 'あしの道', 1, 5, 0, 0, 0, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[3,5,1,1]]', '[[[2,4,1,1]]]', 150, 15, 0, 0, 10);
+INSERT INTO Stage VALUES (2301, 11, 1, 'Reed Path', 'あしの道', 1, 5, 0, 0, 1088, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[3,5,1,1]]', '[[[2,4,1,1]]]', 150, 15, 0, 0, 10);
 INSERT INTO Stage VALUES (2101, 10, 1, 'Review Cove', 'ふくしゅう入り江', 1, 3, 0, 0, 0, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 1, '[[1,3,1,1]]', '[[[2,2,1,1]]]', 100, 10, 0, 0, 10);
 -- Monthly stages (PopUpStageMonthly: index = month - 1); ap, gold, exp and enemyAmount are set by the pop-up.
 INSERT INTO Stage VALUES (150, 0, 0, 'January Fair', '1月のまつり', 1, 10, 0, 0, 0, 0, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 2, '[[3,5,1,1]]', '[[[1,3,1,1]],[[2,3,1,1]]]', 500, 30, 0, 0, 10);

@@ -79,13 +79,14 @@ public sealed class GameRun : IDisposable
 
     /// <summary>
     /// A save past the first run, the opening and the tutorial (the input of the jobs that start at the map):
-    /// boots once to make the save, then sets the flags the title's start checks.
+    /// boots once to make the save, then sets the flags the title's start checks, and the first province's story
+    /// (9100) as read.
     /// </summary>
     public void PlayedSave()
     {
         Run("wait 1");
         Sql("EnglishRPGPref.bytes", "insert or replace into IntPref(key, value) values ('GameFlagDaoneedTutorial', 0), "
-            + "('GameFlagDaodoneOpening', 1), ('PRE_KEY_DONE_SLIDESHOW', 1), ('PRE_KEY_DONE_LEVELSETTING', 1)");
+            + "('GameFlagDaodoneOpening', 1), ('PRE_KEY_DONE_SLIDESHOW', 1), ('PRE_KEY_DONE_LEVELSETTING', 1), ('Story9100', 1)");
     }
 
     /// <summary>Boots the game in a host process that is fed step by step (GameProcess.Send), e.g. two players at once.</summary>

@@ -149,8 +149,7 @@ public class MenuTests
     public void J83_ProvinceStoryIsReadAndReplayedFromTheIntroButton()
     {
         using var game = PlayedToday();
-        Ints(game, ("Province1", 1));
-        Master(game, "update Province set beforeStory = 9100 where id = 1");
+        Ints(game, ("Province1", 1), ("Story9100", 0));
         string output = Run(game, Map + "click Kanto\nwait 2\nclick Tokyo\nwait 2\nshow\nclick ButtonStoryNext\nwait 2\nclick ButtonTrans\nwait 2\nshow\n"
             + "click ButtonStoryNext\nwait 2\nshow\nclick ButtonStoryBack\nwait 2\nclick ButtonSpeak\nclick PopUpStory\nwait 2\nclick ButtonStoryNext\nwait 1\nshow\n"
             + "click ButtonIntro\nwait 1\nshow\nclick ButtonStorySkip\nwait 1\nshow");
@@ -339,7 +338,7 @@ public class MenuTests
     {
         using var game = PlayedToday();
         Ints(game, ("StorySetting", setting), ("Story9100", seen));
-        Master(game, "update Stage set beforeStory = 9100 where id = 1");
+        Master(game, "update Stage set beforeStory = 9100 where id = 1; update Province set beforeStory = 0 where id = 1");
         string output = Run(game, Map + "click Kanto\nwait 2\nclick Tokyo\nwait 1\nclick Stage1/PartStageRecord/BackSprite\nwait 1\n"
             + "click PopUpCommonYesOff\nwait 4\nshow");
         Assert.Contains("Screen: ScreenExplore\n", output);
