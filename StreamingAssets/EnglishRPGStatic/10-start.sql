@@ -14,9 +14,10 @@ INSERT INTO Stage VALUES (4, 1, 4, 'Maple Road 4', 'かえで道 4', 1, 4, 0, 0,
 INSERT INTO Stage VALUES (5, 1, 5, 'Maple Road 5', 'かえで道 5', 1, 5, 0, 0, 0, 4, 'ExploreBack1', 'ExploreFar1', 'ExploreMiddle1', 'normal', 3, '[[153,5,1,1]]', '[[[1,3,1,1],[2,3,1,1]],[[3,3,1,1],[21,2,1,1]]]', 200, 20, 0, 0, 10);
 
 -- Cards: the starter deck (9999, 49, 112, 133, 146), the tutorial cards (21, 1, 2, 3, 153) that are also
--- the enemies above; 1, 2, 3 drop in stages 1-3 (stageId). No skills (ns*/ls* 0) but the normal skill of 9999
--- (attack up, tapped in the tutorial's sixth step); one form each.
-INSERT INTO Card VALUES (9999, 'ルーキー', 0, 0, 0, 1, 1, 1, 1, 1, 0, 3, 120, 25, 360, 75, 10, 0, '', 0, 0, 10, 2, 1, 'はじめの仲間。', 'The first friend.', 'はじめの一撃', '{1}ターンの間、味方全員の攻撃力を{0}%アップ', '', '', 0, 0, 0, 0, 0, 0, 1, 0, 4, 4, 0, 50, 1, 3);
+-- the enemies above; 1, 2, 3 drop in stages 1-3 (stageId). No skills (ns*/ls* 0) but those of 9999: its normal
+-- skill (attack up, tapped in the tutorial's sixth step) and its leader skill (fire allies' HP up 10%; what a
+-- borrowed helper, a new player's leader, gives); one form each.
+INSERT INTO Card VALUES (9999, 'ルーキー', 0, 0, 0, 1, 1, 1, 1, 1, 0, 3, 120, 25, 360, 75, 10, 0, '', 0, 0, 10, 2, 1, 'はじめの仲間。', 'The first friend.', 'はじめの一撃', '{1}ターンの間、味方全員の攻撃力を{0}%アップ', 'ルーキーの声', '火属性の味方全員のHPを{0}%アップ', 1, 0, 1, 0, 0, 10, 1, 0, 4, 4, 0, 50, 1, 3);
 INSERT INTO Card VALUES (49, 'ぷるぷるゼリー', 0, 0, 0, 1, 1, 2, 1, 1, 0, 3, 100, 20, 300, 60, 10, 0, '', 0, 50, 10, 2, 1, 'やわらかいゼリー。', 'A soft jelly.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO Card VALUES (112, 'てつのよろい', 0, 0, 0, 1, 1, 3, 1, 1, 0, 3, 150, 15, 450, 45, 10, 0, '', 0, 50, 10, 3, 1, 'かたいよろい。', 'A hard armor.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO Card VALUES (133, 'ほねほね', 0, 0, 0, 1, 1, 1, 1, 1, 0, 3, 90, 25, 270, 75, 10, 0, '', 0, 50, 10, 2, 1, 'ほねだけの戦士。', 'A warrior of bones.', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);

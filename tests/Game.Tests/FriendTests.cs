@@ -210,6 +210,7 @@ public class FriendTests
             + "click HelperButton\nwait 1\nclick ButtonNoNeed\nwait 1\nshow\n");
         Assert.Contains("PopUp: PopUpFriendCall\n  Level: 1\n  Name: unknown\n  PlayerLevel: 1", output);
         Assert.Equal(1, Count(output, "HelperSkill: 助っ人が設定されていません。"));
+        Assert.Contains("HelperSkill: 火属性の味方全員のHPを10%アップ", output);
         Assert.Equal("0|0", String(a, "PRF_KEY_HELPER_ID") + "|" + Int(a, "PRF_KEY_HELPER_CARDID"));
 
         output = a.Run(ToMap + ToChallenge + "click HelperButton\nwait 1\nclick Record1/PartHelperRecord/Back\nwait 1\nclick PopUpCommonYesOff\nwait 4\nshow");

@@ -31,7 +31,8 @@ public class MapTests
         game.PlayedSave();
         string output = game.Run(ToMap + "click Kanto\nwait 2\nclick Tokyo\nwait 1\nclick Stage1/PartStageRecord/BackSprite\nwait 1\nshow\n"
             + "click PopUpCommonYesOff\nwait 4\nshow");
-        Assert.Contains("Confirm: ConfirmChallenge\n  NeedAp: 3\n  StageTitle: かえで道 1\n  HelperSkill: 助っ人が設定されていません。", output);
+        Assert.Contains("Confirm: ConfirmChallenge\n  NeedAp: 3\n  StageTitle: かえで道 1\n  LeaderSkill: 火属性の味方全員のHPを10%アップ \n"
+            + "  HelperSkill: 助っ人が設定されていません。", output);
         Assert.Contains("Screen: ScreenExplore\n", output);
     }
 
