@@ -63,6 +63,16 @@ public class TagPlayTests
     }
 
     [Fact]
+    public void J67_ALongPressOnACardShowsItsSkill()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        string output = game.Run(ToTagWait + "click ButtonOk\nwait 15\ndrag Ally1/PartTagAlly/Target Ally1/PartTagAlly/Target 0.5\nshow");
+        Assert.Contains("Confirm: ConfirmCharaSkillOverlap\n  Title: はじめの一撃\n  Detail: 1ターンの間、味方全員の攻撃力を50%アップ \n  Count: 3\n", output);
+        Assert.DoesNotContain("[Error]", output);
+    }
+
+    [Fact]
     public void J67_TwoPlayersJoinOneRoomAndBothGetTheResult()
     {
         using var first = new GameRun();
