@@ -97,12 +97,11 @@ public class AchievementStateDao
         {
             achi = ret[0];
         }
-        // The period counters add amount, but onceCount always grows by 1: CountUp(x, 5) adds 5,
-        // 5, 5 and 1.
+        // The period counters and onceCount all add amount: CountUp(x, 5) adds 5 to each.
         achi.daylyCount += amount;
         achi.weeklyCount += amount;
         achi.monthlyCount += amount;
-        achi.onceCount++;
+        achi.onceCount += amount;
         SingletonMonoBehaviour<StorageManagerFacade>.Instance.Put(achi);
     }
 
