@@ -320,7 +320,7 @@ public class AchievementUtil : MonoBehaviour {
 					nowCount = QuestionStateDao.GetInst().GetCorrectCount(EnumCategory.Center, 0, 0, EnumMark.All);
 					break;
 				// Type 26 either clears, or stores amount as the province id for ClearTagPlay. The
-				// return leaves the whole method, not only this row.
+				// loop then moves on to the next row.
 				case 26 :
 					AchievementState achievementState = AchievementStateDao.GetInst().Get(26);
 					if (achievementState.onceCount == -1) {
@@ -329,7 +329,7 @@ public class AchievementUtil : MonoBehaviour {
 						achievementState.onceCount = achievementList.amount;
 						AchievementStateDao.GetInst().Put(achievementState);
 					}
-					return;
+					continue;
 				}
 
 				if (achievementList.amount <= nowCount) {
