@@ -62,9 +62,9 @@ public class AnimationTimer : MonoBehaviour {
 
 	public void Stop(){
 		stopFlag = true;
-		// Saves elapsed time after the delay is subtracted, so ReStart resumes from that point
+		// Saves elapsed time with the delay added back, so ReStart resumes from that point
 		// through SkipStart.
-		stopSaveTime = _setTimer;
+		stopSaveTime = updateDelayFlag ? _setTimer + updateDelayTime : _setTimer;
 	}
 
 	private float timer;
