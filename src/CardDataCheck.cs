@@ -147,7 +147,7 @@ public class CardDataCheck : MonoBehaviour {
 				Debug.LogError ("Card nowForm: " + nowForm + " should be at range 1 ~ 4 ");
 				return false;
 			}
-			int nextForm = cardList[i-1].nowForm;
+			int nextForm = (i > 0) ? cardList[i-1].nowForm : 0;
 			if (nowForm == (nextForm + 1)) {
 				continue;
 			} else {
@@ -293,7 +293,7 @@ public class CardDataCheck : MonoBehaviour {
 			else if (nowForm < maxForm) {
 				if (evolutionId == 312) {
 					continue;
-				} else if (evolutionId == cardList[i+1].id) {
+				} else if (i + 1 < cardList.Count && evolutionId == cardList[i+1].id) {
 					continue;
 				} else {
 					Debug.LogError ("Card EvolutionId NowForm: " + nowForm + " is not less than maxForm: " + maxForm + " id: "+evolutionId + " at Card id: " + cardList[i].id);
@@ -319,7 +319,7 @@ public class CardDataCheck : MonoBehaviour {
 				continue;
 			}
 			// A value that is not a JSON array yields null here and is reported as undefined.
-			IList IL = (IList)Json.Deserialize (cardList[i].evolutionStocks);
+			IList IL = Json.Deserialize (cardList[i].evolutionStocks) as IList;
 			if (IL == null) {
 				Debug.LogError ("Card evolutionStocks: " + cardList[i].evolutionStocks + " is not on definition at id: "+cardList[i].id);
 				return false;
