@@ -30,7 +30,7 @@ public class CardGroupController : MonoBehaviour
         for(int i =0;i < cardIonsArray.Length;i++)
         {
             yield return new WaitForSeconds(0.5f);
-            if (i < getCardList.Count)
+            if (i < getCardList.Count && getCardList[i] != null)
             {
                 cardIonsArray[i].GetPartCompornent<PartIconController>().ShowCardById(getCardList[i].cardId);
                 cardIonsArray[i].SetAllChildRendererEnable(true);
