@@ -26,6 +26,7 @@ public class ConfigurationManager {
             if (successTime - currentTime > 60 * 60 * 1000 * 24)
             {
                 IxdaLixPlayerPrefs.SetString(PRE_KEY_SUCCESS_TIME, currentTime.ToString());
+                callBack();
             }
             else
             {
@@ -203,9 +204,8 @@ public class ConfigurationManager {
                                                     if (SingletonMonoBehaviour<ScreenManager>.Instance.nowShownScreen.Count > 0 && SingletonMonoBehaviour<ScreenManager>.Instance.nowShownScreen[0].GetComponent<ScreenVillageController>() != null)
                                                     {
                                                         Texture2D lTexture;
-                                                        WWW www = new WWW("file:///" + stringPath);
-
-                                                        lTexture = www.texture;
+                                                        lTexture = new Texture2D(2, 2);
+                                                        lTexture.LoadImage(File.ReadAllBytes(stringPath));
                                                         Sprite sprite = Sprite.Create(lTexture, new Rect(0, 0, lTexture.width, lTexture.height), Vector2.zero, 1);
                                                         ScreenVillageController villageController = SingletonMonoBehaviour<ScreenManager>.Instance.nowShownScreen[0].GetComponent<ScreenVillageController>();
                                                         villageController.backSprite.sprite = sprite;

@@ -63,6 +63,18 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
+
+        // Only a PNG's size is read; other data gives false.
+        public bool LoadImage(byte[] data)
+        {
+            if (data.Length < 24 || data[0] != 0x89 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G')
+            {
+                return false;
+            }
+            width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+            height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+            return true;
+        }
     }
 
     public class Cubemap : Texture
