@@ -152,7 +152,7 @@ public class ConfirmStoryWordInfoController : MonoBehaviour
 		});
 
 		//body部分への色戻し
-		if (onClose != null) {
+		if (textMesh != null) {
 			textMesh.text = textMesh.text.Replace ("<color=red>", string.Empty);
 			textMesh.text = textMesh.text.Replace ("</color>", string.Empty);
 		}
