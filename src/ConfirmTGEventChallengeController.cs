@@ -57,6 +57,7 @@ public class ConfirmTGEventChallengeController : MonoBehaviour, IClosable
 
       //ここから下は入れないと、デッキ編成していない子が前に編成したデッキが使われるので
       deckIdList.Clear();
+      nowPage = 1;
       // deckIdList keeps only decks whose first slot is non-zero. nowPage is the 1-based position
       // of the saved deck in that list. For example, filled decks 0, 2 and 5 with deck 5 saved
       // give nowPage 3.
