@@ -89,6 +89,7 @@ public class ConfirmTagChallengeController : MonoBehaviour, IClosable
             // The deck list is rebuilt from scratch because editing may have emptied or filled
             // decks, which changes how pages map to deck indexes.
             deckIdList.Clear();
+            nowPage = 1;
 
             int lastNowPage = IxdaLixPlayerPrefs.GetInt("PREF_KEY_NOW_DECKID", 0);
 
