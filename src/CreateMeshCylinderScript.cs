@@ -238,6 +238,17 @@ public class CreateMeshCylinderScript : MonoBehaviour
         {
             _displays = Mathf.Clamp(_displays, 1, 128);
             _vSplit = new Vector3[_displays];
+            int vertexCount = (_displays + 1) * (vCenterFlag ? 3 : 2);
+            vertices = new Vector3[vertexCount];
+            normals = new Vector3[vertexCount];
+            uvs = new Vector2[vertexCount];
+            colors = new Color[vertexCount];
+            if (rndaa.Length < vertexCount)
+            {
+                int oldLength = rndaa.Length;
+                System.Array.Resize(ref rndaa, vertexCount);
+                for (int j = oldLength; j < vertexCount; j++) rndaa[j] = UnityEngine.Random.Range(0f, 0.5f);
+            }
         }
 
         // Alpha step for the fade: full alpha over half the steps, e.g. alpha 1 and 16 steps gives
@@ -258,9 +269,8 @@ public class CreateMeshCylinderScript : MonoBehaviour
 
             if (_jagged != 0)
             {
-                // Jagged radius already includes _vUnder and is multiplied by _vUnder again at the
-                // vertex, so the bottom radius scales with _vUnder squared.
-                _vSplit[i] = new Vector3(Mathf.Cos(angle) * (_vUnder + _jagged * rndaa[i] * _vUnder), 0, Mathf.Sin(angle) * (_vUnder + _jagged * rndaa[i] * _vUnder));
+                // Jagged factor scales the unit direction; the row size is applied at the vertex.
+                _vSplit[i] = new Vector3(Mathf.Cos(angle) * (1f + _jagged * rndaa[i]), 0, Mathf.Sin(angle) * (1f + _jagged * rndaa[i]));
             }
             else
             {
@@ -349,8 +359,8 @@ public class CreateMeshCylinderScript : MonoBehaviour
                 else
                 {
                     // Used only when the top height is zero; the middle row then lies flat at y 0
-                    // and its radius blends by _vHightCenter between bottom and top sizes.
-                    Vector3 a = _vSplit[i] * (_vUnder + (_vTop - _vUnder) * (_vHightCenter - _vUnder) / (_vTop - _vUnder) + _spiral_cnt);
+                    // and _vHightCenter is its radius.
+                    Vector3 a = _vSplit[i] * (_vHightCenter + _spiral_cnt);
                     a.y = 0;
                     vertices[i + _displays + 1] = a;
                 }
