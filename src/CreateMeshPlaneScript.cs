@@ -102,10 +102,10 @@ public class CreateMeshPlaneScript : MonoBehaviour
         }
         if (yUpFlag)
         {
-            normals[0] = new Vector3(0f, 0f, 1f);
-            normals[1] = new Vector3(0f, 0f, 1f);
-            normals[2] = new Vector3(0f, 0f, 1f);
-            normals[3] = new Vector3(0f, 0f, 1f);
+            normals[0] = new Vector3(0f, 0f, -1f);
+            normals[1] = new Vector3(0f, 0f, -1f);
+            normals[2] = new Vector3(0f, 0f, -1f);
+            normals[3] = new Vector3(0f, 0f, -1f);
         }
         else
         {
