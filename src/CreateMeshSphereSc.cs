@@ -93,6 +93,15 @@ public class CreateMeshSphereSc : MonoBehaviour {
 		int h = 0;
 		int d = 0;
 
+		int len = (split + 1) * (hDiv + 2);
+		if (vertices == null || vertices.Length < len)
+		{
+			vertices = new Vector3[len];
+			normals = new Vector3[len];
+			uvs = new Vector2[len];
+			colors = new Color[len];
+		}
+
 		// 球体
 		if (!jagged)
 		{		
