@@ -192,8 +192,8 @@ public class DeckInfoDao
     }
 
     /// <summary>
-    /// True only when every filled slot matches needId; an empty deck gives true. There is no null
-    /// check on the card on hand here.
+    /// True only when every filled slot matches needId; an empty deck gives true. A missing card
+    /// clears its slot and is skipped.
     /// </summary>
     public bool IsNeedOnly(int needId)
     {
@@ -205,7 +205,13 @@ public class DeckInfoDao
             {
                 continue;
             }
-            int cardId = CardOnHandDao.GetInst().Get(id).cardId;
+            CardOnHand card = CardOnHandDao.GetInst().Get(id);
+            if (card == null)
+            {
+                Set(i, 0);
+                continue;
+            }
+            int cardId = card.cardId;
             int attribute = CardDao.GetInst().GetAttribute(cardId).attribute;
             if (!IsNeed(attribute, needId))
             {
