@@ -30,11 +30,16 @@ public class DemoEasySQLiteDynamicController : MonoBehaviour {
     void InsertRecord()
     {
         DynamicItem item = new DynamicItem();
-        // Both fields are parsed as ints, so an empty or dotted entry throws before anything is
+        // Both fields are parsed as ints, so an empty or dotted entry is skipped before anything is
         // inserted.
-        item.id = int.Parse(id);
+        int parsedId, parsedCount;
+        if (!int.TryParse(id, out parsedId) || !int.TryParse(count, out parsedCount))
+        {
+            return;
+        }
+        item.id = parsedId;
         item.name = itemName;
-        item.count = int.Parse(count);
+        item.count = parsedCount;
         dynamicDB.Insert(item);
     }
     void DeleteRecord(DynamicItem item)
@@ -81,15 +86,19 @@ public class DemoEasySQLiteDynamicController : MonoBehaviour {
 			{
 				countList[i] = string.Empty;
 			}
-			// Keeps only digits and dots typed in the per-row box; int.Parse still throws on a dot
-			// or an empty box.
+			// Keeps only digits and dots typed in the per-row box; a dot or an empty box is not
+			// written back.
 			countList[i] = Regex.Replace(GUI.TextArea(new Rect(300, (i)*25, 60, 20),countList[i]), "[^.0-9]", string.Empty);
 			if (GUI.Button(new Rect(230, (i)*25,60, 20), "Update"))
              {
 				// Parses this row's box and writes the new count back through the row's primary
 				// key.
-				list[i].count = int.Parse(countList[i]);
-				UpdateRecord(list[i]);
+				int newCount;
+				if (int.TryParse(countList[i], out newCount))
+				{
+					list[i].count = newCount;
+					UpdateRecord(list[i]);
+				}
 				Clear();
 				
 			}else if (GUI.Button(new Rect(160, (i)*25,60, 20), "Delete"))
