@@ -15,6 +15,7 @@ using UnityEngine;
 	private float cachedHeight;
 	private Sprite sprite;
 	private SpriteRenderer spriteRenderer;
+	private Material createdMaterial;
 	void Start () {
 		spriteRenderer = GetComponent<SpriteRenderer>();
 		sprite = spriteRenderer.sprite;
@@ -47,8 +48,11 @@ using UnityEngine;
 		float scaleY = transform.localScale.y;
 		cachedScaleX = scaleX;
 		cachedScaleY = scaleY;
-		// Each refresh creates a new material.
-		Material mat = new Material (Shader.Find ("Custom/EasyNinePatch"));
+		// The material is created once and reused on later refreshes.
+		if (createdMaterial == null) {
+			createdMaterial = new Material (Shader.Find ("Custom/EasyNinePatch"));
+		}
+		Material mat = createdMaterial;
 		mat.SetFloat ("_X1", x1);
 		mat.SetFloat ("_X2", x2);
 		mat.SetFloat ("_Y1", y1);
