@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Globalization;
 
 
 /// <summary>
@@ -174,7 +175,7 @@ public class EasySQLiteManager : MonoBehaviour
                 default:
                     {
                         //文字列以外はそのまま
-                        builderValue.Append(fields[i].GetValue(model));
+                        builderValue.Append(Convert.ToString(fields[i].GetValue(model), CultureInfo.InvariantCulture));
                         builderValue.Append(",");
                         break;
                     }
@@ -250,7 +251,7 @@ public class EasySQLiteManager : MonoBehaviour
                 default:
                     {
                         builderSet.Append(fields[i].Name.Substring(1, (fields[i].Name.IndexOf(">") - 1))
-                            + " = " + fields[i].GetValue(model) + ",");
+                            + " = " + Convert.ToString(fields[i].GetValue(model), CultureInfo.InvariantCulture) + ",");
                         if (primaryKeyAttr != null) //プライマリキー属性がついていたなら
                         {
                             where = " where " + fields[i].Name.Substring(1, (fields[i].Name.IndexOf(">") - 1)) + " = " + fields[i].GetValue(model);
@@ -289,7 +290,7 @@ public class EasySQLiteManager : MonoBehaviour
 
             if (primaryKeyAttr != null) //プライマリキー属性がついていたなら
             {
-                where = " where " + fields[i].Name.Substring(1, (fields[i].Name.IndexOf(">") - 1)) + " = " + fields[i].GetValue(model);
+                where = " where " + fields[i].Name.Substring(1, (fields[i].Name.IndexOf(">") - 1)) + " = " + (fields[i].FieldType == typeof(string) ? "'" + EscapeQuote((string)fields[i].GetValue(model)) + "'" : fields[i].GetValue(model));
             }
 
         }
@@ -536,7 +537,7 @@ public class EasySQLiteManager : MonoBehaviour
                     default:
                         {
                             //文字列以外はそのまま
-                            builderValue.Append(field.GetValue(model));
+                            builderValue.Append(Convert.ToString(field.GetValue(model), CultureInfo.InvariantCulture));
                             builderValue.Append(",");
                             break;
                         }
@@ -551,8 +552,8 @@ public class EasySQLiteManager : MonoBehaviour
             // Each model is inserted by its own statement.
             builderValueAll = builderValueAll.Remove(builderValueAll.Length - 1, 1);
 
-            // A failed insert closes the connection inside ExecuteWithoutClose. The next call then
-            // reopens it outside the transaction.
+            // A failed insert leaves the connection open while the transaction is active, so the
+            // following inserts stay inside it.
             ExecuteWithoutClose("INSERT INTO " + list[0].GetType().Name + "(" + builderKey.ToString() + ") values " + builderValueAll.ToString() + ";");
             builderValueAll = new StringBuilder();
         }
@@ -647,9 +648,8 @@ public class EasySQLiteManager : MonoBehaviour
             builderValue.Append("'");
             builderValue.Append(EscapeQuote(key));
             builderValue.Append("',");
-            // float.ToString uses the current culture. Under a comma decimal separator, 1.5
-            // becomes "1,5", which SQLite reads as two values.
-            builderValue.Append(dic[key].ToString());
+            // The invariant culture keeps "." as the decimal separator, so 1.5 stays one value.
+            builderValue.Append(dic[key].ToString(CultureInfo.InvariantCulture));
             builderValue.Append(")");
 
             var isSuccess = ExecuteWithoutClose("INSERT INTO FloatPref(key,value) values " + builderValue.ToString() + ";");
@@ -734,7 +734,7 @@ public class EasySQLiteManager : MonoBehaviour
                     default:
                         {
                             builderValue.Append(fields[i].Name.Substring(1, (fields[i].Name.IndexOf(">") - 1))
-                                                + " = " + fields[i].GetValue(model) + ",");
+                                                + " = " + Convert.ToString(fields[i].GetValue(model), CultureInfo.InvariantCulture) + ",");
                             if (primaryKeyAttr != null) //プライマリキー属性がついていたなら
                             {
                                 where = " where " + fields[i].Name.Substring(1, (fields[i].Name.IndexOf(">") - 1)) + " = " + fields[i].GetValue(model);
@@ -908,7 +908,7 @@ public class EasySQLiteManager : MonoBehaviour
     }
     /// <summary>
     /// Leaves the connection open on success so that following statements share the transaction
-    /// started by BEGIN. On failure it closes the connection.
+    /// started by BEGIN. On failure it closes the connection unless a transaction is still open.
     /// </summary>
     public bool ExecuteWithoutClose(string query)
     {
@@ -927,7 +927,11 @@ public class EasySQLiteManager : MonoBehaviour
             Debug.LogError("Could not execute SQL statement._" + Marshal.PtrToStringAnsi(sqlite3_errmsg(connection)));
             Finalize(stmHandle);
 
-            Close();
+            // Inside an open transaction the connection stays open so COMMIT can still run.
+            if (sqlite3_get_autocommit(connection) != 0)
+            {
+                Close();
+            }
             return false;
         }
 
@@ -1029,18 +1033,22 @@ public class EasySQLiteManager : MonoBehaviour
                             //64bit整数はテキストで取り出してパースする
                             var nameCol_ptr = sqlite3_column_text(stmHandle, i);
                             string name = Marshal.PtrToStringAnsi(nameCol_ptr);
+                            if (name == null)
+                            {
+                                break;
+                            }
                             Int64 rankingId = Int64.Parse(name);
                             fieldInfoDic[ColumnNameList[i]].SetValue(Object, rankingId);
                             break;
                         }
-                    // An Int16 field receives a boxed int here, and SetValue with that type
-                    // mismatch throws.
+                    // An Int16 field receives a short, because SetValue does not narrow a boxed
+                    // int.
                     case TypeCode.Int16:
                     case TypeCode.Int32:
                         {
 
                             int jobId = sqlite3_column_int(stmHandle, i);
-                            fieldInfoDic[ColumnNameList[i]].SetValue(Object, jobId);
+                            fieldInfoDic[ColumnNameList[i]].SetValue(Object, fieldTypeCode == TypeCode.Int16 ? (object)(short)jobId : jobId);
                             break;
                         }
                     case TypeCode.Single:
@@ -1125,6 +1133,7 @@ public class EasySQLiteManager : MonoBehaviour
     [DllImport("sqlite3")] private static extern double sqlite3_column_double(IntPtr stmHandle, int iCol);
     [DllImport("sqlite3")] private static extern IntPtr sqlite3_column_blob(IntPtr stmHandle, int iCol);
     [DllImport("sqlite3")] private static extern int sqlite3_column_bytes(IntPtr stmHandle, int iCol);
+    [DllImport("sqlite3")] private static extern int sqlite3_get_autocommit(IntPtr db);
 
 
     [DllImport("sqlite3", EntryPoint = "sqlite3_open")]
