@@ -1,3 +1,4 @@
+using System.Collections;
 using System.IO;
 using UnityEngine;
 
@@ -14,9 +15,9 @@ public static class EasyShare
         {
             Application.CaptureScreenshot("shareimage.png");
             // On mobile, CaptureScreenshot writes a relative name under persistentDataPath, hence
-            // this path.
+            // this path. The file is written at the end of the frame, so the share waits a frame.
             string shareImagePath = Application.persistentDataPath + "/shareimage.png";
-            SocialConnector.Share(text, "http://m.onelink.me/YOUR_ONELINK_ID", shareImagePath);
+            SingletonMonoBehaviour<AnalyticsFacade>.Instance.StartCoroutine(ShareWithScreenShot(text, shareImagePath));
         }
         else
         {
@@ -40,6 +41,12 @@ public static class EasyShare
         {
             SocialConnector.Share(text, "http://m.onelink.me/YOUR_ONELINK_ID");
         }
+    }
+
+    private static IEnumerator ShareWithScreenShot(string text, string shareImagePath)
+    {
+        yield return null;
+        SocialConnector.Share(text, "http://m.onelink.me/YOUR_ONELINK_ID", shareImagePath);
     }
 
     static bool CopyImg(string from, string to)
