@@ -173,8 +173,7 @@ public class EasySoundManager : SingletonMonoBehaviour<EasySoundManager>
             return;
         }
 
-        // StopBgm does not clear nowBgmName, so repeating the current name is ignored even after a
-        // stop.
+        // Repeating the current name is ignored while it plays. StopBgm clears nowBgmName.
         if (nowBgmName == name)
         {
             return;
@@ -250,6 +249,7 @@ public class EasySoundManager : SingletonMonoBehaviour<EasySoundManager>
 
     public void StopBgm()
     {
+        nowBgmName = null;
         StartCoroutine(StopBgmCoroutin());
     }
 
