@@ -76,6 +76,10 @@ public class EasyTextMeshTypeWritter : MonoBehaviour
     {
         // The text is re-captured each start. After a loop, ShowAllText has already restored the
         // full text.
+        if (!isTypeFinished && textMesh.text == originalText.Substring(0, nowLength))
+        {
+            textMesh.text = originalText;
+        }
         originalText = textMesh.text;
         textLength = originalText.Length;
 
