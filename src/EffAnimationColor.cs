@@ -39,6 +39,10 @@ public class EffAnimationColor : MonoBehaviour
 
 	public void Update()
 	{
+		if (effBase == null)
+		{
+			return;
+		}
 		if (effBase.updateDelayFlag)
 		{
 			if (effBase.updateDelayTime > effBase.delayTimer)
