@@ -27,7 +27,7 @@ public class EffAnimationColorScript : MonoBehaviour
 		if (updateColorFlag)
 		{
 			// As in the EffBase variant, sc is set only when updateColorFlag is true at Start, and
-			// Update reads it unconditionally.
+			// Update skips its work while it is null.
 			sc = gameObject.GetComponent<EffAnimationScript>();
 			MeshFilter mf = gameObject.GetComponent<MeshFilter>();
 			// Writing to the shared mesh changes every renderer that uses it.
@@ -39,6 +39,10 @@ public class EffAnimationColorScript : MonoBehaviour
 
 	public void Update()
 	{
+		if (sc == null)
+		{
+			return;
+		}
 		if (sc.updateDelayFlag)
 		{
 			if (sc.updateDelayTime > sc.delayTimer)
