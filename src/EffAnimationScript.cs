@@ -112,8 +112,8 @@ public class EffAnimationScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// flame is elapsed effect time. Before the delay ends the clock is backed off by flame; after
-	/// it, by flame minus the delay, so ChackUpdate's delay subtraction is applied once.
+	/// flame is elapsed effect time. The clock is backed off by flame both before and after the
+	/// delay ends, so ChackUpdate's delay subtraction is applied once.
 	/// </summary>
 	public void SkipStart(float flame)
 	{
@@ -123,7 +123,7 @@ public class EffAnimationScript : MonoBehaviour
 		}
 		else
 		{
-			startTime = GetTime() - (flame - updateDelayTime);
+			startTime = GetTime() - flame;
 		}
 		stopFlag = false;
 	}
@@ -140,7 +140,7 @@ public class EffAnimationScript : MonoBehaviour
 
 	public void ReStart()
 	{
-		// Resumes from the setTimer saved by Stop, which already had the delay taken off.
+		// Resumes from the elapsed effect time saved by Stop, delay included.
 		SkipStart(stopSaveTime);
 		if (particleSys)
 		{
@@ -152,10 +152,10 @@ public class EffAnimationScript : MonoBehaviour
 	float stopSaveTime;
 	public void Stop()
 	{
+		// The elapsed effect time, delay included, is the seek point for ReStart.
+		if (!stopFlag)
+			stopSaveTime = GetTime() - startTime;
 		stopFlag = true;
-		// setTimer holds the time after the delay as of the last ChackUpdate, which makes it the
-		// seek point for ReStart.
-		stopSaveTime = setTimer;
 		if (particleSys)
 		{
 			particleSys.Pause();
