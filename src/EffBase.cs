@@ -60,7 +60,7 @@ public class EffBase : MonoBehaviour
 		}
 		else
 		{
-			startTime = GetTime() - (flame - updateDelayTime);
+			startTime = GetTime() - flame;
 		}
 		stopFlag = false;
 	}
@@ -89,8 +89,8 @@ public class EffBase : MonoBehaviour
 	public void Stop()
 	{
 		stopFlag = true;
-		// setTimer already has the delay taken off, and ReStart feeds it back to SkipStart.
-		stopSaveTime = setTimer;
+		// The elapsed time still includes the delay, and ReStart feeds it back to SkipStart.
+		stopSaveTime = GetTime() - startTime;
 		if (particleSys)
 		{
 			particleSys.Pause();
