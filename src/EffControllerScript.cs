@@ -64,7 +64,7 @@ public class EffControllerScript : MonoBehaviour
 	// 設定情報の適用
 	void Init()
 	{
-		startTime = Time.time;
+		startTime = timeScaleFlag ? Time.time : Time.realtimeSinceStartup;
 		// falseで実装されたオブジェクトのディレイ
 		foreach (var go in activFalseObj)
 		{
@@ -224,12 +224,20 @@ public class EffControllerScript : MonoBehaviour
 	/////////////////////////////////
 	public void ReStart()
 	{
-		// Message and audio coroutines are not started again, so they do not replay on restart.
-		startTime = Time.time;
+		// Message coroutines are not started again, so they do not replay on restart. Audio that
+		// Stop ended starts again for the clips not yet due.
+		startTime = timeScaleFlag ? Time.time : Time.realtimeSinceStartup;
 		// 破棄の実装
 		if (destroyFlag)
 		{
 			StartCoroutine("EffDestroy");
+		}
+		for (int i = 0; i < audioClip.Count; i++)
+		{
+			if (audioTime[i] >= progressTime)
+			{
+				StartCoroutine("EffAudioClip", i);
+			}
 		}
 
 		foreach (var var in baseSc)
@@ -240,11 +248,11 @@ public class EffControllerScript : MonoBehaviour
 
 	public void SkipStart(float flame)
 	{
-		// Stopping by name ends all instances of that coroutine; EffAudioClip is not stopped, so
-		// pending sounds may play twice after Init.
+		// Stopping by name ends all instances of that coroutine.
 		StopCoroutine("EffDestroy");
 		StopCoroutine("EffDelay");
 		StopCoroutine("EffSendMessage");
+		StopCoroutine("EffAudioClip");
 
 		progressTime = flame;
 		// Init reruns every timed coroutine, each measured from the new progressTime.
@@ -319,6 +327,7 @@ public class EffControllerScript : MonoBehaviour
 		StopCoroutine("EffDestroy");
 		StopCoroutine("EffDelay");
 		StopCoroutine("EffSendMessage");
+		StopCoroutine("EffAudioClip");
 
 		if (destroyFlag)
 		{
