@@ -8,6 +8,8 @@ public class EffShaderAnmScript : MonoBehaviour
 	public bool setAddTexFlag;
 	public bool setCubeTexFlag;
 
+	private Material ownMat;
+
 	//! 定義 : シェーダー列挙
 	public enum SHADER_NAME
 	{
@@ -172,12 +174,18 @@ public class EffShaderAnmScript : MonoBehaviour
 	//! マテリアル生成
 	private void CreatMaterial(string shaderName)
 	{
-		// With no tex assigned no material is built or applied, and the later material calls in
-		// Update depend on mat being set by this step or assigned in the inspector.
+		// With no tex assigned no material is built, and the later material calls in Update depend
+		// on mat being set by this step or assigned in the inspector. An inspector mat is replaced
+		// on the renderer by a private copy, so the shared asset is never changed or destroyed.
+		if(mat && mat != ownMat) {
+			mat = new Material(mat);
+			ownMat = mat;
+			GetComponent<Renderer>().material = mat;
+		}
 		if(tex) {
 			if(!mat) {
-				// An existing mat is reused and changed in place rather than replaced.
-				mat = new Material(Shader.Find(shaderName));
+				// An existing mat is used through the private copy made above rather than replaced.
+				mat = ownMat = new Material(Shader.Find(shaderName));
 			}
 			mat.mainTexture = tex;
 			mat.SetColor("_Color", matColor);
@@ -409,7 +417,12 @@ public class EffShaderAnmScript : MonoBehaviour
 		if(uvChangeSpeed < delTimer) {
 			// At the end of a row the offset returns to _startUV_x and moves down one row by
 			// _uvMove_y.
-			if(count_x >= _textuerNum_x) {
+			if(loopUVNumFlag && count_x * count_y == _textuerNum_x * _textuerNum_y) {
+				// On loop the offset goes back to the first cell, shifted by 1 - _uvMove_y.
+				saveUVOffset = new Vector2(_startUV_x, _startUV_y + (1 - _uvMove_y));
+				count_x = 1;
+				count_y = 1;
+			} else if(count_x >= _textuerNum_x) {
 				saveUVOffset = new Vector2(_startUV_x, mat.mainTextureOffset.y - _uvMove_y);
 				count_x = 1;
 				count_y++;
@@ -420,13 +433,8 @@ public class EffShaderAnmScript : MonoBehaviour
 			// The product of the counters matches the cell total only on the last cell; for
 			// example, a 4 by 2 sheet ends at count_x 4 and count_y 2.
 			if(count_x * count_y == _textuerNum_x * _textuerNum_y) {
-				if(loopUVNumFlag) {
-					// On loop the offset goes back to the first cell, shifted by 1 - _uvMove_y.
+				if(!loopUVNumFlag) {
 					// Without loop, changeUVFlag is cleared and the frame stays as it is.
-					saveUVOffset = new Vector2(_startUV_x, _startUV_y + (1 - _uvMove_y));
-					count_x = 1;
-					count_y = 1;
-				} else {
 					changeUVFlag = false;
 				}
 			}
