@@ -122,9 +122,9 @@ public class EffShaderRimColorSc : MonoBehaviour
         }
         else
         {
-            // With no shader script, Start finds the components again and calls SetColor. If it
-            // still finds none, the two calls repeat without end.
-            Start();
+            // With no shader script, the components are looked up again for the next call.
+            sc = gameObject.GetComponent<EffAnimationScript>();
+            shaderSc = gameObject.GetComponent<EffShaderAnmScript>();
         }
 
     }
