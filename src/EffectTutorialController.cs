@@ -46,6 +46,7 @@ public class EffectTutorialController : MonoBehaviour {
 		}
 		// Restores normal time in case the tutorial paused the game.
 		Time.timeScale = 1.0f;
+		isShown = false;
 		Hide();
 	}
 
@@ -117,6 +118,7 @@ public class EffectTutorialController : MonoBehaviour {
 		if (!isShown) {
 			return;
 		}
+		isShown = false;
 		Hide();
 	}
 
