@@ -131,8 +131,8 @@ public class FirebaseAnalyticsWrapper101 : MonoBehaviour
 		// Price is left out only when it equals DEF_DOUBLE.
 		if(price != DEF_DOUBLE) paramList.Add(new Parameter(FirebaseAnalytics.ParameterPrice, price));
 		if(currency != null) paramList.Add(new Parameter(FirebaseAnalytics.ParameterCurrency, currency));//nullable
-		// Value has no sentinel check here, so a call that leaves the default sends value = -1.
-		paramList.Add(new Parameter(FirebaseAnalytics.ParameterValue, value));
+		// Value is left out only when it equals DEF_DOUBLE.
+		if(value != DEF_DOUBLE) paramList.Add(new Parameter(FirebaseAnalytics.ParameterValue, value));
 		if(origin != null) paramList.Add(new Parameter(FirebaseAnalytics.ParameterOrigin, origin));//nullable
 		if(destination != null) paramList.Add(new Parameter(FirebaseAnalytics.ParameterDestination, destination));//nullable
 		if(startDate != null) paramList.Add(new Parameter(FirebaseAnalytics.ParameterStartDate, startDate));//nullable
@@ -169,8 +169,8 @@ public class FirebaseAnalyticsWrapper101 : MonoBehaviour
 											string destination = null, string travelClass = null){
 
 		List<Parameter> paramList = new List<Parameter> ();
-		// Value is always added. With the default it is sent as -1.
-		paramList.Add(new Parameter(FirebaseAnalytics.ParameterValue, value));//double
+		// Value is left out only when it equals DEF_DOUBLE.
+		if(value != DEF_DOUBLE) paramList.Add(new Parameter(FirebaseAnalytics.ParameterValue, value));//double
 		// Currency is skipped when left at DEF_DOUBLE, even though it is marked required.
 		if(currency != DEF_DOUBLE) paramList.Add(new Parameter(FirebaseAnalytics.ParameterCurrency, currency));//必須
 		if(transactionID != null) paramList.Add(new Parameter(FirebaseAnalytics.ParameterTransactionId, transactionID));//nullable string
