@@ -176,6 +176,7 @@ public class GachaChoco10 : IxdaLixPartableBehaviour<MonoBehaviour>, IClosable
 		skipAnimo.GetComponent<Animation>()["GachaChoco10"].time = 18.0f;
 		clickable.SetActive(false);
 		StopCoroutine("ShowShineEffect");
+		needWait = false;
 	}
 	
 	IEnumerator StartShowRareLabel(float waitTime = 0f)
