@@ -277,9 +277,9 @@ public class GachaProsess {
 				PerformanceManager.ChangeHighPerformance();
 				screen.GetComponent<GachaChoco05>().ShowChoco05Anim(card, cardOnHandId, isNew);
 				screen.GetComponent<GachaChoco05>().close = ()=>{
-					// A story starts only when the card's storyId equals the event id.
-					// TicketGacha10 checks stageId against eventId instead.
-					if(card.storyId == eventId && !StoryFlagDao.GetInst().isDone(card.storyId)){
+					// A story starts only when the card has one and its stageId equals the event
+					// id. TicketGacha10 checks the same.
+					if(card.storyId != 0 && card.stageId == eventId && !StoryFlagDao.GetInst().isDone(card.storyId)){
 						SingletonMonoBehaviour<PopUpManager>.Instance.Save();
 						StoryProsess.StartStory(card.storyId, ()=>{
 							SingletonMonoBehaviour<PopUpManager>.Instance.Pop();
