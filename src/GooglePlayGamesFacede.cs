@@ -71,6 +71,12 @@ public class GooglePlayGamesFacede : SingletonMonoBehaviour<GooglePlayGamesFaced
 				}
 			} else { 
 				Debug.Log("handle error" + status); 
+				if(isSave) {
+					saveResult.Invoke (false);
+				}
+				else {
+					loadResult.Invoke (null, id);
+				}
 			} 
 		}
 		private void SaveGame(GooglePlayGames.BasicApi.SavedGame.ISavedGameMetadata game , byte[] savedData, string fileName)
