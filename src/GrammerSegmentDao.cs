@@ -40,11 +40,11 @@ public class GrammerSegmentDao :  ISegmentDao<GrammerSegment>{
 	public GrammerSegment Get(int segmentId){
 		
 		List<GrammerSegment> segments = StorageManagerFacade.Instance.QueryStaticDB<GrammerSegment> ("Select * From GrammerSegment Where segmentId ="+segmentId+";");
-		// An unknown id falls back to segment 1. If segment 1 is also missing, this recurses
-		// without end.
+		// An unknown id falls back to segment 1. If segment 1 is also missing, null is
+		// returned.
 		if (segments.Count == 0) {
 			Debug.LogError ("error list.count0:"+segmentId);
-			return Get(1);
+			return segmentId == 1 ? null : Get(1);
 		}
 
 		return segments[0];
