@@ -287,6 +287,7 @@ public static class IxdaLixPlayerPrefs {
 		SingletonMonoBehaviour<StorageManagerFacade>.Instance.prefDB.DeleteAll<IntPref>();
 		SingletonMonoBehaviour<StorageManagerFacade>.Instance.prefDB.DeleteAll<FloatPref>();
 		SingletonMonoBehaviour<StorageManagerFacade>.Instance.prefDB.DeleteAll<StringPref>();
+		Clear ();
 	}
 
 	// Prefsのキー削除
@@ -311,6 +312,9 @@ public static class IxdaLixPlayerPrefs {
 
 	// Prefsのキー削除
 	public static void DeleteKey(string key) {
+		intMap.Remove (key);
+		floatMap.Remove (key);
+		stringMap.Remove (key);
 		if(SingletonMonoBehaviour<StorageManagerFacade>.Instance.prefDB.HasKey(FloatPref, key)) {
 			SingletonMonoBehaviour<StorageManagerFacade>.Instance.DeleteByKey(FloatPref, key);
 		}
