@@ -36,7 +36,7 @@ public static class IxdaLixUtil
 		Color c = new Color(1f,1f,1f,0f);
 		foreach(Renderer r in ef.GetComponentsInChildren<Renderer>()){
 			for (int n = 0; n < r.materials.Length; n++) {
-				r.materials [0].SetColor (iTween.NamedValueColor._Color.ToString (), c);
+				r.materials [n].SetColor (iTween.NamedValueColor._Color.ToString (), c);
 			}
 		}
 
@@ -47,7 +47,7 @@ public static class IxdaLixUtil
 		Color c = new Color(1f,1f,1f,1f);
 		foreach(Renderer r in ef.GetComponentsInChildren<Renderer>()){
 			for (int n = 0; n < r.materials.Length; n++) {
-				r.materials [0].SetColor (iTween.NamedValueColor._Color.ToString (), c);
+				r.materials [n].SetColor (iTween.NamedValueColor._Color.ToString (), c);
 			}
 		}
 
