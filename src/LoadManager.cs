@@ -273,10 +273,10 @@ public class LoadManager : SingletonMonoBehaviour<LoadManager>
     /// <returns></returns>
     public void ClearAllGamesObjects()
     {
-        // Children are only queued here, not removed from the pool transform, so the index loop
-        // still sees every child.
+        // Each queued child is moved under trash, leaving the pool transform, so the index loop
+        // runs from the last child down to see every child.
         Transform poolTransfrom = PrefabFactoryFacade.Instance.pool.transform;
-        for (int i = 0; i < poolTransfrom.childCount; i++)
+        for (int i = poolTransfrom.childCount - 1; i >= 0; i--)
         {
             this.AddDestroyGameObjectsQueue(poolTransfrom.GetChild(i).gameObject);
         }
