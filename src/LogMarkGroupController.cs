@@ -39,9 +39,8 @@ public class LogMarkGroupController : MonoBehaviour {
 	public void Show(EnumCategory category, int typeId, int levelId, System.Action<EnumMark> onSelect){
 		nowPage = 1;
 		navi.gameObject.SetActive(true);
-		// The page count is based on the type count divided by 4, not on the five marks or on
-		// recordArray.Length.
-		navi.Init(1, StudyFactory.GetMaxTypeCount(category) / 4 + 1, delegate(int page) {
+		// The page count is based on the five marks split over recordArray.Length slots.
+		navi.Init(1, (5 + recordArray.Length - 1) / recordArray.Length, delegate(int page) {
 			nowPage = page;
 			UpdateView(category, typeId, levelId, onSelect);
 		});
