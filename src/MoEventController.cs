@@ -162,6 +162,7 @@ public class MoEventController : SingletonMonoBehaviour<MoEventController>
         if (joinRoomCallBack != null)
         {
             joinRoomCallBack(false, "OnPhotonJoinRoomFailed");
+            joinRoomCallBack = null;
         }
     }
 
@@ -177,6 +178,7 @@ public class MoEventController : SingletonMonoBehaviour<MoEventController>
         if (joinRoomCallBack != null)
         {
             joinRoomCallBack(false, "OnPhotonRandomJoinFailed");
+            joinRoomCallBack = null;
         }
     }
 
