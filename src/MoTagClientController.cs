@@ -268,9 +268,10 @@ public class MoTagClientController : SingletonMonoBehaviour<MoTagClientControlle
                 callBack(false, 0);
                 return;
             }
-            // The success reply is parsed as a bare float rather than JSON; float.Parse uses the
-            // current culture and throws on an empty or non-numeric reply.
-            callBack(true, float.Parse(param));
+            // The success reply is parsed as a bare float rather than JSON; a comma from a host
+            // whose locale writes one is read as the decimal point, and float.Parse uses the
+            // invariant culture and throws on an empty or non-numeric reply.
+            callBack(true, float.Parse(param.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture));
         }, 12);
     }
 
