@@ -14,6 +14,7 @@ public class My2DTouchEventController : MonoBehaviour {
 
 			Vector3 tapPoint = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			Collider2D collition2d = Physics2D.OverlapPoint(tapPoint);
+			target = null;
 			if (collition2d)
 			{
 				target = collition2d.transform.gameObject;      //  アタッチしたGameObjectを取得                
