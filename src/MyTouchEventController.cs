@@ -11,6 +11,7 @@ public class MyTouchEventController : MonoBehaviour {
 		//  マウスのボタンを押し下げた時
 		if (Input.GetMouseButtonDown(0))
 		{
+			target = null;
 			var ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			var hit = new RaycastHit();
 			if (Physics.Raycast(ray, out hit, 10f))
