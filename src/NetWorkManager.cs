@@ -94,6 +94,10 @@ public class NetWorkManager : SingletonMonoBehaviour<NetWorkManager> {
             {
                 onFinishNetwork(false, "offline" );
             }
+            if (loading != null)
+            {
+                SingletonMonoBehaviour<PrefabFactoryFacade>.Instance.Release(loading);
+            }
             yield break;
         }
         if (param != null)
