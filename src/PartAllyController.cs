@@ -249,10 +249,11 @@ public class PartAllyController : IxdaLixPartBase
         {
             return false;
         }
-        // The state step's result is ignored: selection and the go animation run even if the ally
-        // was not waiting.
+        // Selection and the go animation run only when the ally was waiting; otherwise the
+        // current selection stands.
         if (this.state.ChangeStateIfFailReturnTrue(PartAllyController.AllyState.WaitGo, PartAllyController.AllyState.Go))
         {
+            return this.isSelected;
         }
         this.isSelected = true;
         this.Go();
