@@ -106,7 +106,7 @@ public class PartCardController : IxdaLixPartableBehaviour<MonoBehaviour>
 				// The load finishes later; the check on charactor skips it once OnDestroy has
 				// nulled the field.
 				SingletonMonoBehaviour<SpriteFactoryFacade>.Instance.LoadSprite (EnumSpriteType.Card, "Card" + card.id, (sprite) => {
-						if (sprite != null && charactor != null) {
+						if (sprite != null && charactor != null && this.card == card) {
 								charactor.sprite = sprite;
 						}
 				});
