@@ -140,7 +140,7 @@ public class PartIconSelectionController : IxdaLixPartableBehaviour<ICardSelecta
         // goes to page 1.
         if (nowPageNumber == 0)
         {
-            nowPageNumber = totalNumberOfPage;
+            nowPageNumber = Mathf.Max(totalNumberOfPage, 1);
         }
         textPageNumber.text = nowPageNumber + "";
         UpdateIconList(forSelectLeader);
@@ -291,7 +291,7 @@ public class PartIconSelectionController : IxdaLixPartableBehaviour<ICardSelecta
                         iconArray[i].DisableIcon(cardOnHand, "<color=yellow>Limit</color>");
                         iconArray[i].InitPosition();
                     }
-                    else
+                    else if (forSelectLeader || !cardOnHand.locked)
                     {
                         // Re-enabling here can undo a disable from the protect list for cards that
                         // can evolve.
