@@ -89,6 +89,7 @@ public class PartPhoneticStageRecordController : IxdaLixPartableBehaviour<PopUpS
 		// after PHONETICSTAMP.
 		if(needTimeCheck || stage.needId == 0){
 			stateText.text = string.Empty;
+			needTimeCheck = true;
 		}else{
 			// With no stamp saved, tick zero plus one day is long past, so the first UpdateTime
 			// marks the stage open.
