@@ -74,6 +74,9 @@ public class PartQuestionRecordController: IxdaLixPartableBehaviour<ILogQuestion
 	 * 問題削除登録-30406
 	 */
 	public void Check () {
+		if (state == null) {
+			return;
+		}
 		if (state.masterFlag == 1) {
 			masterCheckBox.sprite = masterOff;
 			state.masterFlag = 0;
