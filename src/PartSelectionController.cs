@@ -65,6 +65,7 @@ public class PartSelectionController : IxdaLixPartableBehaviour<ISelectable>
         if (!needKeepResult)
         {
             this.resultView.sprite = null;
+            this.noView.gameObject.SetActive(true);
         }
 
 		// Non-breaking spaces become plain spaces before display.
