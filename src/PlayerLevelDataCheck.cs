@@ -39,7 +39,7 @@ public class PlayerLevelDataCheck : MonoBehaviour {
 		List<PlayerLevel> levelList = PlayerLevelDao.GetInst ().GetAll ();
 		for (int i = 0; i < levelList.Count; i++) {
 			int ap = levelList[i].ap;
-			if (10 <= ap || ap <= 300) {
+			if (10 <= ap && ap <= 300) {
 				continue;
 			}
 			Debug.LogError ("Player Ap: " + ap + " is not on definition");
@@ -51,7 +51,7 @@ public class PlayerLevelDataCheck : MonoBehaviour {
 		List<PlayerLevel> levelList = PlayerLevelDao.GetInst ().GetAll ();
 		for (int i = 0; i < levelList.Count; i++) {
 			int dc = levelList[i].dc;
-			if (10 <= dc || dc <= 300) {
+			if (10 <= dc && dc <= 300) {
 				continue;
 			}
 			Debug.LogError ("Player Dc: " + dc + " is not on definition");
@@ -63,7 +63,7 @@ public class PlayerLevelDataCheck : MonoBehaviour {
 		List<PlayerLevel> levelList = PlayerLevelDao.GetInst ().GetAll ();
 		for (int i = 0; i < levelList.Count; i++) {
 			int ex = levelList[i].ex;
-			if (10 <= ex || ex <= 300) {
+			if (10 <= ex && ex <= 300) {
 				continue;
 			}
 			Debug.LogError ("Player Ex: " + ex + " is not on definition");
