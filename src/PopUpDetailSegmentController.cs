@@ -86,8 +86,8 @@ public class PopUpDetailSegmentController : MonoBehaviour
 
     /// <summary>
     /// Reads the current title once, then loops. Each pass reads the title (repeatSetting - 1) more
-    /// times and advances one item, waiting 1.3 s after each utterance. At Repeat 1 a pass makes no
-    /// extra reads. The loop ends when repeatSetting returns to 0, which RepeatReset does,
+    /// times, advances one item and reads it, waiting 1.3 s after each utterance, so each item is
+    /// read repeatSetting times. The loop ends when repeatSetting returns to 0, which RepeatReset does,
     /// including through NextButton → ReturnButton on the last item.
     /// </summary>
     private IEnumerator Repeat()
@@ -101,9 +101,12 @@ public class PopUpDetailSegmentController : MonoBehaviour
                 SingletonMonoBehaviour<TTSManager>.Instance.SendTextToSpeech(this.segment.GetTitle());
                 yield return new WaitForSeconds(1.3f);
             }
-            // The title is read again from this.segment after NextButton, so the following pass
-            // speaks the new item.
+            // The title is read from this.segment after NextButton, so the new item is spoken.
             this.NextButton();
+            if (this.repeatSetting != 0)
+            {
+                SingletonMonoBehaviour<TTSManager>.Instance.SendTextToSpeech(this.segment.GetTitle());
+            }
             yield return new WaitForSeconds(1.3f);
         }
     }
