@@ -47,8 +47,12 @@ public class PopUpLoginBonusController : MonoBehaviour {
 			videoGroup.SetActive(false);
 			// Doubling changes the cached Present objects in place; Set then writes them back
 			// through Update because their ids are already assigned. For example, 30 becomes 60.
-			continuousPresent.presentAmount *= 2;
-			totalPresent.presentAmount *= 2;
+			if (continuousPresent != null) {
+				continuousPresent.presentAmount *= 2;
+			}
+			if (totalPresent != null) {
+				totalPresent.presentAmount *= 2;
+			}
 			// Set is called again with the stored login info. The Presents already exist, so Set
 			// does not rebuild them and the doubled amounts are kept.
 			Set(loginInfo);
@@ -73,8 +77,8 @@ public class PopUpLoginBonusController : MonoBehaviour {
 		this.loginInfo = loginInfo;
 		continuousLoginDayText.text = loginInfo.continuousLoginDay + "";
 
-		// A present type of 0 creates no Present. The insert or update at the end still reads
-		// continuousPresent and totalPresent, so both types are expected to be non-zero.
+		// A present type of 0 creates no Present. The insert or update at the end skips any
+		// Present that was not created.
 		if (loginInfo.continuousLoginPresentType != 0 && continuousPresent == null) {
 			continuousPresent = new Present();
 			continuousPresent.lv = 1;
@@ -151,15 +155,15 @@ public class PopUpLoginBonusController : MonoBehaviour {
 
 		// An id of 0 means the record has not been inserted yet. After the insert, later calls
 		// update the same row instead of adding a duplicate.
-		if (continuousPresent.id == 0) {
+		if (continuousPresent != null && continuousPresent.id == 0) {
 			continuousPresent.id = PresentDao.GetInst().Insert(continuousPresent);
-		} else {
+		} else if (continuousPresent != null) {
 			PresentDao.GetInst().Update(continuousPresent);
 		}	
 
-		if (totalPresent.id == 0) {
+		if (totalPresent != null && totalPresent.id == 0) {
 			totalPresent.id = PresentDao.GetInst().Insert(totalPresent);
-		} else {
+		} else if (totalPresent != null) {
 			PresentDao.GetInst().Update(totalPresent);
 		}
 	}
