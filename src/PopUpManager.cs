@@ -99,7 +99,7 @@ public class PopUpManager : SingletonMonoBehaviour<PopUpManager>
     /// </summary>
     public void Clear()
     {
-        for (int i = 0; i < nowShownPopUp.Count; i++)
+        for (int i = nowShownPopUp.Count - 1; i >= 0; i--)
         {
             Dismiss(nowShownPopUp[i]);
         }
