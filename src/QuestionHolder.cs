@@ -158,12 +158,12 @@ public class QuestionHolder {
 
 		//リストをシャッフル
 		for(int i=0;i<indexList.Count;i++){
-			// Every pass swaps a random element with index 0 only, which keeps the whole list in
-			// the mix.
-			int j= UnityEngine.Random.Range(0,indexList.Count);
+			// Every pass swaps slot i with a random element from i onward, which keeps the whole
+			// list in the mix.
+			int j= UnityEngine.Random.Range(i,indexList.Count);
 			QuestionIndex tmp=indexList[j];
-			indexList[j]=indexList[0];
-			indexList[0]=tmp;
+			indexList[j]=indexList[i];
+			indexList[i]=tmp;
 		}
 		//問題キューにセットする
 		for(int i=0;i<indexList.Count;i++){
