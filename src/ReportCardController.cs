@@ -122,7 +122,7 @@ public class ReportCardController : MonoBehaviour
 				}
 				else
 				{
-					ReportModel.Insert(i + 1, @int, int2);
+					ReportModel.Insert(i + 1, Mathf.Max(@int, 0), Mathf.Max(int2, 0));
 					if (@int != -1)
 					{
 						IxdaLixPlayerPrefs.DeleteKey("PRE_KEY_ANSWERAMOUNT" + text);
