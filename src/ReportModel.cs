@@ -55,8 +55,8 @@ public class ReportModel
 	/// </summary>
 	public static int GetTotalReviewNo()
 	{
-		// Rows created by Insert hold -1 in reviewNo, so they lower this sum.
-		return StorageManagerFacade.Instance.dynamicDB.SumField<ReportModel> ("reviewNo");
+		// Rows created by Insert hold -1 in reviewNo, so -1 is left out of this sum.
+		return StorageManagerFacade.Instance.dynamicDB.SumField<ReportModel> ("reviewNo", "Where reviewNo != -1");
 	}
 
 
@@ -214,7 +214,10 @@ public class ReportModel
 		int todays = StorageManagerFacade.Instance.dynamicDB.ExecuteSelectIntSingle ("Select reviewNo from ReportModel Where date = " + key);
 		if(todays == -1)//新的一天首次统计
 		{
-			Init ();
+			if(Get (key) == null)
+			{
+				Init ();
+			}
 			todays = 0;
 		}
 
