@@ -104,7 +104,7 @@ public class ScreenFriendApply : MonoBehaviour {
 		try{
 			// Only validates that the input parses as a long; an empty string fails here too.
 			long.Parse (input);
-		}catch(FormatException){
+		}catch(Exception){
 			ConfirmCommon cc = SingletonMonoBehaviour<ConfirmManager>.Instance.ShowConfirm("ConfirmCommon", true).GetComponent<ConfirmCommon>();
 			cc.SetTitle("Idが誤ってます。"); 
 			cc.SetNote("Idは半角数字で入力してください");
