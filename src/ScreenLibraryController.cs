@@ -292,7 +292,7 @@ public class ScreenLibraryController : MonoBehaviour
 				this.previousProvinceSpriteRenderer.sprite = provincePage[index + provinceAmount - 1];
 			}
 			if (province.turn == 1) {
-				this.prevprevProvince.sprite = provincePage[index + provinceAmount - 2];
+				this.prevprevProvince.sprite = provincePage[index + Mathf.Max(provinceAmount - 2, 0)];
 			} else if (province.turn == 2) {
 				this.prevprevProvince.sprite = provincePage[index + provinceAmount - 2];
 			} else {
@@ -314,10 +314,10 @@ public class ScreenLibraryController : MonoBehaviour
 			this.provinceSprite.sprite = null;
 		}
 
-		// The area ring wraps at Count - 2, so the last entry of areaList is reached only as the
-		// second step from the end and is skipped by single steps.
+		// The area ring wraps after the last entry of areaList, so every area is reached by
+		// single steps.
 		areaIndex = areaList.IndexOf(nowArea);
-		if (areaIndex == areaList.Count - 2) {
+		if (areaIndex == areaList.Count - 1) {
 			next = areaList[0];
 		} else {
 			next = areaList[areaIndex + 1];
@@ -330,7 +330,7 @@ public class ScreenLibraryController : MonoBehaviour
 			nextnext = areaList[areaIndex + 2];
 		}
 		if (areaIndex == 0) {
-			previous = areaList[areaList.Count - 2];
+			previous = areaList[areaList.Count - 1];
 		} else {
 			previous = areaList[areaIndex - 1];
 		}
@@ -507,7 +507,7 @@ public class ScreenLibraryController : MonoBehaviour
 		var index = areaList.IndexOf(nowArea);
 		EnumArea nextArea;
 		// Same wrap as UpdateView, so the area navi arrows and the strip stay in step.
-		if (index == areaList.Count - 2) {
+		if (index == areaList.Count - 1) {
 			nextArea = areaList[0];
 		} else {
 			nextArea = areaList[index+1];
@@ -546,7 +546,7 @@ public class ScreenLibraryController : MonoBehaviour
 		var index = areaList.IndexOf(nowArea);
 		EnumArea previousArea;
 		if (index == 0) {
-			previousArea = areaList[areaList.Count - 2];
+			previousArea = areaList[areaList.Count - 1];
 		} else {
 			previousArea = areaList[index-1];
 		}
