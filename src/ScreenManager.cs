@@ -37,7 +37,7 @@ public class ScreenManager : SingletonMonoBehaviour<ScreenManager>
     }
     public void Clear()
     {
-        for (int i = 0; i < nowShownScreen.Count; i++)
+        for (int i = nowShownScreen.Count - 1; i >= 0; i--)
         {
             Dismiss(nowShownScreen[i]);
         }
