@@ -150,8 +150,8 @@ public class ScreenQuestController : MonoBehaviour , IAreaSelectable, IProvinceS
 
 				Texture2D tex; 
 				
-				WWW www = new WWW("file:///" + stringPath);         
-				tex = www.texture as Texture2D;
+				tex = new Texture2D(2, 2);
+				tex.LoadImage(File.ReadAllBytes(stringPath));
 
 				if (SingletonMonoBehaviour<ScreenManager>.Instance.nowShownScreen.Count != 0 && SingletonMonoBehaviour<ScreenManager>.Instance.nowShownScreen [0].GetComponent<ScreenQuestController> () != null) {
 
