@@ -374,8 +374,11 @@ public class ScreenTeamStrengthenController : MonoBehaviour, IBackable, ICardSel
             }
         }
         EnableDisableOkButton();
-        GetExperience();
-        GetGoldNeeded();
+        if (leaderCardInfo != null)
+        {
+            GetExperience();
+            GetGoldNeeded();
+        }
         goldHaving = UserInfoDao.GetInst().gold;
         totalUserGoldText.text = goldHaving + string.Empty;
     }
