@@ -284,6 +284,7 @@ public class SelectableTargetTGEvent : MonoBehaviour
             {
                 if (!isSuccess)
                 {
+                    enemyId = beforeEnemyId;
                     NotifyTarget(beforeEnemyId);
                 }
             });
