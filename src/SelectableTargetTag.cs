@@ -17,6 +17,8 @@ public class SelectableTargetTag : MonoBehaviour {
 
     private bool isMine;
 
+    private int committedEnemyId = -1;
+
     void Start()
     {
         ally = gameObject.transform.parent.gameObject.GetSafeComponent<TagAllyController>();
@@ -208,7 +210,7 @@ public class SelectableTargetTag : MonoBehaviour {
         {
             enemyId = targetEnemy.enemyId;
         }
-        var beforeEnemyId = -1;
+        var beforeEnemyId = committedEnemyId;
         if (null != partEnemyController)
         {
             beforeEnemyId = partEnemyController.enemyId;
@@ -239,6 +241,7 @@ public class SelectableTargetTag : MonoBehaviour {
         {
             return;
         }
+        committedEnemyId = enemyId;
         if (enemyId == -1)
         {
             partEnemyController = null;
