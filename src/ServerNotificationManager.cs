@@ -119,7 +119,10 @@ public class ServerNotificationManager {
 			Sprite findTitleLogoImageSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height),Vector2.zero, 1f);
 			
 			if(status == null){
-				status = GameObject.Find("PartMyStatus(Clone)").GetComponent<PartMyStatusController>();
+				GameObject statusObject = GameObject.Find("PartMyStatus(Clone)");
+				if(statusObject == null)
+					return;
+				status = statusObject.GetComponent<PartMyStatusController>();
 			}
 			status.SetTitleLog(findTitleLogoImageSprite, () => {
 				
