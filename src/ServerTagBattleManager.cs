@@ -309,7 +309,7 @@ public class ServerTagBattleManager {
 							// member, so the check looks one place back. If the skill can affect
 							// that member, the place is moved back so it returns to battle.
 							AllyModel prevTarget = allyGroupList [targetPlayerId].Get (allyPlaceDic [targetPlayerId]-1);
-							if(SkillManager.CanAffectAlly (skill, prevTarget, false)) {
+							if(!prevTarget.raised && SkillManager.CanAffectAlly (skill, prevTarget, false)) {
 								allyPlaceDic[targetPlayerId]--;
 								has_effective_member = true;
 							}
