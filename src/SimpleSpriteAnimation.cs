@@ -51,6 +51,7 @@ public class SimpleSpriteAnimation : MonoBehaviour
 			return;
 		}
 		this.onFinish = onFinish;
+		isStop = false;
 		StartCoroutine (PlayCoroutine ());
 	}
 
@@ -72,8 +73,8 @@ public class SimpleSpriteAnimation : MonoBehaviour
 				}
 				yield break;
 			}
-			// Pausing holds only one extra frame per sprite; it does not stop playback.
-			if(isPause){
+			// Pausing holds playback on the current sprite until Resume is called.
+			while(isPause){
 				yield return null;
 			}
 			spriteRenderer.sprite = animList[i];
