@@ -91,6 +91,9 @@ public class SkillManager
 				// Ids 5 to 9 act once when played; only id 7 and ids outside 5 to 9 also stay in
 				// normalSkillList until their turns run out.
 				Skill skill = BuildNormalSkill (card, cardOnHandId);
+				if (skill == null) {
+						return;
+				}
 				//スキルによる即時発動系の場合
 				if (skill.id == 5) {
 						Heel (skill);
@@ -514,8 +517,8 @@ public class SkillManager
 		}
 
 		/// <summary>
-		/// Unlike BuildLeaderSkill, the card must not be null. A null return here would make
-		/// AddNormalSkill fail when it reads skill.id.
+		/// Unlike BuildLeaderSkill, the card must not be null. On a null return here
+		/// AddNormalSkill does nothing.
 		/// </summary>
 		public static Skill BuildNormalSkill (Card card, int cardOnHandId)
 		{
