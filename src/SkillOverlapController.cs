@@ -25,8 +25,8 @@ public class SkillOverlapController : MonoBehaviour
 	void OnPress (bool pressed)
 	{
 		if (pressed) {
-			// Each press makes a new confirm; the field holds only the latest, so an earlier one
-			// not yet dismissed can no longer be removed here.
+			// Each press makes a new confirm; the field holds only the latest, and an earlier one
+			// still shrinking is dismissed by its own tween.
 			overlapPrefab = SingletonMonoBehaviour<ConfirmManager>.Instance.ShowConfirm ("ConfirmSkillOverlap", false);
 			iTween.Init (overlapPrefab);
 			
@@ -57,7 +57,8 @@ public class SkillOverlapController : MonoBehaviour
 					{ "time", 0.5f },
 					{ "easeType", "easeOutQuint" },
 					{ "oncomplete", "DismissOverlapPrefab" },
-					{ "oncompletetarget", gameObject }
+					{ "oncompletetarget", gameObject },
+					{ "oncompleteparams", overlapPrefab }
 				});
 			}
 
@@ -67,10 +68,10 @@ public class SkillOverlapController : MonoBehaviour
 	/// <summary>
 	/// スキルの上重ねprefabを消去する
 	/// </summary>
-	private void DismissOverlapPrefab ()
+	private void DismissOverlapPrefab (GameObject target)
 	{
 		// Tweens are stopped before the dismiss so none still point at the removed object.
-		iTween.Stop (overlapPrefab);
-		SingletonMonoBehaviour<ConfirmManager>.Instance.Dismiss (overlapPrefab);
+		iTween.Stop (target);
+		SingletonMonoBehaviour<ConfirmManager>.Instance.Dismiss (target);
 	}
 }
