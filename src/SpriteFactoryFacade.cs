@@ -120,7 +120,7 @@ public class SpriteFactoryFacade : SingletonMonoBehaviour<SpriteFactoryFacade>
             }
             else
             {
-                onLoadFinish(true, zipPath, url_);
+                onLoadFinish(false, zipPath, url_);
             }
         };
 
