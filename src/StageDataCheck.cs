@@ -200,8 +200,9 @@ public class StageDataCheck : MonoBehaviour
                 continue;
             }
 
-            // The callback reads the loop variable i. C# shares one i across all iterations, so if
-            // the callback runs after the loop has ended, it sees i equal to Count.
+            // The callback reads id, which is declared inside the loop, so each callback reports
+            // its own row even if it runs after the loop has ended.
+            int id = stageList[i].id;
             SingletonMonoBehaviour<SpriteFactoryFacade>.Instance.LoadSprite(EnumSpriteType.Explore, stageList[i].back, delegate (Sprite sprite)
             {
 
@@ -210,7 +211,7 @@ public class StageDataCheck : MonoBehaviour
                     return;
                 }
 
-                Debug.LogError("Stage Back is null " + stageList[i].id);
+                Debug.LogError("Stage Back is null " + id);
 
             });
 
@@ -275,6 +276,7 @@ public class StageDataCheck : MonoBehaviour
         for (int i = 0; i < stageList.Count; i++)
         {
             string far = stageList[i].far;
+            int id = stageList[i].id;
 
             if (stageList[i].id == 9999 || stageList[i].id == 10000)
             {
@@ -296,7 +298,7 @@ public class StageDataCheck : MonoBehaviour
                     return;
                 }
 
-                Debug.LogError("Stage Far: " + far + " is not on definition at id: " + stageList[i].id);
+                Debug.LogError("Stage Far: " + far + " is not on definition at id: " + id);
 
             });
 
