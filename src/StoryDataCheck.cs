@@ -70,6 +70,8 @@ public class StoryDataCheck : MonoBehaviour
                 continue;
             }
 
+            int index = i;
+
             SingletonMonoBehaviour<SpriteFactoryFacade>.Instance.LoadSprite(EnumSpriteType.Fase, storyList[i].face, delegate (Sprite sprite)
             {
                 if (sprite != null)
@@ -77,7 +79,7 @@ public class StoryDataCheck : MonoBehaviour
                     return;
                 }
 
-                Debug.LogError("Story Face: " + face + " is not on definition at id: " + storyList[i].no);
+                Debug.LogError("Story Face: " + face + " is not on definition at id: " + storyList[index].no);
 
             });
         }
@@ -124,6 +126,8 @@ public class StoryDataCheck : MonoBehaviour
         {
             string background = storyList[i].background;
 
+            int index = i;
+
             SingletonMonoBehaviour<SpriteFactoryFacade>.Instance.LoadSprite(EnumSpriteType.StoryBack, storyList[i].background, delegate (Sprite sprite)
             {
                 // A null background is reported from inside the callback, after the load has been
@@ -133,7 +137,7 @@ public class StoryDataCheck : MonoBehaviour
                     return;
                 }
 
-                Debug.LogError("Story Background: " + background + " is not on definition at id: " + storyList[i].no);
+                Debug.LogError("Story Background: " + background + " is not on definition at id: " + storyList[index].no);
 
             });
         }
