@@ -138,6 +138,10 @@ public class StudyGrammerFactory : StudyAbstractFactory{
 
     public string GetSegmentTitle (Question question) {
         var segmentId =GrammerTestDao.GetInst().Get(question.testId).segmentId;
+        if (segmentId == 0)
+        {
+            return null;
+        }
 		return GrammerSegmentDao.GetInst().Get(segmentId).GetTitle();
 	}
 
@@ -154,7 +158,12 @@ public class StudyGrammerFactory : StudyAbstractFactory{
     }
     
     public string GetQuestionRecordTitle (int testId) {
-        return GrammerSegmentDao.GetInst().Get(GrammerTestDao.GetInst().Get(testId).segmentId).title;
+        var segmentId = GrammerTestDao.GetInst().Get(testId).segmentId;
+        if (segmentId == 0)
+        {
+            return null;
+        }
+        return GrammerSegmentDao.GetInst().Get(segmentId).title;
     }
 
     public string GetSegmentRecordTitle (int segmentId) {
