@@ -109,9 +109,10 @@ public class StudyPronunciationFactory : StudyAbstractFactory{
 
 	public void ShowPopUpQuestionDetail (QuestionState testQuestionState,EnumReviewType reviewType) {
         var controller = SingletonMonoBehaviour<PopUpManager>.Instance.ShowPopUpWithoutAnim("PopUpDetailSegment",1).GetComponent<PopUpDetailSegmentController>();
-		// Here the state's testId is passed as a word-definition id, unlike GetSegmentTitle, which
-		// goes through the test first.
-		controller.Show(EnumCategory.Pronunciation,PronunciationWordDefinitionDao.GetInst().Get(testQuestionState.testId).segmentId,()=>{
+		// Here the state's testId goes through the test to its answer's word definition, as in
+		// GetSegmentTitle.
+		var wordDefId = PronunciationTestDao.GetInst().Get(testQuestionState.testId).answerId;
+		controller.Show(EnumCategory.Pronunciation,PronunciationWordDefinitionDao.GetInst().Get(wordDefId).segmentId,()=>{
             var obj = SingletonMonoBehaviour<PopUpManager>.Instance.ShowPopUp("PopUpQuestionDetailForReview",1);
             var popUp = obj.GetComponent<PopUpQuestionDetailForReviewController>();
             popUp.Show(testQuestionState,reviewType);
