@@ -46,9 +46,8 @@ public class StudyToeicWordFactory : StudyAbstractFactory{
 	}
 	public int GetVocabulary()
 	{
-        // This counts mastered Pronunciation segments, not TOEIC words, so the number shown is the
-        // pronunciation count.
-        var count =SegmentStateDao.GetInst().GetCount(EnumCategory.Pronunciation,0,0,EnumMark.Master);
+        // This counts mastered TOEIC word segments.
+        var count =SegmentStateDao.GetInst().GetCount(EnumCategory.ToeicWord,0,0,EnumMark.Master);
 		return count;
 	}
 	public string GetLevelName()
@@ -91,9 +90,8 @@ public class StudyToeicWordFactory : StudyAbstractFactory{
 
 	public void ShowPopUpQuestionDetail (QuestionState testQuestionState,EnumReviewType reviewType) {
         var controller = SingletonMonoBehaviour<PopUpManager>.Instance.ShowPopUpWithoutAnim("PopUpDetailSegment",1).GetComponent<PopUpDetailSegmentController>();
-        // This opens the Pronunciation detail and looks up the testId as a pronunciation word
-        // definition, so the data shown is not TOEIC word data.
-        controller.Show(EnumCategory.Pronunciation,PronunciationWordDefinitionDao.GetInst().Get(testQuestionState.testId).segmentId,()=>{
+        // Each TOEIC word is its own segment, so the test id is passed as the segment id.
+        controller.Show(EnumCategory.ToeicWord,testQuestionState.testId,()=>{
             var obj = SingletonMonoBehaviour<PopUpManager>.Instance.ShowPopUp("PopUpQuestionDetailForReview",1);
             var popUp = obj.GetComponent<PopUpQuestionDetailForReviewController>();
             popUp.Show(testQuestionState,reviewType);
@@ -105,7 +103,7 @@ public class StudyToeicWordFactory : StudyAbstractFactory{
 		return ToeicWordDao.GetInst().Get(testId).answer;
 	}
     public string GetSegmentRecordTitle (int segmentId) {
-        return PronunciationSegmentDao.GetInst().Get(segmentId).mark;
+        return ToeicWordDao.GetInst().Get(segmentId).answer;
     }
     /// <summary>
     /// The ranking subtracts wrong, pass and timeout counts from progress, so words answered badly
