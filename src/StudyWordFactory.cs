@@ -323,9 +323,9 @@ public class StudyWordFactory : StudyAbstractFactory
 					"ORDER BY COALESCE(masterFlag,0) asc, COALESCE(speedyCount,0)*2+COALESCE(correctCount,0) asc, COALESCE(starFlag,0) desc, RANDOM() Limit " + limitCount + ";");
 
 			// If nothing matches, the window moves up one level and the query runs again. The loop
-			// has no upper bound, so it only ends once some level returns rows.
+			// stops once rows are found or the window has passed the top level.
 			levelSetting++;
-		} while (list.Count == 0);
+		} while (list.Count == 0 && levelSetting - 3 <= GetMaxLevel());
 
 
 		return list;
