@@ -79,9 +79,9 @@ public class TGEventRankingController : MonoBehaviour {
                 return null;
             }
             
-            // Only the first overall list's length is checked, so all four overall lists are
-            // assumed to have the same length.
-            if (all1ModelList.Count <= count)
+            // The length of the overall list for the current type is checked, since the four
+            // overall lists may differ in length.
+            if (GetAllList().Count <= count)
             {
                 return null;
             }
@@ -286,8 +286,8 @@ public class TGEventRankingController : MonoBehaviour {
 		// whichever list was sorted last.
 		myModel = new TGEventRankingModel();
 		friendModelList.Add(myModel);
-        // Scroll limits are set only from the friend list and the first overall list, again
-        // relying on equal lengths across the overall lists.
+        // Scroll limits are set here from the friend list and the first overall list; the overall
+        // limit is reset for the current type in UpdateListView.
         friendScroll.SetMax(friendModelList.Count);
 
         foreach (IDictionary dic in all1DicList) {
@@ -346,6 +346,7 @@ public class TGEventRankingController : MonoBehaviour {
             SortList(list);
             if (list != null)
             {
+                allScroll.SetMax(list.Count);
                 foreach (var record in allList)
                 {
                     record.UpdateView();
