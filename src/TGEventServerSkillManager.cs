@@ -43,9 +43,13 @@ public class TGEventServerSkillManager
     public static void AddNormalSkill(Card card, AllyModel usedAlly)
     {
         var cardOnHandId = usedAlly.cardOnHandId;
-        usedAlly.UsedSkill();
-        // A card with nsId 0 yields null here, and the next line then reads its members.
+        // A card with nsId 0 yields null here, and nothing is applied or marked as used.
         var skill = BuildNormalSkill(card, cardOnHandId);
+        if (skill == null)
+        {
+            return;
+        }
+        usedAlly.UsedSkill();
 
         //発動
         if (skill.allyRange != WarLogic.SRANGE_NULL)
