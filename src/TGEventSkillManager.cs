@@ -48,9 +48,13 @@ public class TGEventSkillManager
         // when it was played.
         var cardOnHandId = usedAlly.cardOnHandId;
         usedAlly.UsedSkill();
-        // BuildNormalSkill returns null when the card has no normal skill, so such a card reaches
-        // skill.id as a null reference.
+        // BuildNormalSkill returns null when the card has no normal skill, so such a card applies
+        // nothing.
         var skill = BuildNormalSkill(card, cardOnHandId);
+        if (skill == null)
+        {
+            return;
+        }
 
         // Attack count up is recorded on the opposing side because it acts on the opponents'
         // counters. Every other skill is recorded on the caster's own side.
