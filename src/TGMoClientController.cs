@@ -484,7 +484,11 @@ public class TGMoClientController : SingletonMonoBehaviour<TGMoClientController>
 		IDictionary json = MiniJSON.Json.Deserialize(param) as IDictionary;
 		string playerId = json["playerId"].ToString();
 		int selectionId = int.Parse(json["selectionId"].ToString());
-		FindObjectOfType<ScreenTGEventBattleController>().NotifySelectionToC(playerId, selectionId);
+		ScreenTGEventBattleController battleController = FindObjectOfType<ScreenTGEventBattleController>();
+		if (battleController != null)
+		{
+			battleController.NotifySelectionToC(playerId, selectionId);
+		}
 	}
 
 	/// <summary>
