@@ -112,7 +112,7 @@ public class TGMoEventController : SingletonMonoBehaviour<TGMoEventController>
 	}
 
 	/// <summary>
-	/// When the room already exists, only the join path runs, and resultCallBack stays pending.
+	/// When the room already exists, only the join path runs, and resultCallBack is dropped once the room is joined.
 	/// </summary>
 	public void CreateRoom(string roomName, Action<bool, string> resultCallBack, Action roomPlayerUpdateCallBack, Action<bool, string> joinRoomCallBack, int maxPlayers)
 	{
@@ -166,6 +166,7 @@ public class TGMoEventController : SingletonMonoBehaviour<TGMoEventController>
 		// The server controller and the RPC wrapper are set up before any callback runs.
 		SingletonMonoBehaviour<TGMoServerController>.Instance.Init();
 		SingletonMonoBehaviour<MoRPCWrapper>.Instance.OnJoinRoom();
+		createRoomCallBack = null;
 		if (joinRoomCallBack != null)
 		{
 			joinRoomCallBack(true, "OnJoinedRoom");
