@@ -280,6 +280,8 @@ public class TGMoServerController : SingletonMonoBehaviour<TGMoServerController>
 						"error");
 				}
 				
+				pingTimeDic.Clear();
+				pingTimeCallIdDic.Clear();
 				yield break;
 			}
 
