@@ -188,6 +188,7 @@ public class TagEnemyController : MonoBehaviour
 			
 				yield return new WaitForSeconds (0.3f);
 				SingletonMonoBehaviour<PrefabFactoryFacade>.Instance.Release (iconCardView);
+				iconCardView = null;
 		}
 
 		public void ShowSkillEffect (Skill skill)
