@@ -195,7 +195,7 @@ public class TagPlayerWaitViewController : MonoBehaviour
 
         // When page 1 is shown, the saved deck id is set to the first eligible deck so the stored
         // choice matches what is displayed.
-        if (nowPage == 1) {
+        if (nowPage == 1 && deckIdList.Count > 0) {
             IxdaLixPlayerPrefs.SetInt("PREF_KEY_NOW_DECKID", deckIdList[0]);
         }
         // With one eligible deck there is nothing to page through, so the navigator is hidden.
