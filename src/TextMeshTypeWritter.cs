@@ -101,7 +101,7 @@ public class TextMeshTypeWritter : MonoBehaviour
 	            {
 	                // Long words are cut into pieces 3/5 of autoLineBreakMax characters long; with
 	                // max 20 that is 12 per piece.
-	                int str_sl = (autoLineBreakMax * 3) / 5;
+	                int str_sl = Mathf.Max(1, (autoLineBreakMax * 3) / 5);
 		            if (str_sl > str.Length)
 		            {
 		                str_sl = str.Length;
