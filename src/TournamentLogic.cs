@@ -34,6 +34,11 @@ public class TournamentLogic
         {
             // The own record is added to the list returned by GetOpponentsList and is ranked along
             // with the opponents.
+            if (targetOpponentList == null)
+            {
+                callback(0);
+                return;
+            }
             targetOpponentList.Add(myRank);
             SortAndPutRankByTurn(targetOpponentList);
             int rank = myRank.rank;
@@ -126,6 +131,11 @@ public class TournamentLogic
         //対戦相手のリストを取得、取得してないなら取得
         GetOpponentsList(targetOpponentList =>
         {
+            if (targetOpponentList == null)
+            {
+                callback(0);
+                return;
+            }
             targetOpponentList.Add(myRank);
             SortAndPutRankByDeckCost(targetOpponentList);
             int rank = myRank.rank;
