@@ -116,6 +116,7 @@ public class TutorialLogicThird : ITutorialLogic
     {
         // Runs when the review bonus screen finishes: it shows the last hint, and closing that
         // hint calls onFinish and dismisses the overlay.
+        bool lastHintShown = false;
         DelegateList.OnFinish onFinishConfirmBonusReview = () =>
         {
             System.Action func = () =>
@@ -125,6 +126,7 @@ public class TutorialLogicThird : ITutorialLogic
             };
 
             no++;
+            lastHintShown = true;
             effectTutorial.SetActive(true);
             effectTutorial.GetComponent<EffectTutorialController>().Set(list[no], func);
 
@@ -138,9 +140,10 @@ public class TutorialLogicThird : ITutorialLogic
         while (SingletonMonoBehaviour<ScreenManager>.Instance.isShown("ScreenReviewBonus(Clone)"))
             yield return null;
 
-        // Hides the overlay while the bonus screen is closing; the onFinish callback above turns
-        // it back on for the last hint.
-        effectTutorial.SetActive(false);
+        // Hides the overlay while the bonus screen is closing, unless the onFinish callback above
+        // has already turned it back on for the last hint.
+        if (!lastHintShown)
+            effectTutorial.SetActive(false);
     }
 
     public void GameOver()
