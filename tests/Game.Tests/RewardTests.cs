@@ -188,7 +188,7 @@ public class RewardTests
     }
 
     [Fact]
-    public void CountingAddsTheAmountToEachPeriodButOneToTheAllTimeCount()
+    public void CountingAddsTheAmountToEachPeriodAndToTheAllTimeCount()
     {
         using var game = PlayedToday();
         game.Sql(Dynamic, "insert into CardOnHand(id, cardId, level, ex, exceedLimit, locked) values (6, 7003, 1, 0, 0, 0), (7, 7004, 1, 0, 0, 0); "
@@ -198,7 +198,7 @@ public class RewardTests
         game.Run(Map + "click ButtonTeam\nwait 1\nclick Button4Sell\nwait 1\ndrag AnchorIcon06/PartIconOnHand Sell1/PartDeleteIcon\nwait 1\n"
             + "drag AnchorIcon07/PartIconOnHand Sell2/PartDeleteIcon\nwait 1\nclick PartOkButton\nwait 1");
         Assert.Equal("5", game.Sql(Dynamic, "select count(*) from CardOnHand"));
-        Assert.Equal("5|5|5|8", Counts(game, 4));
+        Assert.Equal("5|5|5|9", Counts(game, 4));
     }
 
     [Fact]
