@@ -120,6 +120,20 @@ public class TagPlayTests
     }
 
     [Fact]
+    public void J67_EmptyingTheChosenDeckInTheEditorLeavesTheFirstDeckChosen()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        // The second deck holds one card and is the chosen one: page 2 of the confirm.
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref(key, value) values ('DECK_1_1', 2), ('PREF_KEY_NOW_DECKID', 1)");
+        string output = game.Run(ToTagConfirm + "click DeckEditButton\nwait 1\ndrag AnchorLeaderCard/PartAlliesCard ColliderDown\nwait 1\n"
+            + "click PartBack/Button\nwait 1\nshow");
+        Assert.DoesNotContain("[Error]", output);
+        Assert.Contains("Confirm: ConfirmTagChallenge\n", output.Substring(output.LastIndexOf("> show")));
+        Assert.Equal(0, Pref(game, "PREF_KEY_NOW_DECKID"));
+    }
+
+    [Fact]
     public void J68_ASecondPlayerJoinsTheKeyRoomByTheFirstPlayersId()
     {
         using var first = new GameRun();
