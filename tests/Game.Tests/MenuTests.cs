@@ -249,6 +249,17 @@ public class MenuTests
     }
 
     [Fact]
+    public void J87_TheServerNoticeIsAlsoShownAfterTheClockWasSetBack()
+    {
+        using var game = PlayedToday();
+        // The configuration was last had two days "ahead" of the device clock.
+        long ahead = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 2 * 86400000L;
+        Strings(game, ("PRE_KEY_SUCCESS_TIME", ahead.ToString()), ("P_K_SERVER_NOTIFICATION_TIMESTAMP", Ticks(1.01)));
+        string output = Run(game, Map + "show");
+        Assert.Contains("Confirm: ConfirmCommonServerNotification\n  Title: お知らせ\n", output);
+    }
+
+    [Fact]
     public void J88_VillageOpensTheCommunityAndPostPages()
     {
         using var game = PlayedToday();
