@@ -180,11 +180,12 @@ public class TGMoEventController : SingletonMonoBehaviour<TGMoEventController>
 
 	private void OnPhotonJoinRoomFailed()
 	{
-		// The callback stays stored after a failed join, so a later connection failure reports to
-		// it as well.
+		// The callback is cleared after a failed join, so a later connection failure does not
+		// report to it again.
 		if (joinRoomCallBack != null)
 		{
 			joinRoomCallBack(false, "OnPhotonJoinRoomFailed");
+			joinRoomCallBack = null;
 		}
 	}
 
