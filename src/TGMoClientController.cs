@@ -283,8 +283,9 @@ public class TGMoClientController : SingletonMonoBehaviour<TGMoClientController>
 			}
 			else
 			{
-				// A successful reply must be a bare number, or float.Parse throws.
-				callBack(true, float.Parse(param));
+				// A successful reply must be a bare number, or float.Parse throws. A comma from a
+				// host whose locale writes one is read as the decimal point.
+				callBack(true, float.Parse(param.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture));
 			}
 		}, 12f);
 	}
