@@ -199,6 +199,17 @@ public class StudyTests
     }
 
     [Fact]
+    public void J14_TheMarkPickerReachesItsFifthMarkOnThePageAfterFour()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        // すべて (all categories) has no types; the five marks still take two pages of four.
+        string output = game.Run(ToStudy + "click RecordButton\nwait 1\nclick CategoryGroup/Record0/PartPreparationSelectRecord/Back\nwait 1\n"
+            + "click Select4Back\nwait 1\nclick MarkGroup/Navi/ButtonNext\nwait 1\nshow");
+        Assert.Contains("  Title: 覚えてない\n", output);
+    }
+
+    [Fact]
     public void J15_ReviewMarksARightAnswerDoneResetsAWrongOneAndPaysGold()
     {
         using var game = new GameRun();
