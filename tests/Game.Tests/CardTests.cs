@@ -149,11 +149,12 @@ public class CardTests
         string output = game.Run(ToTeam + "click Button5Library\nwait 1\nshow\n"
             + "click Item1/PartLibraryItem/NotGetIconSprite\nwait 1\nshow\nclick CloseButton\nwait 1\nshow\n"
             + "click ButtonNextProvice\nwait 1\nclick CloseButton\nwait 1\nclick Button5Library\nwait 1\nshow\n"
-            + "click ButtonNextArea\nwait 1\nshow\nclick CloseButton\nwait 1\nshow");
+            + "click ButtonNextArea\nwait 1\nshow\nclick ButtonNextArea\nwait 1\nshow\nclick CloseButton\nwait 1\nshow");
         Assert.Contains("Screen: ScreenLibrary\n  Amount: 1/4\n  StageName: かえで道 1\n  New: New!", output); // province 1 (area 1: 4 cards)
         Assert.Contains("PopUp: PopUpCharactorDetail\n  Name: はっぱのこ\n  Cost: 2\n  Level: 10/10", output);
         Assert.Contains("Screen: ScreenLibrary\n  Amount: 1/4\n  StageName: かえで道 1\n> click", output); // seen: no longer new
         Assert.Contains("Screen: ScreenLibrary\n  Amount: 1/4\n  StageName: かしの道\n> click", output); // closed on province 2, reopened there
+        Assert.Contains("Screen: ScreenLibrary\n  Amount: 0/1\n  StageName: あしの道\n> click ButtonNextArea", output); // the last area (area 2)
         Assert.Contains("Screen: ScreenLibrary\n  Amount: 1/10\n  New: New!", output); // the other cards (stageId -1)
         Assert.Contains("PopUp: PopUpTeam", output.Substring(output.LastIndexOf("> show")));
         Assert.Equal("1|1|0", game.Sql("EnglishRPGDynamic.bytes", "select group_concat(shownNew, '|') from (select shownNew from GetCardRecord where cardId in (1, 7003, 9999) order by cardId)"));
