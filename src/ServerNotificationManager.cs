@@ -113,8 +113,8 @@ public class ServerNotificationManager {
 
 			Texture2D tex; 
 			
-			WWW www = new WWW("file:///" + stringPath);         
-			tex = www.texture as Texture2D;
+			tex = new Texture2D(2, 2);
+			tex.LoadImage(File.ReadAllBytes(stringPath));
 			
 			Sprite findTitleLogoImageSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height),Vector2.zero, 1f);
 			
