@@ -169,6 +169,25 @@ public class RewardTests
     }
 
     [Fact]
+    public void J56_ADayWithoutAContinuousPresentStillStoresTheTotalOne()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        using var server = new ProxyServer(game.ServerUrl, (path, body) =>
+        {
+            if (!path.EndsWith("/Configuration")) { return body; }
+            JsonNode configuration = JsonNode.Parse(body);
+            configuration["login"]["continuousLoginPresentType"] = 0;
+            configuration["login"]["continuousLoginPresentAmount"] = 0;
+            return Encoding.UTF8.GetBytes(configuration.ToJsonString());
+        });
+        game.ServerUrl = server.Url;
+        string output = game.Run("click ScreenTopStart\nwait 3\nshow");
+        Assert.Contains("PopUp: PopUpLoginBonus\n", output);
+        Assert.Equal("3|100|通算ログインボーナス", game.Sql(Dynamic, "select group_concat(presentType || '|' || presentAmount || '|' || reason, ' ') from Present"));
+    }
+
+    [Fact]
     public void J57_TheReportCardShowsYesterdayOnceADayAndFromTheStudyScreen()
     {
         using var game = PlayedToday();
