@@ -128,6 +128,19 @@ public class FriendTests
     }
 
     [Fact]
+    public void J62_AnIdTooLongForANumberIsRefusedAndTheFieldStaysUsable()
+    {
+        using var players = new Players();
+        using var b = players.Save();
+        using var a = players.Save();
+        b.Run(ToFriend + Leave);
+        string output = a.Run(ToFriend + "click ApplyButton\nwait 1\n"
+            + "type 12345678901234567890\nclick OkButton\nwait 1\nshow\nclick OkButton\nwait 1\ntype 100001\nclick OkButton\nwait 1\nshow");
+        Assert.Contains("Title: Idが誤ってます。", output);
+        Assert.Contains("Confirm: ConfirmApplyDone", output);
+    }
+
+    [Fact]
     public void J63_ACheerPaysByTheFriendsAnswersYesterdayAndReachesTheFriend()
     {
         using var players = new Players();
