@@ -41,6 +41,9 @@ public class TagSkillManager {
      */
     public static void AddNormalSkill(Card card, int cardOnHandId) {
         var skill = BuildNormalSkill(card, cardOnHandId);
+        if (skill == null) {
+            return;
+        }
 
         // allyRange 0 marks a skill aimed at enemies; any other value targets allies.
         if (skill.allyRange == 0) { // 敵にかかる場合
