@@ -477,4 +477,20 @@ public class StudyTests
             Assert.InRange(level, wordLevel - 2, wordLevel + 1);
         }
     }
+
+    [Fact]
+    public void WordFormsWithoutQuestionsLeaveTheQuizToTheOtherCategories()
+    {
+        using var game = new GameRun();
+        game.PlayedSave();
+        // Words and grammar on; of the word forms only the English definition, which no word has.
+        game.Sql("EnglishRPGPref.bytes", "insert or replace into IntPref values ('CategoryEnable1', 1), ('CategoryEnable2', 1), ('CategoryEnable3', 0), "
+            + "('CategoryEnable4', 0), ('CategoryEnable5', 0), ('CATEGORY_SETTING_ENJP', 0), ('CATEGORY_SETTING_JPEN', 0), ('CATEGORY_SETTING_SYNO', 0), "
+            + "('CATEGORY_SETTING_ANTO', 0), ('CATEGORY_SETTING_ENDE', 1)");
+        // The word list comes back empty instead of searching ever higher levels, and the battle asks grammar only.
+        using var host = game.Start();
+        var tiles = Regex.Matches(host.Send(ToBattle + "show"), "^  GenreType: (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToList();
+        Assert.Equal(4, tiles.Count);
+        Assert.All(tiles, tile => Assert.Equal("文法", tile));
+    }
 }
