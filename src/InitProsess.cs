@@ -644,11 +644,11 @@ public class InitProsess : SingletonMonoBehaviour<InitProsess>
         //初期化
         UserInfoDao.GetInst().Init();
         // The starter cards are added first, then placed in deck 0, slots 1 to 5, in this order.
-        int exId = SetInitCard(9999);
-        int slimeId = SetInitCard(49);
-        int armorMetalId = SetInitCard(112);
-        int skeltonId = SetInitCard(133);
-        int zombieId = SetInitCard(146);
+        int exId = SetInitCard(MyConst.initialDeckFirst);
+        int slimeId = SetInitCard(MyConst.initialDeckSecond);
+        int armorMetalId = SetInitCard(MyConst.initialDeckThird);
+        int skeltonId = SetInitCard(MyConst.initialDeckForth);
+        int zombieId = SetInitCard(MyConst.initialDeckFifth);
         DeckInfoArrayDao.GetInst().Set(0, 1, exId);
         DeckInfoArrayDao.GetInst().Set(0, 2, slimeId);
         DeckInfoArrayDao.GetInst().Set(0, 3, armorMetalId);
