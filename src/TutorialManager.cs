@@ -98,12 +98,12 @@ public class TutorialManager
 
 			// Removes these card records so that cards the tutorial hands out count again in
 			// TotalCard after a restart.
-			GetCardRecordDao.GetInst().Delete(49);
-			GetCardRecordDao.GetInst().Delete(112);
+			GetCardRecordDao.GetInst().Delete(MyConst.initialDeckSecond);
+			GetCardRecordDao.GetInst().Delete(MyConst.initialDeckThird);
 
-			GetCardRecordDao.GetInst().Delete(133);
+			GetCardRecordDao.GetInst().Delete(MyConst.initialDeckForth);
 
-			GetCardRecordDao.GetInst().Delete(146);
+			GetCardRecordDao.GetInst().Delete(MyConst.initialDeckFifth);
 
 			//持っているゆるキャラが複数なら削除する。
 			if(CardOnHandDao.GetInst().GetAmount() > 1)
