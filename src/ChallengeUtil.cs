@@ -54,7 +54,7 @@ public static class ChallengeUtil {
 			Stage s = new Stage ();
 			// The id is offset by 30000 so the generated hidden stage stays apart from regular
 			// stage ids.
-			s.id = 30000 + nowProvince.id;
+			s.id = MyConst.URASTAGE_NO + nowProvince.id;
 			s.province = nowProvince.id;
 			s.nameJp = "裏" + nowProvince.nameJp;
 			s.ap = nowNeedAp;

@@ -155,7 +155,7 @@ public class InitProsess : SingletonMonoBehaviour<InitProsess>
             {
                 // Provinces with an ura stage get stage ids offset by 30000. For example, province
                 // 12 becomes stage 30012.
-                stageList.Add(30000 + p.id);
+                stageList.Add(MyConst.URASTAGE_NO + p.id);
             }
 
             Dictionary<int, bool> clearDictionary = IxdaLixUtil.LoadIntBoolDictionaryToPlayerPrefs(EnumTag.Stage.ToString(), stageList);

@@ -255,7 +255,7 @@ public class PopUpStageController : MonoBehaviour, IClosable, IStageSelectable
             // A bare Stage holding only an id is enough to show the record; the id is 30000 plus
             // the province id, so province 8 gives 30008.
             Stage stage = new Stage();
-            stage.id = 30000 + province2.id;
+            stage.id = MyConst.URASTAGE_NO + province2.id;
             this.uraBack.GetComponent<PartStageRecordController>().ShowStage(stage, true);
         }
         System.Collections.Generic.List<Stage> stages = StageDao.GetInst().GetStages(province);

@@ -169,7 +169,7 @@ public class PopUpStagePhoneticController : MonoBehaviour
             Stage stage = new Stage();
             // The back-side stage is identified by 30000 plus the province id rather than a stored
             // stage record.
-            stage.id = 30000 + provinceProfile.id;
+            stage.id = MyConst.URASTAGE_NO + provinceProfile.id;
             uraBack.GetComponent<PartStageRecordController>().ShowStage(stage, true);
         }
 

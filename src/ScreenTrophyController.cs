@@ -116,7 +116,7 @@ public class ScreenTrophyController : MonoBehaviour {
 
 		// Stage ids 30000 to 59999 fall in this range by integer division, e.g. 31234 / 30000 ==
 		// 1.
-		if(stage.id / 30000 == 1 || stage.id == 149){
+		if(stage.id / MyConst.URASTAGE_NO == 1 || stage.id == 149){
 			try{	
 				AchievementStateDao.GetInst().CountUp(EnumAchievement.Achievement_ch1clear,1);
 			}catch (Exception e) {
@@ -193,7 +193,7 @@ public class ScreenTrophyController : MonoBehaviour {
 					newStamp1 = true;
 					StageStateDao.GetInst ().ClearStamp1 (stage);
 					//chocolate
-					if (stage.id / 30000 == 1) {
+					if (stage.id / MyConst.URASTAGE_NO == 1) {
 						UserInfoDao.GetInst ().ObtainChocolate (1);
 						SingletonMonoBehaviour<AnalyticsFacade>.Instance.Chocolate ("NoContinue", stage.nameJp, 1);
 						actionList.Enqueue (()=>{
@@ -222,7 +222,7 @@ public class ScreenTrophyController : MonoBehaviour {
 					star2Stamp.SetActive (false);
 					newStamp2 = true;
 					StageStateDao.GetInst ().ClearStamp2 (stage);
-					if (stage.id / 30000 == 1) {
+					if (stage.id / MyConst.URASTAGE_NO == 1) {
 						UserInfoDao.GetInst ().ObtainChocolate (1);
 						SingletonMonoBehaviour<AnalyticsFacade>.Instance.Chocolate ("NoDie", stage.nameJp, 1);
 						actionList.Enqueue (()=>{
@@ -252,7 +252,7 @@ public class ScreenTrophyController : MonoBehaviour {
 					star3Stamp.SetActive (false);
 					newStamp3 = true;
 					StageStateDao.GetInst ().ClearStamp3 (stage);
-					if (stage.id / 30000 == 1) {
+					if (stage.id / MyConst.URASTAGE_NO == 1) {
 						UserInfoDao.GetInst().ObtainChocolate (1);
 						SingletonMonoBehaviour<AnalyticsFacade>.Instance.Chocolate ("SpeedClear", stage.nameJp, 1);
 						actionList.Enqueue (()=>{

@@ -114,7 +114,7 @@ public class TestStateHolder : MonoBehaviour {
         }  
         
         // Integer division makes this true for every id from 30000 to 59999.
-        if(stage.id == 20000 || stage.id == 135 || stage.id / 30000 == 1) {
+        if(stage.id == 20000 || stage.id == 135 || stage.id / MyConst.URASTAGE_NO == 1) {
             return true;
         }
 
