@@ -104,13 +104,13 @@ public class AllyModel : CharactorBaseModel
     {
         if (this.card.nsId == 0)
         {
-            this.nsCount = -9999;
+            this.nsCount = NSCOUNT_INIT;
             return;
         }
         // After more than one use in the event the skill is disabled.
         if (this.skillUsedCountForTGEvent > 1)
         {
-            this.nsCount = -9999;
+            this.nsCount = NSCOUNT_INIT;
             return;
         }
         this.nsCount = this.card.needCount;
@@ -118,11 +118,11 @@ public class AllyModel : CharactorBaseModel
 
     public void SkillCountDown(int amount)
     {
-        if (this.nsCount == -9998)
+        if (this.nsCount == NSCOUNT_USED)
         {
             return;
         }
-        if (this.nsCount == -9999)
+        if (this.nsCount == NSCOUNT_INIT)
         {
             return;
         }
@@ -140,11 +140,11 @@ public class AllyModel : CharactorBaseModel
 
     public void SkillCountDownForEvent(int amount)
     {
-        if (this.nsCount == -9998)
+        if (this.nsCount == NSCOUNT_USED)
         {
             return;
         }
-        if (this.nsCount == -9999)
+        if (this.nsCount == NSCOUNT_INIT)
         {
             return;
         }

@@ -207,7 +207,7 @@ public class GroupWarController : IxdaLixGroupableBehaviour<IWarResultRecievable
             var ally = allyAnchorArray[i].GetPartCompornent<PartAllyController>().ally;
             // A count of -9998 marks an ally whose counter has not been started yet. It is started
             // here, before attacks are resolved, and its count sprite is shown.
-            if (ally.nsCount == -9998)
+            if (ally.nsCount == AllyModel.NSCOUNT_USED)
             {
                 ally.InitCount();
                 allyAnchorArray[i].GetPartCompornent<PartAllyController>().countSprite.gameObject.SetActive(true);

@@ -75,7 +75,7 @@ public class PartAllyController : IxdaLixPartBase
         // A skill is ready only when the countdown has reached zero or below and the card has a
         // skill; -9999 (no skill) and -9998 (already used) are excluded so a spent or absent skill
         // never opens the confirm.
-        if (this.ally.nsCount <= 0 && this.ally.card.nsId != 0 && this.ally.nsCount != -9999 && this.ally.nsCount != -9998)
+        if (this.ally.nsCount <= 0 && this.ally.card.nsId != 0 && this.ally.nsCount != AllyModel.NSCOUNT_INIT && this.ally.nsCount != AllyModel.NSCOUNT_USED)
         {
             SingletonMonoBehaviour<SoundManagerFacede>.Instance.PlayEffect("SfxButtonClick");
             ConfirmCommon confirmCommon = SingletonMonoBehaviour<ConfirmManager>.Instance.ShowConfirm("ConfirmUseSkill", true).GetComponent<ConfirmCommon>();
@@ -86,7 +86,7 @@ public class PartAllyController : IxdaLixPartBase
                 {
                     // Marking the count as used first stops further countdowns and a second use of
                     // the same skill.
-                    this.ally.nsCount = -9998;
+                    this.ally.nsCount = AllyModel.NSCOUNT_USED;
                     SkillManager.AddNormalSkill(_skillCard, this.ally.cardOnHandId);
                     this.countSprite.gameObject.SetActive(false);
                 };
@@ -120,7 +120,7 @@ public class PartAllyController : IxdaLixPartBase
     public void CountDown()
     {
         // Cards without a skill keep the -9999 marker; counting down would show a bogus number.
-        if (this.ally.nsCount == -9999)
+        if (this.ally.nsCount == AllyModel.NSCOUNT_INIT)
         {
             return;
         }
@@ -179,7 +179,7 @@ public class PartAllyController : IxdaLixPartBase
 
     public void ShowCount()
     {
-        if (this.ally.nsCount == -9999)
+        if (this.ally.nsCount == AllyModel.NSCOUNT_INIT)
         {
             this.countSprite.gameObject.SetActive(false);
             return;

@@ -132,7 +132,7 @@ public class PartAllySkillMarkController : MonoBehaviour
                         return;
                     }
                     //盛り上がり足りない
-                    if (skill.id == 8 && ally.nsCount == -9998)
+                    if (skill.id == 8 && ally.nsCount == AllyModel.NSCOUNT_USED)
                     {
                         return;
                     }

@@ -158,7 +158,7 @@ public class PartTGEventAllySkillMarkController : UnityEngine.MonoBehaviour
 				if(skill.id == 6 && ally.IsAlive()) return;
 				if(skill.id == 8 || skill.id == 9)
 				{
-					if(ally.nsCount == -9998) return;
+					if(ally.nsCount == AllyModel.NSCOUNT_USED) return;
 				}
 				if(TGEventSkillManager.CanAffectAllyPlayer(skill, part) == false)return;
 			

@@ -151,7 +151,7 @@ public class PartTGEventEnemySkillMarkController : UnityEngine.MonoBehaviour
 				if(skill.id == 6 && ally.IsAlive()) return;
 				if(skill.id == 8 || skill.id == 9)
 				{
-					if(ally.nsCount == -9998) return;
+					if(ally.nsCount == AllyModel.NSCOUNT_USED) return;
 				}
 				if(TGEventSkillManager.CanAffectEnemyPlayer(skill, part) == false)return;
 			

@@ -192,7 +192,7 @@ public class PartTagAllySkillMarkController : MonoBehaviour
 				{
 					break;
 				}
-				if (skill.id == 8 && ally.nsCount == -9998)
+				if (skill.id == 8 && ally.nsCount == AllyModel.NSCOUNT_USED)
 				{
 					break;
 				}

@@ -1247,7 +1247,7 @@ public partial class ScreenTGEventBattleController : MonoBehaviour, ISelectable,
 			{
 				countDownSkillEffect = SingletonMonoBehaviour<EffectManager>.Instance.ShowEffect("EffectTagCountDownSkill", null).GetComponent<EffectTagCountDownSkillController>();
 			}
-			playerIdDic[playerId].ally.nsCount = -9998;
+			playerIdDic[playerId].ally.nsCount = AllyModel.NSCOUNT_USED;
 			playerIdDic[playerId].SkillRemove();
 			playerIdDic[playerId].UpdateCount();
 		}
@@ -1258,7 +1258,7 @@ public partial class ScreenTGEventBattleController : MonoBehaviour, ISelectable,
 			{
 				countDownSkillEffect = SingletonMonoBehaviour<EffectManager>.Instance.ShowEffect("EffectTagCountDownSkill", null).GetComponent<EffectTagCountDownSkillController>();
 			}
-			enemyIdDic[playerId].ally.nsCount = -9998;
+			enemyIdDic[playerId].ally.nsCount = AllyModel.NSCOUNT_USED;
 			enemyIdDic[playerId].SkillRemove();
 			enemyIdDic[playerId].UpdateCount();
 		}

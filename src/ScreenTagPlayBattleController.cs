@@ -805,7 +805,7 @@ public partial class ScreenTagPlayBattleController : MonoBehaviour, ISelectable,
         if(this.countDownSkillEffect == null){
             this.countDownSkillEffect = SingletonMonoBehaviour<EffectManager>.Instance.ShowEffect("EffectTagCountDownSkill", null).GetComponent<EffectTagCountDownSkillController>();
         }
-        this.playerIdDic[playerId].ally.nsCount = -9998;
+        this.playerIdDic[playerId].ally.nsCount = AllyModel.NSCOUNT_USED;
         this.playerIdDic[playerId].SkillRemove();
         this.playerIdDic[playerId].UpdateCount();
         this.countDownSkillEffect.Show(this.playerIdDic[playerId], delegate(Card card){

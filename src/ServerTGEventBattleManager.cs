@@ -129,7 +129,7 @@ public class ServerTGEventBattleManager
         {
             allyModel = this.teamBGroupList[playerId].Get(this.teamBPlaceDic[playerId]);
         }
-        if (allyModel.nsCount == -9998)
+        if (allyModel.nsCount == AllyModel.NSCOUNT_USED)
         {
             return false;
         }
@@ -138,7 +138,7 @@ public class ServerTGEventBattleManager
             TGEventServerSkillManager.AddNormalSkill(allyModel.card, allyModel);
             // -9998 marks the skill as used for this card; HasMoreTeamA/B reset it through
             // InitCount at the start of the next round.
-            allyModel.nsCount = -9998;
+            allyModel.nsCount = AllyModel.NSCOUNT_USED;
             return true;
         }
         return false;
@@ -273,7 +273,7 @@ public class ServerTGEventBattleManager
                 AllyModel allyModel = this.teamAGroupList[item].Get(this.teamAPlaceDic[item]);
                 if (allyModel != null)
                 {
-                    if (allyModel.nsCount == -9998)
+                    if (allyModel.nsCount == AllyModel.NSCOUNT_USED)
                     {
                         // A card reset here can charge its skill again; a card that never fired
                         // keeps its current count.
@@ -299,7 +299,7 @@ public class ServerTGEventBattleManager
                 AllyModel allyModel = this.teamBGroupList[item].Get(this.teamBPlaceDic[item]);
                 if (allyModel != null)
                 {
-                    if (allyModel.nsCount == -9998)
+                    if (allyModel.nsCount == AllyModel.NSCOUNT_USED)
                     {
                         allyModel.InitCount();
                     }
@@ -462,7 +462,7 @@ public class ServerTGEventBattleManager
             if (allyModel.card.nsId == 7 || allyModel.card.nsId == 5)
             {
                 TGEventServerSkillManager.AddNormalSkill(allyModel.card, allyModel);
-                allyModel.nsCount = -9998;
+                allyModel.nsCount = AllyModel.NSCOUNT_USED;
                 list.Add(playerId);
             }
         }
@@ -497,7 +497,7 @@ public class ServerTGEventBattleManager
             if (allyModel.card.nsId == 1 || allyModel.card.nsId == 2 || allyModel.card.nsId == 3)
             {
                 TGEventServerSkillManager.AddNormalSkill(allyModel.card, allyModel);
-                allyModel.nsCount = -9998;
+                allyModel.nsCount = AllyModel.NSCOUNT_USED;
                 list.Add(playerId);
             }
         }
@@ -532,7 +532,7 @@ public class ServerTGEventBattleManager
             if (allyModel.card.nsId == 10 || allyModel.card.nsId == 4)
             {
                 TGEventServerSkillManager.AddNormalSkill(allyModel.card, allyModel);
-                allyModel.nsCount = -9998;
+                allyModel.nsCount = AllyModel.NSCOUNT_USED;
                 list.Add(playerId);
             }
         }
@@ -614,7 +614,7 @@ public class ServerTGEventBattleManager
                         // is queued.
                         this.SetAllyEnemy();
                         TGEventServerSkillManager.AddNormalSkill(allyModel.card, allyModel);
-                        allyModel.nsCount = -9998;
+                        allyModel.nsCount = AllyModel.NSCOUNT_USED;
                         list.Add(playerId);
                     }
                 }
@@ -658,7 +658,7 @@ public class ServerTGEventBattleManager
             {
                 this.SetAllyEnemy();
                 TGEventServerSkillManager.AddNormalSkill(allyModel.card, allyModel);
-                allyModel.nsCount = -9998;
+                allyModel.nsCount = AllyModel.NSCOUNT_USED;
                 list.Add(playerId);
             }
         }

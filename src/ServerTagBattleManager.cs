@@ -29,7 +29,7 @@ public class ServerTagBattleManager {
 		AllyModel ally = allyGroupList[playerId].Get(allyPlaceDic[playerId]);
 		if(ally.card.nsId == 8){
 			SkillManager.AddNormalSkill(ally.card, ally.cardOnHandId);
-			ally.nsCount = -9998;
+			ally.nsCount = AllyModel.NSCOUNT_USED;
 			return true;
 		}
 		return false;
@@ -126,7 +126,7 @@ public class ServerTagBattleManager {
 			if(HasMoreAlly(playerId)) {
 				better = false;
 				AllyModel ally = allyGroupList[playerId].Get(allyPlaceDic[playerId]);
-				if(ally != null && ally.nsCount == -9998){
+				if(ally != null && ally.nsCount == AllyModel.NSCOUNT_USED){
 					ally.InitCount();
 				}
 			}
@@ -223,7 +223,7 @@ public class ServerTagBattleManager {
 			AllyModel ally = allyGroupList [playerId].Get (allyPlaceDic [playerId]);
 			if (ally.card.nsId == 7 || ally.card.nsId == 5) {
 				SkillManager.AddNormalSkill (ally.card, ally.cardOnHandId);
-				ally.nsCount = -9998;
+				ally.nsCount = AllyModel.NSCOUNT_USED;
 				removes.Add (playerId);
 			}
 		}
@@ -244,7 +244,7 @@ public class ServerTagBattleManager {
 			    || ally.card.nsId == 2
 			    || ally.card.nsId == 3) {
 				SkillManager.AddNormalSkill(ally.card, ally.cardOnHandId);
-				ally.nsCount = -9998;
+				ally.nsCount = AllyModel.NSCOUNT_USED;
 				removes.Add (playerId);
 			}
 		}
@@ -264,7 +264,7 @@ public class ServerTagBattleManager {
 			    || ally.card.nsId == 9
 			    || ally.card.nsId == 4) {
 				SkillManager.AddNormalSkill(ally.card, ally.cardOnHandId);
-				ally.nsCount = -9998;
+				ally.nsCount = AllyModel.NSCOUNT_USED;
 				removes.Add (playerId);
 			}
 		}
@@ -322,7 +322,7 @@ public class ServerTagBattleManager {
 					// again before the skill is queued.
 					SetAllyEnemy ();	// 次のメンバーの出撃
 					SkillManager.AddNormalSkill(ally.card, ally.cardOnHandId);
-					ally.nsCount = -9998;
+					ally.nsCount = AllyModel.NSCOUNT_USED;
 					removes.Add (playerId);
 				}
 			}

@@ -77,7 +77,7 @@ public class TGEventAllyController : MonoBehaviour
 		if(ally.nsCount > 0){ return ;}
 		// These two nsCount values are treated as special states that never allow toggling and
 		// never show a count sprite.
-		if (ally.nsCount == -9999 || ally.nsCount == -9998) { return; }
+		if (ally.nsCount == AllyModel.NSCOUNT_INIT || ally.nsCount == AllyModel.NSCOUNT_USED) { return; }
 		// maxHp of zero marks a ghost slot, which has no skill to toggle.
 		if (ally.maxHp == 0)
 			return;
@@ -283,7 +283,7 @@ public class TGEventAllyController : MonoBehaviour
 	{
 		skillState = SkillState.REMOVE;
 		// The count is shown whenever the skill is off, except for the two special nsCount values.
-		if (ally.nsCount != -9999 && ally.nsCount != -9998)
+		if (ally.nsCount != AllyModel.NSCOUNT_INIT && ally.nsCount != AllyModel.NSCOUNT_USED)
 		{
 			countSprite.sprite = SingletonMonoBehaviour<SpriteFactoryFacade>.Instance.GetSpriteFromContainer(EnumSpriteType.CardCount, ally.nsCount + string.Empty);
 			countSprite.gameObject.SetActive(true);
@@ -466,7 +466,7 @@ public class TGEventAllyController : MonoBehaviour
                 countSprite.gameObject.SetActive(true);
             }
         }
-        else if(ally.nsCount != -9999 && ally.nsCount != -9998 &&ally.nsCount < 0 && ally.nowHp > 0)
+        else if(ally.nsCount != AllyModel.NSCOUNT_INIT && ally.nsCount != AllyModel.NSCOUNT_USED &&ally.nsCount < 0 && ally.nowHp > 0)
         {
             countSprite.sprite = SingletonMonoBehaviour<SpriteFactoryFacade>.Instance.GetSpriteFromContainer(EnumSpriteType.CardCount, ally.nsCount + string.Empty);
             if (this.skillState == SkillState.REMOVE)
@@ -490,7 +490,7 @@ public class TGEventAllyController : MonoBehaviour
 	}
     public void ShowCount()
     {
-        if (ally.nsCount == -9999 || ally.nsCount == -9998)
+        if (ally.nsCount == AllyModel.NSCOUNT_INIT || ally.nsCount == AllyModel.NSCOUNT_USED)
         {
             countSprite.gameObject.SetActive(false);
             return;

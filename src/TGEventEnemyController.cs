@@ -214,7 +214,7 @@ public class TGEventEnemyController : MonoBehaviour {
 	public void SkillRemove() {
 		this.skillState = TGEventEnemyController.SkillState.REMOVE;
 		// These two nsCount values never show a count sprite.
-		if(this.ally.nsCount != -9999 && this.ally.nsCount != -9998) {
+		if(this.ally.nsCount != AllyModel.NSCOUNT_INIT && this.ally.nsCount != AllyModel.NSCOUNT_USED) {
 			this.countSprite.sprite = SingletonMonoBehaviour<SpriteFactoryFacade>.Instance.GetSpriteFromContainer(EnumSpriteType.CardCount, this.ally.nsCount + string.Empty);
 			this.countSprite.gameObject.SetActive(true);
 		}
@@ -383,7 +383,7 @@ public class TGEventEnemyController : MonoBehaviour {
 			if(this.skillState == TGEventEnemyController.SkillState.REMOVE) {
 				this.countSprite.gameObject.SetActive(true);
 			}
-		} else if(this.ally.nsCount != -9999 && this.ally.nsCount != -9998 && this.ally.nsCount < 0 && this.ally.nowHp > 0f) {
+		} else if(this.ally.nsCount != AllyModel.NSCOUNT_INIT && this.ally.nsCount != AllyModel.NSCOUNT_USED && this.ally.nsCount < 0 && this.ally.nowHp > 0f) {
 			this.countSprite.sprite = SingletonMonoBehaviour<SpriteFactoryFacade>.Instance.GetSpriteFromContainer(EnumSpriteType.CardCount, this.ally.nsCount + string.Empty);
 			if(this.skillState == TGEventEnemyController.SkillState.REMOVE) {
 				this.countSprite.gameObject.SetActive(true);
@@ -401,7 +401,7 @@ public class TGEventEnemyController : MonoBehaviour {
 	public void ShowCount() {
 		// Unlike UpdateCount, this never turns the sprite on for valid values. It only swaps the
 		// image.
-		if(this.ally.nsCount == -9999 || this.ally.nsCount == -9998) {
+		if(this.ally.nsCount == AllyModel.NSCOUNT_INIT || this.ally.nsCount == AllyModel.NSCOUNT_USED) {
 			this.countSprite.gameObject.SetActive(false);
 			return;
 		}

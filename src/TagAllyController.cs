@@ -486,7 +486,7 @@ public class TagAllyController : MonoBehaviour
 		public void ShowCount ()
 		{
 				// These two values are treated as markers that hide the count.
-				if (ally.nsCount == -9999 || ally.nsCount == -9998) {
+				if (ally.nsCount == AllyModel.NSCOUNT_INIT || ally.nsCount == AllyModel.NSCOUNT_USED) {
 						countSprite.gameObject.SetActive (false);
 						return;
 				}
