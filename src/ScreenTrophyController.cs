@@ -513,7 +513,7 @@ public class ScreenTrophyController : MonoBehaviour {
 	public void OnFinishTrophy(){
 		Province province = ProvinceDao.GetInst().Get((EnumProvince)stage.province);
 		if(stage.turn == StageDao.GetInst().GetStageAmount(stage.province) 
-			&& ! ProvinceStateDao.GetInst().IsShowSpecialGacha(((int)province.id))){
+			&& ! ProvinceStateDao.GetInst().IsShowSpecialGacha(province.id)){
 			PopUpClearSpecialGachaController popUp = SingletonMonoBehaviour<PopUpManager>.Instance.ShowPopUp("ConfirmClearSpecialGacha", 1, false, true).GetComponent<PopUpClearSpecialGachaController>();
 			popUp.onNext = ShowTestResult;
 			ProvinceStateDao.GetInst().ShowSpecialGacha(province);

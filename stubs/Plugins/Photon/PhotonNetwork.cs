@@ -303,7 +303,7 @@ public static class PhotonNetwork
             Debug.LogError("PhotonNetwork.Instantiate: no prefab " + prefabName + " in Resources.");
             return null;
         }
-        GameObject go = (GameObject)Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        GameObject go = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
         PhotonView view = go.GetComponent<PhotonView>();
         if (view == null)
         {
