@@ -31,13 +31,13 @@ public class AsobiCameraController : MonoBehaviour {
     /// destroyed.
     /// </summary>
     public void ButtonBack() {
-        ((ScreenManager)SingletonMonoBehaviour<ScreenManager>.Instance).screen.transform.root.gameObject.SetActive(true);
+        SingletonMonoBehaviour<ScreenManager>.Instance.screen.transform.root.gameObject.SetActive(true);
         webCam.EndCam();
         GameObject.Destroy(this.gameObject);
     }
 
     public void Show(Card cardModel) {
-        ((ScreenManager)SingletonMonoBehaviour<ScreenManager>.Instance).screen.transform.root.gameObject.SetActive(false);
+        SingletonMonoBehaviour<ScreenManager>.Instance.screen.transform.root.gameObject.SetActive(false);
         this.cardModel = cardModel;
         SingletonMonoBehaviour<SpriteFactoryFacade>.Instance.LoadSprite(EnumSpriteType.Card, "Card" + cardModel.id, (Sprite sprite) => {
             card.GetComponent<Image>().sprite = sprite;

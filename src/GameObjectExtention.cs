@@ -9,7 +9,7 @@ public static class GameObjectExtention {
     {
 		Renderer[] rs =gameObject.GetComponentsInChildren<Renderer>();
 		foreach(Renderer r in rs){
-			(r as Renderer).enabled =enable;
+			r.enabled =enable;
 		}
     }
 
@@ -17,7 +17,7 @@ public static class GameObjectExtention {
     {
 		Renderer[] rs =gameObject.GetComponentsInChildren<SpriteRenderer>();
 		foreach(Renderer r in rs){
-			(r as Renderer).enabled =enable;
+			r.enabled =enable;
 		}
     }
 
@@ -25,7 +25,7 @@ public static class GameObjectExtention {
     {
 		BoxCollider[] rs =gameObject.GetComponentsInChildren<BoxCollider>();
 		foreach(BoxCollider r in rs){
-			(r as BoxCollider).enabled =enable;
+			r.enabled =enable;
 		}
     }
 

@@ -29,7 +29,7 @@ public class GetCardRecordDao {
     public GetCardRecord Get(int cardId)
     {
 
-        string sql = "Select * From GetCardRecord Where cardId =" + (int)cardId;
+        string sql = "Select * From GetCardRecord Where cardId =" + cardId;
         List<GetCardRecord> list = StorageManagerFacade.Instance.QueryDynamicDB<GetCardRecord>(sql);
         if (list.Count == 0)
         {
@@ -62,7 +62,7 @@ public class GetCardRecordDao {
     /// </summary>
     public void InserRecord(int cardId)
     {
-        string sql = "Select * From GetCardRecord Where cardId =" + (int)cardId;
+        string sql = "Select * From GetCardRecord Where cardId =" + cardId;
         List <GetCardRecord> list = StorageManagerFacade.Instance.QueryDynamicDB<GetCardRecord>(sql);
         if (list.Count != 0)
         {

@@ -183,7 +183,7 @@ public class PartEnemyController : IxdaLixPartableBehaviour<IRecieveFromEnemy> {
 			iTween.ScaleTo(gage, new Vector3(enemy.nowDamageHp / enemy.maxHp * gageWidth, 1, 1), 1);
 
 		GameObject noEffectView = SingletonMonoBehaviour<EffectManager>.Instance.Show("EffectDamageNo", damageAnchor);
-		DamageNoEffectController noController = noEffectView.GetComponent<DamageNoEffectController>() as DamageNoEffectController;
+		DamageNoEffectController noController = noEffectView.GetComponent<DamageNoEffectController>();
 		noController.Show((int)damage);
 
 		// Maps damage to effect strength 1 to 10 by fixed thresholds, e.g. 450 falls under 600 and

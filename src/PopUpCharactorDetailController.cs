@@ -848,7 +848,7 @@ public class PopUpCharactorDetailController : MonoBehaviour {
     // Use this for initialization
     void Start()
     {
-        tweetIcon.sprite = (Sprite)Resources.Load<Sprite>("Sprite/Fase/EikoHappy");
+        tweetIcon.sprite = Resources.Load<Sprite>("Sprite/Fase/EikoHappy");
 
         isEnglish = false;
         tweetText.gameObject.GetComponent<EasyTextMeshAutoBreaker>().needDic = isEnglish;

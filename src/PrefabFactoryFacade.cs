@@ -21,7 +21,7 @@ public class PrefabFactoryFacade : SingletonMonoBehaviour<PrefabFactoryFacade> {
 		if (loadedPrefabRecordMap.ContainsKey (prefabName)) {
 			return loadedPrefabRecordMap [prefabName];
 		}
-		GameObject prefab = (GameObject)Resources.Load<GameObject>("Prefab/" + prefabName);
+		GameObject prefab = Resources.Load<GameObject>("Prefab/" + prefabName);
 		loadedPrefabRecordMap.Add(prefabName, prefab);
 		return prefab;
 	}
@@ -31,7 +31,7 @@ public class PrefabFactoryFacade : SingletonMonoBehaviour<PrefabFactoryFacade> {
 			Debug.Log ("prefabName alreadly locked:" + prefabName);
 			return;
 		}
-		GameObject prefab = (GameObject)Resources.Load<GameObject>("Prefab/" + prefabName);
+		GameObject prefab = Resources.Load<GameObject>("Prefab/" + prefabName);
 		lockedPrefabRecordMap.Add (prefabName, prefab);
 	}
 

@@ -41,7 +41,7 @@ public class ScreenCardSellController : MonoBehaviour, IBackable, ICardSelectabl
 
 		// Cards placed in any deck (slots 1 to 5 of every deck) are greyed out under "Team", so
 		// they can't be chosen for sale; an id of 0 means the slot is empty.
-		for(int i=0;i<(int)MyConst.GetDefDeckAmount();i++)
+		for(int i=0;i<MyConst.GetDefDeckAmount();i++)
 		{
 			for(int j=1;j<=5;j++)
 			{

@@ -36,7 +36,7 @@ public class ScreenDeckEditController : MonoBehaviour, IBackable, ICardSelectabl
 	{
 		// The deck shown is stored as a zero-based id; the page navigator counts pages from 1.
 		nowDeckId = IxdaLixPlayerPrefs.GetInt("PREF_KEY_NOW_DECKID" , 0);
-		navi.Init(nowDeckId+1 , ((int)MyConst.GetDefDeckAmount()), (int pageNo) => {
+		navi.Init(nowDeckId+1 , MyConst.GetDefDeckAmount(), (int pageNo) => {
 			nowDeckId = pageNo-1;
 			IxdaLixPlayerPrefs.SetInt("PREF_KEY_NOW_DECKID" , nowDeckId );
 			UpdateDeckView ();

@@ -119,7 +119,7 @@ public class ScreenFactoryController : MonoBehaviour {
 
 		// Only one of the two question groups is active at a time, so answers come from the
 		// current target alone.
-		if ( (EnumCategory) nowTarget == EnumCategory.Word ) {
+		if ( nowTarget == EnumCategory.Word ) {
 			wordGroup.gameObject.SetActive( true );
 			toeicWordGroup.gameObject.SetActive( false );
 			wordGroup.part.GetComponent<FactoryWordGroupController>().ShowNextQuestion();

@@ -327,7 +327,7 @@ public partial class ScreenTagPlayBattleController : MonoBehaviour, ISelectable,
 		}
 
         GameObject tagComObj = SingletonMonoBehaviour<PrefabFactoryFacade>.Instance.Show("PartTagComment", this.gameObject);
-        partTagComment = tagComObj.GetComponent<PopupTagCommentController>() as PopupTagCommentController;
+        partTagComment = tagComObj.GetComponent<PopupTagCommentController>();
         tagComObj.transform.SetLocalPositionZ(-350f);
         partTagComment.SetComment(before, center, after);
         partTagComment.Show(0.1f);

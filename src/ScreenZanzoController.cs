@@ -19,7 +19,7 @@ public class ScreenZanzoController : MonoBehaviour {
 		// The stored index is read but replaced by 0 two lines below, so each run starts from the
 		// first word.
 		wordIndex = IxdaLixPlayerPrefs.GetInt(PRE_KEY_LOADINGWORDINDEX, 1);
-		word = WordTestDao.GetInst().GetRandomly(8, (int)100);
+		word = WordTestDao.GetInst().GetRandomly(8, 100);
 		wordIndex = 0;
 		StartCoroutine(ShowWord());
 	}

@@ -311,7 +311,7 @@ public class TGEventServerSkillManager
             {
                 if (skill.id == WarLogic.NORMALSKILL_ID_MULTIATTACK && CanAffectAllyPlayer(skill, ally))
                 {
-                    aTimes += (int)skill.amount - 1;
+                    aTimes += skill.amount - 1;
                 }
             }
             return aTimes;
@@ -320,7 +320,7 @@ public class TGEventServerSkillManager
         {
             if (skill.id == WarLogic.NORMALSKILL_ID_MULTIATTACK && CanAffectAllyPlayer(skill, ally))
             {
-                aTimes += (int)skill.amount - 1;
+                aTimes += skill.amount - 1;
             }
         }
         return aTimes;

@@ -35,7 +35,7 @@ public class TestStateHolder : MonoBehaviour {
         List<QuestionState> copy = GetQuestionStateListCopy();
 
         foreach (QuestionState test in copy) {
-            switch ((int)test.state) {
+            switch (test.state) {
                 case (int)EnumQuizeResult.DoubleCircle:
                 case (int)EnumQuizeResult.Correct:
                     break;
