@@ -164,20 +164,20 @@ public class ScreenAchievementController : MonoBehaviour {
         int unNo = 0;
         // Slots are filled with cleared records first, then uncleared ones. Spare slots are
         // hidden, and records beyond the slot count are not shown.
-        foreach (IxdaLixPart aucp in recordArray) {
+        foreach (IxdaLixPart part in recordArray) {
             if (getNo < getList.Count) {
-                PartAchievementRecordController record = aucp.part.GetComponent<PartAchievementRecordController>();
+                PartAchievementRecordController record = part.part.GetComponent<PartAchievementRecordController>();
                 record.ShowClear(getList[getNo]);
-                aucp.part.SetActive(true);
+                part.part.SetActive(true);
                 getNo++;
             } else {
                 if (unNo < unGetList.Count) {
-                    PartAchievementRecordController record = aucp.part.GetComponent<PartAchievementRecordController>();
+                    PartAchievementRecordController record = part.part.GetComponent<PartAchievementRecordController>();
                     record.ShowUnClear(unGetList[unNo]);
-                    aucp.part.SetActive(true);
+                    part.part.SetActive(true);
                     unNo++;
                 } else {
-                    aucp.part.SetActive(false);
+                    part.part.SetActive(false);
                 }
             }
         }
