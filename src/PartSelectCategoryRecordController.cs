@@ -49,13 +49,13 @@ public class PartSelectCategoryRecordController : MonoBehaviour
 		// Turning word on with every word sub-setting off would leave nothing to ask, so all five
 		// are switched back on.
 		if(category == EnumCategory.Word && isEnableCategory){
-			bool flag1 = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ANTO", true);
-			bool flag2 = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ENDE", true);
-			bool flag3 = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ENJP", true);
-			bool flag4 = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_JPEN", true);
-			bool flag5 = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_SYNO", true);
+			bool anto = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ANTO", true);
+			bool ende = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ENDE", true);
+			bool enjp = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ENJP", true);
+			bool jpen = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_JPEN", true);
+			bool syno = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_SYNO", true);
 			
-			if(!flag1 && !flag2 && !flag3 && !flag4 && !flag5){
+			if(!anto && !ende && !enjp && !jpen && !syno){
 				GameFlagDao.GetInst().SetFlag("CATEGORY_SETTING_ANTO", true);
 				GameFlagDao.GetInst().SetFlag("CATEGORY_SETTING_ENDE", true);
 				GameFlagDao.GetInst().SetFlag("CATEGORY_SETTING_ENJP", true);

@@ -11,13 +11,13 @@ public class PopUpCategoryDetailWordController : MonoBehaviour
 		// if the category screen is open.
 		SingletonMonoBehaviour<PopUpManager>.Instance.Dismiss(gameObject);
 		
-		bool flag1 = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ANTO", true);
-		bool flag2 = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ENDE", true);
-		bool flag3 = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ENJP", true);
-		bool flag4 = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_JPEN", true);
-		bool flag5 = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_SYNO", true);
+		bool anto = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ANTO", true);
+		bool ende = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ENDE", true);
+		bool enjp = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ENJP", true);
+		bool jpen = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_JPEN", true);
+		bool syno = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_SYNO", true);
 
-		if(!flag1 && !flag2 && !flag3 && !flag4 && !flag5){
+		if(!anto && !ende && !enjp && !jpen && !syno){
 			GameFlagDao.GetInst().SetFlag("CategoryEnable"+((int)EnumCategory.Word), false);
 				if(SingletonMonoBehaviour<ScreenManager>.Instance.isShown("ScreenSelectCategory(Clone)")){
 				// The word row is found by the object name Record1, so that name must stay on the

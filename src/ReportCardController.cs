@@ -271,31 +271,31 @@ public class ReportCardController : MonoBehaviour
 			10000,
 			100000
 		}));
-		bool flag = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ANTO", true);
-		bool flag2 = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ENDE", true);
-		bool flag3 = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ENJP", true);
-		bool flag4 = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_JPEN", true);
-		bool flag5 = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_SYNO", true);
+		bool anto = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ANTO", true);
+		bool ende = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ENDE", true);
+		bool enjp = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_ENJP", true);
+		bool jpen = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_JPEN", true);
+		bool syno = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_SYNO", true);
 		// Counts how many of the five word-category settings are on, each defaulting to on, giving
 		// 0..5.
 		int num8 = 0;
-		if (flag)
+		if (anto)
 		{
 			num8++;
 		}
-		if (flag2)
+		if (ende)
 		{
 			num8++;
 		}
-		if (flag3)
+		if (enjp)
 		{
 			num8++;
 		}
-		if (flag4)
+		if (jpen)
 		{
 			num8++;
 		}
-		if (flag5)
+		if (syno)
 		{
 			num8++;
 		}
