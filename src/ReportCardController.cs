@@ -99,79 +99,79 @@ public class ReportCardController : MonoBehaviour
 	/// </summary>
 	public static void Save()
 	{
-		int num = IxdaLixPlayerPrefs.GetInt("PK_CONNO", 0);
+		int dayCount = IxdaLixPlayerPrefs.GetInt("PK_CONNO", 0);
 		// A zero day counter triggers a one-time migration of per-date answer and factory counts
 		// into ReportModel rows, one per past login day.
-		if (num == 0)
+		if (dayCount == 0)
 		{
 			ConfigurationManager.LoginInfo loginInfo = new ConfigurationManager.LoginInfo();
 			loginInfo = IxdaLixUtil.LoadModelFromPlayerPrefs<ConfigurationManager.LoginInfo>(loginInfo);
-			num = loginInfo.totalLoginDay;
-			for (int i = 0; i < num; i++)
+			dayCount = loginInfo.totalLoginDay;
+			for (int i = 0; i < dayCount; i++)
 			{
 				// Keys use the short date string of each past day, so they depend on the device
 				// culture's date format.
 				string text = DateTime.Now.AddDays((double)(-(double)(i + 1))).ToShortDateString();
-				int @int = IxdaLixPlayerPrefs.GetInt("PRE_KEY_ANSWERAMOUNT" + text, -1);
-				int int2 = IxdaLixPlayerPrefs.GetInt("PRF_KEY_FOCTORY_AMOUNT" + text, -1);
+				int answerAmount = IxdaLixPlayerPrefs.GetInt("PRE_KEY_ANSWERAMOUNT" + text, -1);
+				int factoryAmount = IxdaLixPlayerPrefs.GetInt("PRF_KEY_FOCTORY_AMOUNT" + text, -1);
 				// A day with neither key stored still gets a row with zero counts, so every
 				// migrated day has a row.
-				if (@int == -1 && int2 == -1)
+				if (answerAmount == -1 && factoryAmount == -1)
 				{
 					ReportModel.Insert(i + 1, 0, 0);
 				}
 				else
 				{
-					ReportModel.Insert(i + 1, Mathf.Max(@int, 0), Mathf.Max(int2, 0));
-					if (@int != -1)
+					ReportModel.Insert(i + 1, Mathf.Max(answerAmount, 0), Mathf.Max(factoryAmount, 0));
+					if (answerAmount != -1)
 					{
 						IxdaLixPlayerPrefs.DeleteKey("PRE_KEY_ANSWERAMOUNT" + text);
 					}
-					if (int2 != -1)
+					if (factoryAmount != -1)
 					{
 						IxdaLixPlayerPrefs.DeleteKey("PRF_KEY_FOCTORY_AMOUNT" + text);
 					}
 				}
 			}
-			IxdaLixPlayerPrefs.SetInt("PK_CONNO", num);
+			IxdaLixPlayerPrefs.SetInt("PK_CONNO", dayCount);
 		}
 		// The marker is set to yesterday, so isNewDate returns false until another full day
 		// passes.
 		ReportCardController.savedDateCache = int.Parse(DateTime.Now.AddDays(-1.0).ToString("yyyyMMdd"));
 		IxdaLixPlayerPrefs.SetInt("PRE_KEY_LAST_DAY", ReportCardController.savedDateCache);
-		int num2 = GameFlagDao.GetInst().GetInt("PREF_KEY_GRAMMER_ACCURACY_COUNT", 0);
-		int @int3 = GameFlagDao.GetInst().GetInt("GrammerLevelSetting", 0);
-		int num3 = GameFlagDao.GetInst().GetInt("PREF_KEY_WORD_ACCURACY_COUNT", 0);
-		int int4 = GameFlagDao.GetInst().GetInt("WordLevelSetting", 0);
+		int grammerAccuracyCount = GameFlagDao.GetInst().GetInt("PREF_KEY_GRAMMER_ACCURACY_COUNT", 0);
+		int grammerLevelSetting = GameFlagDao.GetInst().GetInt("GrammerLevelSetting", 0);
+		int wordAccuracyCount = GameFlagDao.GetInst().GetInt("PREF_KEY_WORD_ACCURACY_COUNT", 0);
+		int wordLevelSetting = GameFlagDao.GetInst().GetInt("WordLevelSetting", 0);
 		// Level index is setting times 10 plus accuracy rounded down to a step of 5, plus 5;
 		// setting 2 with 13 correct gives 20 + 10 + 5 = 35, clamped to 0..79.
-		int num4 = @int3 * 10 + 5 * (num2 / 5) + 5;
-		int num5 = int4 * 10 + 5 * (num3 / 5) + 5;
-		if (num4 > 79)
+		int glNo = grammerLevelSetting * 10 + 5 * (grammerAccuracyCount / 5) + 5;
+		int wlNo = wordLevelSetting * 10 + 5 * (wordAccuracyCount / 5) + 5;
+		if (glNo > 79)
 		{
-			num4 = 79;
+			glNo = 79;
 		}
-		else if (num4 < 0)
+		else if (glNo < 0)
 		{
-			num4 = 0;
+			glNo = 0;
 		}
-		if (num5 > 79)
+		if (wlNo > 79)
 		{
-			num5 = 79;
+			wlNo = 79;
 		}
-		else if (num5 < 0)
+		else if (wlNo < 0)
 		{
-			num5 = 0;
+			wlNo = 0;
 		}
 		ReportModel.CheckYesterday();
-		ReportModel.SetWlNo(num5);
-		ReportModel.SetGlNo(num4);
+		ReportModel.SetWlNo(wlNo);
+		ReportModel.SetGlNo(glNo);
 		// The day counter rises by one per saved report and is written back before being used as a
 		// divisor below.
-		num++;
-		IxdaLixPlayerPrefs.SetInt("PK_CONNO", num);
-		FirebaseAnalyticsWrapper101.SetUserProperty("PropatyWordLevel", int4);
-		FirebaseAnalyticsWrapper101.SetUserProperty("PropatyGrammerLevel", @int3);
+		dayCount++;
+		IxdaLixPlayerPrefs.SetInt("PK_CONNO", dayCount);
+		FirebaseAnalyticsWrapper101.SetUserProperty("PropatyWordLevel", wordLevelSetting);
+		FirebaseAnalyticsWrapper101.SetUserProperty("PropatyGrammerLevel", grammerLevelSetting);
 		FirebaseAnalyticsWrapper101.SetUserProperty("PropertyStorySetting", IxdaLixPlayerPrefs.GetInt("StorySetting", -1));
 		FirebaseAnalyticsWrapper101.SetUserProperty("PropertyStoryLanguageSetting", IxdaLixPlayerPrefs.GetInt("StoryLanguageSetting", -1));
 		FirebaseAnalyticsWrapper101.SetUserProperty("PropertyStorySpeakSetting", IxdaLixPlayerPrefs.GetInt("StorySpeakSetting", -1));
@@ -195,8 +195,8 @@ public class ReportCardController : MonoBehaviour
 			100,
 			200
 		}));
-		int num6 = GetCardRecordDao.GetInst().TotalCard();
-		FirebaseAnalyticsWrapper101.SetUserProperty("CardAmount", AnalyticsFacade.GetNumber(num6, new int[]
+		int totalCard = GetCardRecordDao.GetInst().TotalCard();
+		FirebaseAnalyticsWrapper101.SetUserProperty("CardAmount", AnalyticsFacade.GetNumber(totalCard, new int[]
 		{
 			30,
 			100,
@@ -225,9 +225,9 @@ public class ReportCardController : MonoBehaviour
 			20000,
 			100000
 		}));
-		// Average questions per day; num is at least 1 after the increment, so the division cannot
+		// Average questions per day; dayCount is at least 1 after the increment, so the division cannot
 		// be by zero.
-		FirebaseAnalyticsWrapper101.SetUserProperty("AverageQuestion", AnalyticsFacade.GetNumber(totalQuestionNo / num, new int[]
+		FirebaseAnalyticsWrapper101.SetUserProperty("AverageQuestion", AnalyticsFacade.GetNumber(totalQuestionNo / dayCount, new int[]
 		{
 			10,
 			50,
@@ -235,7 +235,7 @@ public class ReportCardController : MonoBehaviour
 			200,
 			500
 		}));
-		FirebaseAnalyticsWrapper101.SetUserProperty("LoginDays", AnalyticsFacade.GetNumber(num, new int[]
+		FirebaseAnalyticsWrapper101.SetUserProperty("LoginDays", AnalyticsFacade.GetNumber(dayCount, new int[]
 		{
 			10,
 			30,
@@ -244,8 +244,8 @@ public class ReportCardController : MonoBehaviour
 			500,
 			1000
 		}));
-		int num7 = IxdaLixPlayerPrefs.GetInt("PRF_KEY_FOCTORY_AMOUNT", 0);
-		FirebaseAnalyticsWrapper101.SetUserProperty("TotalSnack", AnalyticsFacade.GetNumber(num7, new int[]
+		int totalSnack = IxdaLixPlayerPrefs.GetInt("PRF_KEY_FOCTORY_AMOUNT", 0);
+		FirebaseAnalyticsWrapper101.SetUserProperty("TotalSnack", AnalyticsFacade.GetNumber(totalSnack, new int[]
 		{
 			1,
 			100,
@@ -253,8 +253,8 @@ public class ReportCardController : MonoBehaviour
 			10000,
 			100000
 		}));
-		int @int5 = IxdaLixPlayerPrefs.GetInt("PRE_KEY_ACHIEVEMENT_TOTAL_BULK_REACH_AMOUNT", 0);
-		FirebaseAnalyticsWrapper101.SetUserProperty("TotalQuestClear", AnalyticsFacade.GetNumber(@int5, new int[]
+		int totalQuestClear = IxdaLixPlayerPrefs.GetInt("PRE_KEY_ACHIEVEMENT_TOTAL_BULK_REACH_AMOUNT", 0);
+		FirebaseAnalyticsWrapper101.SetUserProperty("TotalQuestClear", AnalyticsFacade.GetNumber(totalQuestClear, new int[]
 		{
 			10,
 			30,
@@ -278,28 +278,28 @@ public class ReportCardController : MonoBehaviour
 		bool syno = GameFlagDao.GetInst().GetFlag("CATEGORY_SETTING_SYNO", true);
 		// Counts how many of the five word-category settings are on, each defaulting to on, giving
 		// 0..5.
-		int num8 = 0;
+		int wordDetail = 0;
 		if (anto)
 		{
-			num8++;
+			wordDetail++;
 		}
 		if (ende)
 		{
-			num8++;
+			wordDetail++;
 		}
 		if (enjp)
 		{
-			num8++;
+			wordDetail++;
 		}
 		if (jpen)
 		{
-			num8++;
+			wordDetail++;
 		}
 		if (syno)
 		{
-			num8++;
+			wordDetail++;
 		}
-		FirebaseAnalyticsWrapper101.SetUserProperty("WordDetail", num8);
+		FirebaseAnalyticsWrapper101.SetUserProperty("WordDetail", wordDetail);
 		int yesterdayQuestionNo = ReportModel.GetYesterdayQuestionNo();
 		FirebaseAnalyticsWrapper101.EventCustomValue("EventYesterdayQuestion", yesterdayQuestionNo);
 		int yesterdayFactoryNo = ReportModel.GetYesterdayFactoryNo();
