@@ -118,7 +118,7 @@ public class CreateMeshCylinderScript : MonoBehaviour
     public AnimationCurve jaggedCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
     public AnimationCurve SpiralCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
 
-    float[] rndaa;
+    float[] rnd;
     
     Vector3[] vertices;
     Vector3[] normals;
@@ -171,12 +171,12 @@ public class CreateMeshCylinderScript : MonoBehaviour
         // existing offsets, so they only line up with the vertex count if it is unchanged.
         if (b == true)
         {
-            rndaa = new float[vertexCount];
+            rnd = new float[vertexCount];
 
             for (int i = 0; i < vertexCount; i++)
             {
                 // Up to 0.5, so with _jagged 1 a bottom point reaches at most 1.5 × _vUnder.
-                rndaa[i] = UnityEngine.Random.Range(0f, 0.5f);
+                rnd[i] = UnityEngine.Random.Range(0f, 0.5f);
             }
         }
         else
@@ -243,11 +243,11 @@ public class CreateMeshCylinderScript : MonoBehaviour
             normals = new Vector3[vertexCount];
             uvs = new Vector2[vertexCount];
             colors = new Color[vertexCount];
-            if (rndaa.Length < vertexCount)
+            if (rnd.Length < vertexCount)
             {
-                int oldLength = rndaa.Length;
-                System.Array.Resize(ref rndaa, vertexCount);
-                for (int j = oldLength; j < vertexCount; j++) rndaa[j] = UnityEngine.Random.Range(0f, 0.5f);
+                int oldLength = rnd.Length;
+                System.Array.Resize(ref rnd, vertexCount);
+                for (int j = oldLength; j < vertexCount; j++) rnd[j] = UnityEngine.Random.Range(0f, 0.5f);
             }
         }
 
@@ -270,7 +270,7 @@ public class CreateMeshCylinderScript : MonoBehaviour
             if (_jagged != 0)
             {
                 // Jagged factor scales the unit direction; the row size is applied at the vertex.
-                _vSplit[i] = new Vector3(Mathf.Cos(angle) * (1f + _jagged * rndaa[i]), 0, Mathf.Sin(angle) * (1f + _jagged * rndaa[i]));
+                _vSplit[i] = new Vector3(Mathf.Cos(angle) * (1f + _jagged * rnd[i]), 0, Mathf.Sin(angle) * (1f + _jagged * rnd[i]));
             }
             else
             {
