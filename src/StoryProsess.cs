@@ -38,10 +38,10 @@ public class StoryProsess {
     }
 
     /// <summary>
-    /// deptb is passed to ShowPopUp as the pop-up depth; a missing province skips the story instead
+    /// depth is passed to ShowPopUp as the pop-up depth; a missing province skips the story instead
     /// of throwing.
     /// </summary>
-    public static void StartProvince(EnumProvince province, DelegateList.OnFinish nextProsess, int deptb = 1)
+    public static void StartProvince(EnumProvince province, DelegateList.OnFinish nextProsess, int depth = 1)
     {
         var a = ProvinceDao.GetInst().Get(province);
 
@@ -68,7 +68,7 @@ public class StoryProsess {
             return;
         }
 
-        var go = PopUpManager.Instance.ShowPopUp("PopUpStory", deptb);
+        var go = PopUpManager.Instance.ShowPopUp("PopUpStory", depth);
         var popUp = go.GetComponent<StoryController>();
         popUp.SetStory(storyId, nextProsess);
     }
