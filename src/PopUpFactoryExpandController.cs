@@ -39,37 +39,37 @@ public class PopUpFactoryExpandController : MonoBehaviour
 	/// </summary>
 	private void UpdateView()
 	{
-		int num = IxdaLixPlayerPrefs.GetInt("PRF_KEY_FOCTORY_SUGAR_MAX_AMOUNT", 0);
-		int num2 = IxdaLixPlayerPrefs.GetInt("PRF_KEY_FOCTORY_MAGIC_MAX_AMOUNT", 0);
-		int num3 = IxdaLixPlayerPrefs.GetInt("PRF_KEY_FOCTORY_SNACK_TYPE", 0);
-		int num4 = IxdaLixPlayerPrefs.GetInt("PRF_KEY_FOCTORY_RECOVERSPEED_LEVEL", 0);
-		if (num < Snack.sugarMaxArray.Length - 1)
+		int sugarMaxLevel = IxdaLixPlayerPrefs.GetInt("PRF_KEY_FOCTORY_SUGAR_MAX_AMOUNT", 0);
+		int magicMaxLevel = IxdaLixPlayerPrefs.GetInt("PRF_KEY_FOCTORY_MAGIC_MAX_AMOUNT", 0);
+		int snackLevel = IxdaLixPlayerPrefs.GetInt("PRF_KEY_FOCTORY_SNACK_TYPE", 0);
+		int recoverSpeedLevel = IxdaLixPlayerPrefs.GetInt("PRF_KEY_FOCTORY_RECOVERSPEED_LEVEL", 0);
+		if (sugarMaxLevel < Snack.sugarMaxArray.Length - 1)
 		{
-			sugarMaxText.text = "砂糖上限　" + Snack.sugarMaxArray[num] + "→" + Snack.sugarMaxArray[++num];
+			sugarMaxText.text = "砂糖上限　" + Snack.sugarMaxArray[sugarMaxLevel] + "→" + Snack.sugarMaxArray[++sugarMaxLevel];
 		}
 		else
 		{
 			sugarMaxText.text = "砂糖上限　" + Snack.sugarMaxArray[Snack.sugarMaxArray.Length - 1] + " MAX";
 		}
-		if (num2 < Snack.magicMaxArray.Length - 1)
+		if (magicMaxLevel < Snack.magicMaxArray.Length - 1)
 		{
-			magicMaxText.text = "魔法の粉上限　" + Snack.magicMaxArray[num2] + "→" + Snack.magicMaxArray[++num2];
+			magicMaxText.text = "魔法の粉上限　" + Snack.magicMaxArray[magicMaxLevel] + "→" + Snack.magicMaxArray[++magicMaxLevel];
 		}
 		else
 		{
 			magicMaxText.text = "魔法の粉上限　" + Snack.magicMaxArray[Snack.magicMaxArray.Length - 1] + " MAX";
 		}
-		if (num3 < Snack.snackLevelArray.Length - 1)
+		if (snackLevel < Snack.snackLevelArray.Length - 1)
 		{
-			snackLevelText.text = "お菓子レベル　" + Snack.snackLevelArray[num3] + "→" + Snack.snackLevelArray[++num3];
+			snackLevelText.text = "お菓子レベル　" + Snack.snackLevelArray[snackLevel] + "→" + Snack.snackLevelArray[++snackLevel];
 		}
 		else
 		{
 			snackLevelText.text = "お菓子レベル　" + Snack.snackLevelArray[Snack.snackLevelArray.Length - 1] + " MAX";
 		}
-		if (num4 < Snack.recoverSpeedArray.Length - 1)
+		if (recoverSpeedLevel < Snack.recoverSpeedArray.Length - 1)
 		{
-			recoverSpeedText.text = "回復時間　" + Snack.recoverSpeedArray[num4] + "時間→" + Snack.recoverSpeedArray[++num4] + "時間";
+			recoverSpeedText.text = "回復時間　" + Snack.recoverSpeedArray[recoverSpeedLevel] + "時間→" + Snack.recoverSpeedArray[++recoverSpeedLevel] + "時間";
 		}
 		else
 		{
