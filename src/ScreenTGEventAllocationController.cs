@@ -137,19 +137,20 @@ public class ScreenTGEventAllocationController : MonoBehaviour, ITagMessageRecie
                 SingletonMonoBehaviour<EffectManager>.Instance.DismissLoading();
 
                 // チームAの人の中に自分がいるかどうか
-                bool isContainTeamA = true;
+                bool isNotContainTeamA = true;
                 foreach (var player in teamA)
                 {
                     if (player.playerId == PhotonNetwork.player.ID.ToString())
                     {
-                        isContainTeamA = false;
+                        isNotContainTeamA = false;
                         break;
                     }
                 }
 
-                // Battle Show takes the opponents first and the own team second, so the player
-                // always sits on their own side; the flag is true when the own team is A.
-                if (isContainTeamA)
+                // Battle Show takes the own team first and the opponents second, so the player
+                // always sits on their own side; the flag is true when the player is not in team A,
+                // so team B is the own team.
+                if (isNotContainTeamA)
                 {
                     screen.GetComponent<ScreenTGEventBattleController>().Show(stage, teamB, teamA, false, beforeDevide);
                 }
