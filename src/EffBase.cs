@@ -88,9 +88,11 @@ public class EffBase : MonoBehaviour
 	float stopSaveTime;
 	public void Stop()
 	{
+		// The elapsed time still includes the delay, and ReStart feeds it back to SkipStart. A
+		// second Stop keeps the first one's time.
+		if (!stopFlag)
+			stopSaveTime = GetTime() - startTime;
 		stopFlag = true;
-		// The elapsed time still includes the delay, and ReStart feeds it back to SkipStart.
-		stopSaveTime = GetTime() - startTime;
 		if (particleSys)
 		{
 			particleSys.Pause();
