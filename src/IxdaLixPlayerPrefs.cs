@@ -64,8 +64,8 @@ public static class IxdaLixPlayerPrefs {
 					// Values are read with the unescaped key. If a raw key held escapes, this
 					// lookup can miss and fall into the logging branch.
 					if (!setStringD.ContainsKey (key) && stringD [key] != null) {
-						// Single quotes are stripped before unescaping, so a value that really
-						// contains a quote loses it.
+						// Single quotes are stripped before unescaping; GetAllPrefs escapes its
+						// values, so a quote, plus or percent sign in them comes back as it was.
 						setStringD.Add (key, WWW.UnEscapeURL (stringD [key].ToString ().Replace ("'", string.Empty)));
 					} else {
 						Debug.LogError ("sDic.ContainsKey (key)" + setStringD.ContainsKey (key));
@@ -140,7 +140,7 @@ public static class IxdaLixPlayerPrefs {
 		List<StringPref> stringList = SingletonMonoBehaviour<StorageManagerFacade>.Instance.GetAllStringPref ();
 		foreach (var log in stringList) {
 			try {
-				stringD.Add (log.key, log.value);
+				stringD.Add (log.key, WWW.EscapeURL (log.value));
 			} catch (EndOfStreamException) {
 				continue;
 			} catch (ArgumentException) {

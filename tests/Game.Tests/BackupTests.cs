@@ -94,6 +94,7 @@ public class BackupTests
         Assert.Contains("Note: バックアップデータ存在しません。", second.Run(Restore));
 
         first.Sql(Pref, "insert or replace into IntPref(key, value) values ('UserInfoDaogold', 4321)");
+        first.Sql(Pref, "insert or replace into StringPref(key, value) values ('PRE_KEY_USECOMMENT', 'Let''s go 1+1 100%25!')");
         first.Sql(Dynamic, "insert into CardOnHand(cardId, level, ex, exceedLimit, locked) values (21, 7, 0, 0, 0)");
         BackUp(first);
         string output = second.Run(Restore);
@@ -101,6 +102,7 @@ public class BackupTests
         Assert.Contains("[Log] Quit", output);
         Assert.Equal(UserId(first), UserId(second));
         Assert.Equal("4321", IntPref(second, "UserInfoDaogold"));
+        Assert.Equal("Let's go 1+1 100%25!", second.Sql(Pref, "select value from StringPref where key='PRE_KEY_USECOMMENT'"));
         Assert.Equal("9999|1\n49|1\n112|1\n133|1\n146|1\n21|7", second.Sql(Dynamic, "select cardId, level from CardOnHand order by id"));
     }
 
