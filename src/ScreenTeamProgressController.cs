@@ -334,8 +334,8 @@ public class ScreenTeamProgressController : MonoBehaviour, IBackable, ICardSelec
 		evolutionArray.Clear();
 		foreach (object i  in array) {
 			int cardId = int.Parse(i.ToString());
-			evolutionArray.Add(cardId);
 			if (cardId != 0) {
+				evolutionArray.Add(cardId);
 				card = CardDao.GetInst().Get(cardId);
 				partDeleteIconControllerArray[j].DisplayEvolutionIcon(card);
 			}

@@ -96,10 +96,17 @@ public class CardTests
         Assert.Equal("340", Pref(game, "UserInfoDaogold"));
     }
 
-    [Fact]
-    public void EvolveTurnsTheMaxLevelLeaderIntoItsNextFormUsingItsStocks()
+    [Theory]
+    [InlineData("[7003,7004]")]
+    [InlineData("[7003,7004,0,0,0]")] // empty slots are padded with 0
+    public void EvolveTurnsTheMaxLevelLeaderIntoItsNextFormUsingItsStocks(string stocks)
     {
         using var game = Save("7001:10", "7003", "7004");
+        game.Sql("EnglishRPGStatic.bytes", "update Card set evolutionStocks = '" + stocks + "' where id = 7001");
+        string assets = Path.Combine(game.DataDir, "assets");
+        Directory.CreateDirectory(assets);
+        File.Copy(Directory.GetFiles(game.DataDir, "EnglishRPGStatic.bytes", SearchOption.AllDirectories).Single(), Path.Combine(assets, "EnglishRPGStatic.bytes"));
+        game.Settings["GAME_STREAMING_ASSETS"] = assets;
         Pref(game, "UserInfoDaogold", 1000);
         string output = game.Run(ToTeam + "click Button3Progress\nwait 1\n"
             + "drag AnchorIcon06/PartIconOnHand AnchorLeaderCard/PartLeaderImage\nwait 1\nshow\n"
