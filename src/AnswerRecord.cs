@@ -6,11 +6,11 @@ using UnityEngine;
 public class AnswerRecord : IDataBaseInsertable
 {
     /// <summary>
-    /// testId is the primary key, yet GetByTestId expects a list, so rows cannot share a testId.
+    /// Several rows can share a testId; GetByTestId returns them all.
     /// </summary>
-    [EasySQLiteManager.PrimaryKey]
     public int testId { get; set; } 
-	public int id { get; set; } // question - id
+    [EasySQLiteManager.PrimaryKey]
+	public int id { get; set; } // row id, set by InsertDB
 	public int state { get; set; }
 	public int exploreCount { get; set; }
 	public int selection { get; set; }

@@ -4,4 +4,4 @@
 
 CREATE TABLE CardOnHand (id INTEGER PRIMARY KEY NOT NULL, cardId INTEGER, level INTEGER, ex INTEGER, exceedLimit NUMERIC, locked NUMERIC);
 CREATE TABLE Present (id INTEGER PRIMARY KEY NOT NULL, presentType INTEGER, presentAmount INTEGER, reason TEXT, lv INTEGER);
-CREATE TABLE AnswerRecord (testId INTEGER PRIMARY KEY NOT NULL, id INTEGER, state INTEGER, exploreCount INTEGER, selection INTEGER, time REAL);
+CREATE TABLE AnswerRecord (testId INTEGER, id INTEGER PRIMARY KEY NOT NULL, state INTEGER, exploreCount INTEGER, selection INTEGER, time REAL);
