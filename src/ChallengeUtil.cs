@@ -117,16 +117,12 @@ public static class ChallengeUtil {
 			finish = (GameObject screen) => {
 				screen.GetComponent<ScreenExploreController>().SetStage(stage, hpTimes, strTimes);
 			};
-			// RK and TOEICWORD call ShowScreen here and again after the switch, so ScreenExplore
-			// is requested twice for these events.
-			SingletonMonoBehaviour<ScreenManager>.Instance.ShowScreen("ScreenExplore",finish, false);
 			break;
 		case EnumEvent.TOEICWORD:
 			stage = StageDao.GetInst().Get(203);
 			finish = (GameObject screen) => {
 				screen.GetComponent<ScreenExploreController>().SetStage(stage, hpTimes, strTimes);
 			};
-			SingletonMonoBehaviour<ScreenManager>.Instance.ShowScreen("ScreenExplore",finish, false);
 			break;
 		case EnumEvent.CenterOnly:
 			stage = StageDao.GetInst().Get(171);
@@ -211,9 +207,8 @@ public static class ChallengeUtil {
 		SingletonMonoBehaviour<LoadManager>.Instance.ClearAllSprites();
 		SingletonMonoBehaviour<LoadManager>.Instance.LoadSpritesByStage(nowStage,true);
 		ScreenManager.OnShowFinish finish = (GameObject screen) => {
-				// Captures the parameters as given, so the strength here is not halved, unlike the
-				// static field.
-				screen.GetComponent<ScreenExploreController>().SetStage(nowStage, hpTimes, strTimes);
+				// The static fields, so the strength is halved as in normal stages.
+				screen.GetComponent<ScreenExploreController>().SetStage(nowStage, ChallengeUtil.hpTimes, ChallengeUtil.strTimes);
 			};
 		SingletonMonoBehaviour<ScreenManager>.Instance.ShowScreen("ScreenExplore",finish, false);
 	}

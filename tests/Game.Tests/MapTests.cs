@@ -141,6 +141,17 @@ public class MapTests
     }
 
     [Fact]
+    public void CategoryStageToeicBuildsItsScreenOnce()
+    {
+        using var game = IslandSave();
+        string output = game.Run(ToMap + "click Ogasawara\nwait 2\nclick ButtonCategory\nwait 1\nclick ToeicOnly/BackSprite\nwait 1\nclick ButtonYes\nwait 8\nshow");
+        Assert.Contains("StageDetail/1_Stage_203_Business Trial/1_Start", output);
+        Assert.Contains("Screen: ScreenExplore\n  GenreType: TOEIC\\n単語\n", output);
+        // A second ScreenExplore would pool the stage's sounds again.
+        Assert.DoesNotContain("is already Pooled", output);
+    }
+
+    [Fact]
     public void PhaseNoticeAfterItsStageAndTipsAfterLaterClears()
     {
         using var game = new GameRun();
