@@ -22,7 +22,7 @@ public class EffectLoadingController : MonoBehaviour {
 	public float intervalSeconds;
 	public GameObject buttonForceQuit;
 	int wordIndex = 0;
-	bool showing = false;
+	public bool showing = false;
 	public GameObject black;
 	public EasyTextMeshAutoBreaker breakerForJp;
 	public GameObject closeButton;
@@ -40,6 +40,8 @@ public class EffectLoadingController : MonoBehaviour {
 	}
 
 	public void StartLoadingWithAnim(System.Action callBack) {
+		// A word loop still running from a dismissed loading ends here; a new one starts below.
+		StopAllCoroutines();
 		buttonForceQuit.SetActive(false);
 		jpBack.SetActive(true);
 		enBack.SetActive(true);
@@ -68,6 +70,7 @@ public class EffectLoadingController : MonoBehaviour {
 	}
 
 	public void StartLoadingWithoutAnim(System.Action callBack) {
+		StopAllCoroutines();
 		buttonForceQuit.SetActive(false);
 		jpBack.SetActive(true);
 		enBack.SetActive(true);
@@ -165,7 +168,10 @@ public class EffectLoadingController : MonoBehaviour {
 	}
 
 	public void Finish() {
-		gameObject.SetActive(false);
+		// A loading shown again while this one was closing stays.
+		if (!showing) {
+			gameObject.SetActive(false);
+		}
 	}
 
 	public void DismissLoading() {

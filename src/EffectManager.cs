@@ -114,8 +114,8 @@ public class EffectManager : SingletonMonoBehaviour<EffectManager> {
     /// <param name="callBack">呼び出す関数</param>
     public GameObject ShowLoadingWithAnim(System.Action callBack ) {
         // When loading is already shown the callback runs at once, so a second request never
-        // restarts the animation.
-        if (this.loading.activeSelf) {
+        // restarts the animation; one that is closing is shown again.
+        if (this.loading.activeSelf && this.loadingController.showing) {
             callBack.Invoke();
             return this.loading;
         }
@@ -130,7 +130,7 @@ public class EffectManager : SingletonMonoBehaviour<EffectManager> {
     /// </summary>
     /// <param name="callBack"></param>
     public GameObject ShowLoadingWithoutAnim(System.Action callBack) {
-        if (this.loading.activeSelf)
+        if (this.loading.activeSelf && this.loadingController.showing)
         {
             callBack.Invoke();
             return this.loading;
