@@ -195,6 +195,10 @@ public class QuestionStateDao
 				return true;
 			}
 		case EnumCategory.Grammer:
+			if(!enableGrammer)
+			{
+				return false;
+			}
 			if(question.levelId > grammerLevelSetting)
 			{
 				return false;
