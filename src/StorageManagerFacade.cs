@@ -163,7 +163,7 @@ public class StorageManagerFacade : SingletonMonoBehaviour<StorageManagerFacade>
             // When the insert throws, the next id is the highest stored id plus one, for example
             // 41 when the top row holds 40; an empty result throws here and stops the retry.
             incrementId = SingletonMonoBehaviour<StorageManagerFacade>.Instance.dynamicDB.ExecuteSelectInt("Select id From " + model.GetType().Name + " Order By id desc Limit 1" )[0]+1;
-            IxdaLixPlayerPrefs.GetInt(model.GetType().FullName,incrementId);
+            IxdaLixPlayerPrefs.SetInt(model.GetType().FullName,incrementId);
             model.id = incrementId;
             dynamicDB.Insert( model);
         }
