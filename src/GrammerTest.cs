@@ -48,10 +48,11 @@ public class GrammerTest {
 	}
 
 	/// <summary>
-	/// Throws if the segment's type is missing, because the type lookup returns null.
+	/// A test without a segment (segmentId 0), or whose segment has no type, has no type name.
 	/// </summary>
 	public string GetTypeName(){
-		return GrammerTypeDao.GetInst().Get (GrammerSegmentDao.GetInst ().Get (segmentId).typeId).typeName;
+		GrammerType type = segmentId == 0 ? null : GrammerTypeDao.GetInst().Get (GrammerSegmentDao.GetInst ().Get (segmentId).typeId);
+		return type == null ? string.Empty : type.typeName;
 	}
 
 	public string GetQuestion(int formId)
