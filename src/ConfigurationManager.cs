@@ -55,7 +55,7 @@ public class ConfigurationManager {
         hash.Add("pkg", EasyBundleInfoUtil.GetIdentifier());
         hash.Add("userId", UserInfoDao.GetInst().userId);
 
-        SingletonMonoBehaviour<NetWorkManager>.Instance.Post("http://app-server.example/Configuration", hash, OnFinishNetwork);
+        SingletonMonoBehaviour<NetWorkManager>.Instance.Post("https://app-server.example/Configuration", hash, OnFinishNetwork);
 
     }
     public static void OnFinishNetwork(bool success, string result)

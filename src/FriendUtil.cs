@@ -162,7 +162,7 @@ public class FriendUtil : MonoBehaviour {
 			Dictionary<string, string> parameters = new Dictionary<string, string>();
 			parameters.Add("fromId", UserInfoDao.GetInst().userId + string.Empty);
 			parameters.Add("toIdList", Json.Serialize(toIdList));
-			SingletonMonoBehaviour<NetWorkManager>.Instance.Post("http://game-api.example/FriendRelationCheer", parameters
+			SingletonMonoBehaviour<NetWorkManager>.Instance.Post("https://game-api.example/FriendRelationCheer", parameters
 			                                                     ,(bool success, string result) => {
 				SingletonMonoBehaviour<EffectManager>.Instance.DismissLoading();
 				if(!success){
@@ -186,7 +186,7 @@ public class FriendUtil : MonoBehaviour {
 		SingletonMonoBehaviour<EffectManager>.Instance.ShowLoadingWithAnim(() => {
 			Dictionary<string, string> parameters = new Dictionary<string, string>();
 			parameters.Add("fromId", UserInfoDao.GetInst().userId + string.Empty);
-			SingletonMonoBehaviour<NetWorkManager>.Instance.Post("http://game-api.example/FriendGetHelper", parameters
+			SingletonMonoBehaviour<NetWorkManager>.Instance.Post("https://game-api.example/FriendGetHelper", parameters
 			                                                     ,(bool success, string result) => {
 				SingletonMonoBehaviour<EffectManager>.Instance.DismissLoading();
 				if(!success){
@@ -204,7 +204,7 @@ public class FriendUtil : MonoBehaviour {
 		// lockLoading is set during the request and cleared before dismissing the loading screen,
 		// so no loading animation is opened in the meantime.
 		SingletonMonoBehaviour<EffectManager>.Instance.lockLoading = true;
-		SingletonMonoBehaviour<NetWorkManager>.Instance.Post("http://game-api.example/FriendGetRelation", parameters
+		SingletonMonoBehaviour<NetWorkManager>.Instance.Post("https://game-api.example/FriendGetRelation", parameters
 		                                                     ,(bool success, string result) => {
 			SingletonMonoBehaviour<EffectManager>.Instance.lockLoading = false;
 			SingletonMonoBehaviour<EffectManager>.Instance.DismissLoading();
@@ -220,7 +220,7 @@ public class FriendUtil : MonoBehaviour {
 		Dictionary<string, string> parameters = new Dictionary<string, string>();
 		parameters.Add("fromId", UserInfoDao.GetInst().userId + string.Empty);
 		parameters.Add("detail", friendDetailModel.GetJson());
-		SingletonMonoBehaviour<NetWorkManager>.Instance.Post("http://game-api.example/FriendDetailRegister", parameters
+		SingletonMonoBehaviour<NetWorkManager>.Instance.Post("https://game-api.example/FriendDetailRegister", parameters
 		                                                     ,(bool success, string result) => {
 			if(!success){
 				callBack(null);
@@ -235,7 +235,7 @@ public class FriendUtil : MonoBehaviour {
 			Dictionary<string, string> parameters = new Dictionary<string, string>();
 			parameters.Add("fromId", UserInfoDao.GetInst().userId + string.Empty);
 			parameters.Add("toIdList", Json.Serialize(new string[]{toId}));
-			SingletonMonoBehaviour<NetWorkManager>.Instance.Post("http://game-api.example/FriendRelationDeny", parameters
+			SingletonMonoBehaviour<NetWorkManager>.Instance.Post("https://game-api.example/FriendRelationDeny", parameters
 			                                                     ,(bool success, string result) => {
 				SingletonMonoBehaviour<EffectManager>.Instance.DismissLoading();
 				if(!success){
@@ -252,7 +252,7 @@ public class FriendUtil : MonoBehaviour {
 			Dictionary<string, string> parameters = new Dictionary<string, string>();
 			parameters.Add("fromId", UserInfoDao.GetInst().userId + string.Empty);
 			parameters.Add("toId", toId.ToString());
-			SingletonMonoBehaviour<NetWorkManager>.Instance.Post("http://game-api.example/FriendRelationApply", parameters
+			SingletonMonoBehaviour<NetWorkManager>.Instance.Post("https://game-api.example/FriendRelationApply", parameters
 			                                                     ,(bool success, string result) => {
 				SingletonMonoBehaviour<EffectManager>.Instance.DismissLoading();
 				if(!success){
@@ -270,7 +270,7 @@ public class FriendUtil : MonoBehaviour {
 			Debug.Log("toId" + toId);
 			parameters.Add("fromId", UserInfoDao.GetInst().userId + string.Empty);
 			parameters.Add("toIdList", Json.Serialize(new string[]{toId}));
-			SingletonMonoBehaviour<NetWorkManager>.Instance.Post("http://game-api.example/FriendRelationAccept", parameters
+			SingletonMonoBehaviour<NetWorkManager>.Instance.Post("https://game-api.example/FriendRelationAccept", parameters
 			                                                     ,(bool success, string result) => {
 				SingletonMonoBehaviour<EffectManager>.Instance.DismissLoading();
 				if(!success){

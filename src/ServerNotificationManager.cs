@@ -36,7 +36,7 @@ public class ServerNotificationManager {
 		post.Add("pkg", EasyBundleInfoUtil.GetIdentifier());
 		post.Add("userId", UserInfoDao.GetInst().userId);
 		
-		SingletonMonoBehaviour<NetWorkManager>.Instance.Post("http://server.example/ServerNotification",post,OnSendFinish, null, 5.0f);
+		SingletonMonoBehaviour<NetWorkManager>.Instance.Post("https://server.example/ServerNotification",post,OnSendFinish, null, 5.0f);
 	}
 	
 	public static void OnSendFinish(bool success, string result)
