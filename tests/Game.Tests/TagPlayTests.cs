@@ -239,7 +239,10 @@ public class TagPlayTests
         GameProcess.Together((a, "wait 25"), (b, ToMatching + "wait 10"));
         Assert.Contains("Screen: ScreenTGEventBattle", b.Send("wait 1\nshow"));
         a.Quit();
-        string output = b.Send("wait 3\nshow\nclick OkButton\nwait 2\nshow");
+        // The relay's notice comes in real time; on a busy machine it can take more than the first 3 s.
+        string output = b.Send("wait 3\nshow");
+        for (int tries = 0; tries < 10 && !output.Contains("Confirm: ConfirmNetworkError2"); tries++) { output += b.Send("wait 1\nshow"); }
+        output += b.Send("click OkButton\nwait 2\nshow");
         Assert.Contains("Confirm: ConfirmNetworkError2\n  Title: 通信障害が発生しました。", output);
         Assert.DoesNotContain("[Error]", output);
         Assert.EndsWith("Screen: ScreenQuest\n", output.Substring(0, output.LastIndexOf("  Level:")));
